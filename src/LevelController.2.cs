@@ -1,10 +1,9 @@
 using System;
 using UnityEngine;
-using MathTools;
+using static MathTools;
 using Random = UnityEngine.Random;
 using UnityEngine.UI;
 using Spine.Unity;
-using CW.Common;
 
 public partial class LevelController : MonoBehaviour
 {

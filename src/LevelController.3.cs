@@ -720,4 +720,111 @@ public partial class LevelController : MonoBehaviour
 
         StartCoroutine(DestroyZuperZoony());
     }
+
+    /// <summary>
+    /// A cleared cell hits the removable objects on its four sides. A crystal takes one hit per
+    /// action (_isCrystlHited) and breaks after timesForDestroyCrystal hits; each hit is a
+    /// sub-crystal. Mushrooms and other removables break at once.
+    /// </summary>
+    public void DestroyRemovableObjects(int x, int y)
+    {
+        MathTools.IntVector2[] sides = { new MathTools.IntVector2(x + 1, y), new MathTools.IntVector2(x - 1, y), new MathTools.IntVector2(x, y + 1), new MathTools.IntVector2(x, y - 1) };
+        foreach (MathTools.IntVector2 side in sides)
+        {
+            if (!side.CheckBounds(_model.level.levelWidth, _model.level.levelHeight) || _model._map[side.x, side.y] == null || !_model._map[side.x, side.y].name.Contains("Removable"))
+                continue;
+
+            if (_model._map[side.x, side.y].name.Contains("Crystal"))
+            {
+                if (_model._isCrystlHited[side.x, side.y])
+                    continue;
+                _model._isCrystlHited[side.x, side.y] = true;
+                _model._hitCrystal[side.x, side.y]++;
+
+                if (countOfSubCrystal > 0)
+                {
+                    countOfSubCrystal--;
+                    LevelLauncher.ins.UpdateSubCrystalText(countOfSubCrystal, QuestsManager.ins._countOfSubCrystal);
+                }
+
+                if (_model._hitCrystal[side.x, side.y] < timesForDestroyCrystal)
+                    continue;
+                _model._hitCrystal[side.x, side.y] = 0;
+                currentCrystalCount++;
+            }
+
+            Destroy(_model._map[side.x, side.y]);
+            _model._map[side.x, side.y] = null;
+        }
+    }
+
+    /// <summary>
+    /// Hits the walls on the four edges of a cleared cell, each wall once per action
+    /// (allCheckedWallPositions). A plain wall cracks, a cracked wall breaks and a stone wall
+    /// stays. A horizontal wall at (x, y) is the edge above the cell and a vertical one the edge
+    /// to its left, so the cell below and the cell to the right hold the other two edges.
+    /// </summary>
+    public void DestroyRemovableWalls(MathTools.IntVector2 position)
+    {
+        HitWall(position.x, position.y, "Wall");
+        HitWall(position.x, position.y - 1, "Hor");
+        HitWall(position.x + 1, position.y, "Ver");
+
+        void HitWall(int x, int y, string part)
+        {
+            if (!new MathTools.IntVector2(x, y).CheckBounds(_model.level.levelWidth, _model.level.levelHeight) || _pathWall[x, y] == null ||
+                !_pathWall[x, y].Contains(part) || _pathWall[x, y].Contains("Stone") || allCheckedWallPositions[x, y])
+                return;
+            allCheckedWallPositions[x, y] = true;
+
+            if (_pathWall[x, y].Contains("Crack"))
+            {
+                Destroy(_pathWallObjects[x, y]);
+                _pathWallObjects[x, y] = null;
+                _pathWall[x, y] = null;
+                return;
+            }
+
+            // A Hor&Ver wall cracks as one: child 0 is its horizontal part and child 1 its
+            // vertical part.
+            _pathWall[x, y] = _pathWall[x, y].Replace("Wall", "WallCrack");
+            _pathWallObjects[x, y].name = _pathWall[x, y];
+            if (_pathWall[x, y].Contains("Hor&Ver"))
+            {
+                _pathWallObjects[x, y].transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = wallHorCrack;
+                _pathWallObjects[x, y].transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = wallVerCrack;
+            }
+            else
+            {
+                _pathWallObjects[x, y].GetComponent<SpriteRenderer>().sprite = _pathWall[x, y].Contains("Horizontal") ? wallHorCrack : wallVerCrack;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The zoony trapped in a growing mushroom was cleared, so the mushroom goes with it and the
+    /// cell is free. Map drops the cell from its own list.
+    /// </summary>
+    private void ApplyAnimationDestroyGrowingObjects(int x, int y)
+    {
+        Destroy(_model._map[x, y]);
+        _model._map[x, y] = null;
+        _model._timerForGrowingObjects[x, y] = 0;
+    }
+
+    private void ApplyAnimationDestroySlimeObjects(int x, int y)
+    {
+        Destroy(_model._map[x, y]);
+        _model._map[x, y] = null;
+        _model._timerForSlime[x, y] = 0;
+    }
+
+    /// <summary>
+    /// Ends an action: crystals and walls can be hit again by the next one.
+    /// </summary>
+    public void ResetArrayIsCrystlHited()
+    {
+        System.Array.Clear(_model._isCrystlHited, 0, _model._isCrystlHited.Length);
+        System.Array.Clear(allCheckedWallPositions, 0, allCheckedWallPositions.Length);
+    }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Spine.Unity;
-using MathTools;
+using static MathTools;
 
 public partial class LevelController : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using Spine;
 using Spine.Unity;
 
@@ -128,6 +127,14 @@ public partial class LevelController : MonoBehaviour
     #endregion
 
     #region Helper Methods
+    /// <summary>
+    /// Every zoony, sleeping ones too, shakes until the quake replaces it.
+    /// </summary>
+    private void StartEarthQuakeAnimationForAllZoonies()
+    {
+        PlayAnimationForAllZoonies("earthquake", true, true);
+    }
+
     /// <summary>
     /// Empties the meter, clears the filled flag and disables the button for the power in
     /// _actionState only. With Matching, nothing changes.

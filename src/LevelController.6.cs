@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using MathTools;
+using static MathTools;
 using Firebase.Analytics;
 
 public partial class LevelController : MonoBehaviour
@@ -572,6 +572,31 @@ public partial class LevelController : MonoBehaviour
     return QuestsManager.ins.IsCompleted;
   }
 
+  /// <summary>
+  /// Counts the matched zoonies (allMatchedList, still filled) towards the quest and shows the
+  /// progress of the quest's kind. Mana is shown by OnMatched, sub-crystals by
+  /// DestroyRemovableObjects.
+  /// </summary>
+  private void AddProgress()
+  {
+    QuestsManager.ins.AddProgress(_matchingAlgorythm.allMatchedList);
+    switch (QuestsManager.ins._questName)
+    {
+      case "ByNumber":
+        LevelLauncher.ins.UpdateZoonyCountText(_matchingAlgorythm.allMatchedList.Count);
+        break;
+      case "ByColor":
+        LevelLauncher.ins.UpdateColorsCountText(_matchingAlgorythm.allMatchedList);
+        break;
+      case "ByOrder":
+        LevelLauncher.ins.UpdateColorOrders(QuestsManager.ins._orderIndex);
+        break;
+      case "ByCrystal":
+        LevelLauncher.ins.UpdateCrystalCountText(currentCrystalCount);
+        break;
+    }
+  }
+
   private void SetPoints()
   {
     // Adds points to _model.points one at a time, so the total rises by exactly points. The
@@ -792,6 +817,62 @@ public partial class LevelController : MonoBehaviour
   private void PlysJarSound()
   {
     SoundManager.ins.PlayJarSound();
+  }
+
+  /// <summary>
+  /// The burst left where a zoony was cleared. The colour letter picks it: A green, B red, C
+  /// purple, D blue, E white, F brown; a multicolour zoony ("i") bursts white.
+  /// </summary>
+  private void DestroyZoonies(string color, Vector3 position, Quaternion rotation)
+  {
+    string effect = "white";
+    switch (color)
+    {
+      case "A": effect = "green"; break;
+      case "B": effect = "red"; break;
+      case "C": effect = "purple"; break;
+      case "D": effect = "blue"; break;
+      case "F": effect = "brown"; break;
+    }
+    Destroy(Instantiate(Resources.Load("Particals/PFX_P_Match_v1_" + effect, typeof(GameObject)), position, rotation), timeToDestroyManaParticle);
+  }
+
+  /// <summary>
+  /// A match of five or more: the long match sound, and every awake zoony cheers once before it
+  /// idles on.
+  /// </summary>
+  private void StartLongMatchAnimationForAllZoonies()
+  {
+    SoundManager.ins.PlayLongMatchZoony();
+    PlayAnimationForAllZoonies("long_match", false, false);
+  }
+
+  /// <summary>
+  /// The quest is done: every awake zoony stops idling and celebrates until the win screen.
+  /// </summary>
+  private void StartFinishLevelAnimationForAllZoonies()
+  {
+    PlayAnimationForAllZoonies("win", true, false);
+  }
+
+  /// <summary>
+  /// Plays animation on track 0 of each zoony on the board. A looping one takes the zoony out of
+  /// its idle cycle; a one-shot lets the idle cycle go on after it. Sleeping zoonies are left
+  /// asleep unless withSleeping is set.
+  /// </summary>
+  private void PlayAnimationForAllZoonies(string animation, bool loop, bool withSleeping)
+  {
+    for (int x = 0; x < _model.level.levelWidth; x++)
+    {
+      for (int y = 0; y < _model.level.levelHeight; y++)
+      {
+        if (_model._map[x, y] == null || !_model._map[x, y].name.Contains("Zoony") || (!withSleeping && _model._map[x, y].name.Contains("Sleeping")))
+          continue;
+        if (loop)
+          _model._map[x, y].GetComponent<ZoonyAnimation>().Stop();
+        _model._map[x, y].GetComponent<ZoonyAnimation>().skeletonAnimation.state.SetAnimation(0, animation, loop);
+      }
+    }
   }
 
 

@@ -1,8 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ArabicSupport;
-using MathTools;
+using static MathTools;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using UnityEngine.UI;

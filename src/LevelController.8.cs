@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using MonetizationKitMdk;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using ZooZupTsdk;
 
 public partial class LevelController : MonoBehaviour
 {
@@ -784,6 +782,31 @@ public partial class LevelController : MonoBehaviour
 		}
 		this.newZooniesPosition.Clear();
 		this.StateChosing();
+	}
+
+	/// <summary>
+	/// An empty cell is one whose _map entry is null; nonWalkable cells, obstacles and zoonies all
+	/// fill their cell.
+	/// </summary>
+	public int NumberOfAvailablePositionOnMap()
+	{
+		int count = 0;
+		for (int i = 0; i < this._model.level.levelWidth; i++)
+		{
+			for (int j = 0; j < this._model.level.levelHeight; j++)
+			{
+				if (this._model._map[i, j] == null)
+				{
+					count++;
+				}
+			}
+		}
+		return count;
+	}
+
+	public bool CheckAvailablePositionOnMap()
+	{
+		return this.NumberOfAvailablePositionOnMap() > 0;
 	}
 
 	private void SetState(LevelController.State newState)

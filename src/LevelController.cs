@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Resource.Script.Shaders_Script;//Access to the effest shader script
-using Assets.Resource.Script.MainMenuController_Script.Background_Level_Elements.Colors;//Access to the colors sctipt
 using System;
 using UnityEngine.UI;
-using MathTools;
+using static MathTools;
 
 public partial class LevelController : MonoBehaviour {
     #region PublicMembers
@@ -197,11 +195,28 @@ public partial class LevelController : MonoBehaviour {
     {
         Chosing,
         Moving,
-        Putting
+        Putting,
+        Matching,
+        MatchingOnStart,
+        Win,
+        Loose
     }
 
+    /// <summary>
+    /// The idle state is written as Matching and read as NoAction, so both are 0. The powers 1..6
+    /// are the zuper button numbers that SetActionState casts.
+    /// </summary>
     public enum ActionState
     {
+        NoAction = 0,
+        Matching = 0,
+        RemoveRow = 1,
+        RemoveColumn = 2,
+        RemoveDiagonal = 3,
+        Multicolor = 4,
+        EarthQuake = 5,
+        WakeUpSleeping = 6,
+        StarPowerRx = 7,
         All,
         Switch,
         Shuffle,

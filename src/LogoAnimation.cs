@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Spine.Unity;
 using Spine;

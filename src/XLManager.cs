@@ -597,7 +597,7 @@ public class XLManager : MonoBehaviour {
 						PushSyncDataOption (PlayerPrefs.GetInt ("SyncOption") + 1);
 					}
 					Debug.Log ("Check server data");
-					XLCheckData.ins.CheckServerDatabase ();
+					XLCheckData.ins.CheckServerDatabase (0);
 				}
 				},
 				(ex) =>
@@ -1254,7 +1254,7 @@ public class XLManager : MonoBehaviour {
 							PlayerPrefs.SetInt ("WasOffline", 0);
 						}else{
 							Debug.Log("Check server data...");
-							XLCheckData.ins.CheckServerDatabase();
+							XLCheckData.ins.CheckServerDatabase(0);
 						}
 					}
 				}else if(wasOnline){
@@ -1265,7 +1265,7 @@ public class XLManager : MonoBehaviour {
 						PullDataFunction ();
 					}else{
 						Debug.Log("Check server data");
-						XLCheckData.ins.CheckServerDatabase();
+						XLCheckData.ins.CheckServerDatabase(0);
 					}
 				}
 

@@ -1,0 +1,119 @@
+// Stand-in for UnityEngine's Transform and RectTransform: the hierarchy and positions (engine stand-in; no rendering).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform _parent;
+        internal readonly List<Transform> children = new List<Transform>();
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public Transform parent { get => _parent; set => SetParent(value, true); }
+        public Transform root => _parent == null ? this : _parent.root;
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
+            _parent?.children.Remove(this);
+            _parent = p;
+            p?.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = wp; rotation = wr;
+                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(D(ws.x, ps.x), D(ws.y, ps.y), D(ws.z, ps.z));
+            }
+            Engine.RefreshTree(gameObject);
+        }
+        static float D(float a, float b) => b == 0 ? a : a / b;
+
+        // A path of child names separated by '/'; inactive children are found too.
+        public Transform Find(string path)
+        {
+            Transform t = this;
+            foreach (var part in path.Split('/'))
+            {
+                t = t.children.Find(c => c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+        public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
+        public void SetSiblingIndex(int index)
+        {
+            if (_parent == null) return;
+            _parent.children.Remove(this);
+            _parent.children.Insert(Mathf.Clamp(index, 0, _parent.children.Count), this);
+        }
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
+
+        public Vector3 position
+        {
+            get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
+            set => localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
+        }
+        public Quaternion rotation
+        {
+            get => _parent == null ? localRotation : _parent.rotation * localRotation;
+            set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
+        public Vector3 forward => rotation * Vector3.forward;
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 q = localPosition + localRotation * Vector3.Scale(localScale, p);
+            return _parent == null ? q : _parent.TransformPoint(q);
+        }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 q = Quaternion.Inverse(localRotation) * ((_parent == null ? p : _parent.InverseTransformPoint(p)) - localPosition);
+            return new Vector3(D(q.x, localScale.x), D(q.y, localScale.y), D(q.z, localScale.z));
+        }
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+
+        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
+        public void Translate(Vector3 translation, Space relativeTo) =>
+            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation *= q; else rotation = q * rotation;
+        }
+
+        internal virtual void CopyFrom(Transform t) { localPosition = t.localPosition; localRotation = t.localRotation; localScale = t.localScale; }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchoredPosition
+        {
+            get => localPosition;
+            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+        }
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+        internal override void CopyFrom(Transform t)
+        {
+            base.CopyFrom(t);
+            if (t is RectTransform r) { sizeDelta = r.sizeDelta; anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; }
+        }
+    }
+}
