@@ -32,7 +32,16 @@ public static class Host
         foreach (var m in typeof(Host).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
             if (m.GetCustomAttribute<SceneAttribute>() is SceneAttribute s)
                 Engine.RegisterScene(s.buildIndex, s.name, (Action)m.CreateDelegate(typeof(Action)));
+        staged.Clear();
         if (Engine.scenes.ContainsKey(0)) Engine.LoadNow(0);
+    }
+
+    // Starts the game afresh with a new empty data folder (for tests); returns the folder.
+    public static string StartFresh()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+        Start(data);
+        return data;
     }
 
     // Runs commands, one a line, and returns what they and the game printed.
@@ -64,6 +73,7 @@ public static class Host
 
     static bool Command(string[] w)
     {
+        if (w[0] != "add" && w[0] != "set") Wake();
         switch (w[0])
         {
             case "wait":
@@ -113,15 +123,26 @@ public static class Host
         Engine.Step();
     }
 
-    // Makes an object with these components in the current scene, its null inspector fields filled, then wakes it.
+    // Objects made by `add`: they wake (Awake, OnEnable) at the next command other than add/set, as the editor's
+    // Play does after Add Component and the inspector, so `set` values are in place for Awake.
+    static readonly System.Collections.Generic.List<GameObject> staged = new System.Collections.Generic.List<GameObject>();
+
+    // Makes an object with these components in the current scene, its null inspector fields filled; it wakes later.
+    // It and the objects made for its fields outlive scene loads (the logo scene soon moves on to the map).
     static void Add(string[] typeNames)
     {
         var types = typeNames.Select(TypeNamed).ToArray();
-        Engine.Build(() =>
-        {
-            var go = new GameObject(types[0].Name);
-            foreach (var c in types.Select(go.AddComponent).ToArray()) Fill(c);
-        });
+        int made = Engine.objects.Count;
+        var go = new GameObject(types[0].Name) { sleeping = true };
+        staged.Add(go);
+        foreach (var c in types.Select(go.AddComponent).ToArray()) Fill(c);
+        foreach (var g in Engine.objects.Skip(made)) g.dontDestroy = true;
+    }
+
+    static void Wake()
+    {
+        foreach (var go in staged) { go.sleeping = false; Engine.RefreshTree(go); }
+        staged.Clear();
     }
 
     // Fills null inspector fields (public or [SerializeField]) of object types with new objects named after the field.
@@ -135,19 +156,29 @@ public static class Host
                     || (f.GetValue(c) as Object) != null || ft.IsAbstract) continue;
                 if (ft == typeof(GameObject)) f.SetValue(c, new GameObject(f.Name));
                 else if (typeof(Component).IsAssignableFrom(ft)) f.SetValue(c, new GameObject(f.Name).AddComponent(ft));
+                else if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)))
+                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft)); // never null in Unity
             }
     }
 
-    // Sets an inspector value: a field or property of a component on the object Name (Transform's position too).
+    // Sets an inspector value: a field or property of a component on the object Name (Transform's position too),
+    // `Name.active true/false`, or lists and nested classes as JSON (as in Resources data).
     static void Set(string target, string[] value)
     {
         int dot = target.LastIndexOf('.');
         var go = Named(target.Substring(0, dot));
-        string name = target.Substring(dot + 1);
+        string name = target.Substring(dot + 1), text = string.Join(" ", value);
+        if (name == "active") { go.SetActive(bool.Parse(text)); return; }
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         foreach (var c in go.components.ToArray())
         {
-            if (c.GetType().GetField(name, all) is FieldInfo f) { f.SetValue(c, Parse(value, f.FieldType)); return; }
+            if (c.GetType().GetField(name, all) is FieldInfo f)
+            {
+                if (text.StartsWith("[") || text.StartsWith("{"))
+                    Resources.Fill(c, System.Text.Json.JsonDocument.Parse("{\"" + name + "\":" + text + "}").RootElement, go);
+                else f.SetValue(c, Parse(value, f.FieldType));
+                return;
+            }
             if (c.GetType().GetProperty(name, all) is PropertyInfo p && p.CanWrite) { p.SetValue(c, Parse(value, p.PropertyType)); return; }
         }
         throw new ArgumentException($"no field {name} on {go.name}");

@@ -96,7 +96,7 @@ public class CameraDrag:MonoBehaviour
 			// The pixel delta becomes a viewport fraction, so flick length ignores resolution.
 			// With a full-screen camera, a 540 px swipe on a 1080 px wide screen gives x 0.5,
 			// times dragSpeed.
-			pos = Camera.main.ScreenToViewportPoint (lastOrigin - firstOrigin);
+			pos = Camera.main.ScreenToViewportPoint (lastOrigin) - Camera.main.ScreenToViewportPoint (firstOrigin);
 			move = new Vector3 (pos.x * dragSpeed, pos.y * dragSpeed, 0);
 			// Moves opposite to the finger so the map follows it. The step shrinks each frame with
 			// the remaining inertia.

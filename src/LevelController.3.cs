@@ -722,16 +722,17 @@ public partial class LevelController : MonoBehaviour
     }
 
     /// <summary>
-    /// A cleared cell hits the removable objects on its four sides. A crystal takes one hit per
-    /// action (_isCrystlHited) and breaks after timesForDestroyCrystal hits; each hit is a
-    /// sub-crystal. Mushrooms and other removables break at once.
+    /// A cleared cell hits the removable objects on its four sides, not across a wall. A crystal
+    /// takes one hit per action (_isCrystlHited) and breaks after timesForDestroyCrystal hits;
+    /// each hit is a sub-crystal. Mushrooms and other removables break at once.
     /// </summary>
     public void DestroyRemovableObjects(int x, int y)
     {
         MathTools.IntVector2[] sides = { new MathTools.IntVector2(x + 1, y), new MathTools.IntVector2(x - 1, y), new MathTools.IntVector2(x, y + 1), new MathTools.IntVector2(x, y - 1) };
         foreach (MathTools.IntVector2 side in sides)
         {
-            if (!side.CheckBounds(_model.level.levelWidth, _model.level.levelHeight) || _model._map[side.x, side.y] == null || !_model._map[side.x, side.y].name.Contains("Removable"))
+            if (!side.CheckBounds(_model.level.levelWidth, _model.level.levelHeight) || Map.WallBetween(x, y, side.x, side.y) ||
+                _model._map[side.x, side.y] == null || !_model._map[side.x, side.y].name.Contains("Removable"))
                 continue;
 
             if (_model._map[side.x, side.y].name.Contains("Crystal"))

@@ -35,6 +35,7 @@ public class LogoAnimation : MonoBehaviour
         float timeWait = track.AnimationEnd - time;
         yield return new WaitForSeconds(time);
 
+        DontDestroyOnLoad(canvas);
         async = SceneManager.LoadSceneAsync(1);
 
         yield return async;

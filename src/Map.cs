@@ -259,8 +259,8 @@ public class Map
     }
 
     /// <summary>
-    /// Every object that has stood two moves grows onto a free or zoony cell beside it and starts
-    /// counting again. Objects destroyed meanwhile are dropped from the list.
+    /// Every object that has stood two moves grows over a zoony beside it and starts counting again.
+    /// Objects destroyed meanwhile are dropped from the list.
     /// </summary>
     private void Spread(GameObject template, GameObject[,] layer, int[,] timer, List<IntVector2> created)
     {
@@ -276,7 +276,7 @@ public class Map
             foreach (IntVector2 side in sides)
             {
                 if (side.CheckBounds(_model.level.levelWidth, _model.level.levelHeight)
-                    && (_model._map[side.x, side.y] == null || _model._map[side.x, side.y].name.Contains("Zoony")))
+                    && _model._map[side.x, side.y] != null && _model._map[side.x, side.y].name.Contains("Zoony"))
                     targets.Add(side);
             }
             if (targets.Count > 0)

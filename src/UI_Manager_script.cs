@@ -440,7 +440,7 @@ public class UI_Manager_script : MonoBehaviour
                 specialRulePL.transform.GetChild(1).gameObject.SetActive(true);
 
                 // This shows moves used over the limit, for example "12/20".
-                specialRulePL.transform.GetChild(1).transform.GetChild(1).GetComponent<Text>().text = _levelController.countOfMoves.ToString() + "/" + moveCount.ToString();
+                specialRulePL.transform.GetChild(1).transform.GetChild(1).GetComponent<Text>().text = (moveCount - _levelController.countOfMoves).ToString() + "/" + moveCount.ToString();
             }
 
             if (zuperCount < 0)//No zupers available

@@ -125,7 +125,7 @@ namespace UnityEngine
             foreach (var go in objects.Where(g => g.transform.parent == null && !g.dontDestroy).ToArray()) DestroyNow(go);
             var s = scenes[index];
             active = new Scene(s.name, index);
-            Build(s.build);
+            Build(() => { try { s.build(); } catch (Exception e) { Debug.LogException(e); } });
         }
 
         // One frame: Start, Update, Invoke, coroutines, LateUpdate, then end-of-frame destroys and scene loads.
@@ -143,7 +143,9 @@ namespace UnityEngine
             {
                 if (!invokes.Contains(i) || i.due > now + 1e-6) continue;
                 if (i.repeat > 0 && i.owner.alive) i.due += i.repeat; else invokes.Remove(i);
-                if (i.owner.alive) i.owner.Call(i.method);
+                if (!i.owner.alive) continue;
+                if (Method(i.owner.GetType(), i.method) == null) Debug.LogError($"Trying to Invoke method: {i.owner.GetType().Name}.{i.method} couldn't be called.");
+                else i.owner.Call(i.method);
             }
             foreach (var c in coroutines.ToArray()) if (!c.done && c.frame != frame && Ready(c)) Advance(c);
             coroutines.RemoveAll(c => c.done);

@@ -167,6 +167,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true)) if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);

@@ -55,7 +55,7 @@ namespace UnityEngine
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + (message ?? "Null"));
         public static void LogError(object message) => Console.WriteLine("Error: " + (message ?? "Null"));
         public static void LogException(Exception e) =>
-            LogError($"{e.GetType().Name}: {e.Message}\n{string.Join("\n", (e.StackTrace ?? "").Split('\n').Take(3))}");
+            LogError($"{e.GetType().Name}: {e.Message}\n{string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.Reflection.")).Take(3))}");
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
@@ -99,8 +99,9 @@ namespace UnityEngine
         public static void DeleteAll() { P.Clear(); Save(); }
         public static void Save()
         {
-            static string V(object v) => v is float f ? f.ToString("0.0######", CultureInfo.InvariantCulture) : v is int i ? i.ToString() : JsonSerializer.Serialize(v);
-            System.IO.File.WriteAllText(File, "{\n" + string.Join(",\n", P.Select(kv => $"  {JsonSerializer.Serialize(kv.Key)}: {V(kv.Value)}")) + "\n}\n");
+            var o = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+            string V(object v) => v is float f ? f.ToString("0.0######", CultureInfo.InvariantCulture) : v is int i ? i.ToString() : JsonSerializer.Serialize(v, o);
+            System.IO.File.WriteAllText(File, "{\n" + string.Join(",\n", P.Select(kv => $"  {JsonSerializer.Serialize(kv.Key, o)}: {V(kv.Value)}")) + "\n}\n");
         }
     }
 }

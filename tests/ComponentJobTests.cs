@@ -1,0 +1,36 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The helper components' jobs, driven through the host's own commands on a fresh game and data folder.
+public class ComponentJobTests
+{
+    static string Play(string commands)
+    {
+        Host.StartFresh();
+        string output = Host.Run(commands);
+        return output.Substring(output.LastIndexOf("> show"));
+    }
+
+    [Fact]
+    public void SpawnHeartsPutsAHeartUnderTheCanvasEveryTwoSeconds()
+    {
+        string screen = Play("add SpawnHearts\nwait 5\nshow canvas");
+        Assert.Equal(2, Regex.Matches(screen, @"\n  heart\(Clone\) ").Count);
+    }
+
+    [Fact]
+    public void AutodestructWhenNoChildrenDestroysItsObject()
+    {
+        string screen = Play("add AutodestructWhenNoChildren\nwait 0.1\nshow");
+        Assert.DoesNotContain("AutodestructWhenNoChildren", screen);
+    }
+
+    [Fact]
+    public void MoveToPositionArrivesAtTheTarget()
+    {
+        string screen = Play("add MoveToPosition\nset target.position 3 0 0\nwait 2\nshow MoveToPosition");
+        Assert.Contains("MoveToPosition (3, 0, 0)", screen);
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The logo and map jobs, played through the host's commands from the game's start, on a fresh data folder.
+public class MapTests
+{
+    // The welcome popup (3 s after the map loads) closed, taps allowed again.
+    const string PastWelcome = "wait 5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\n";
+
+    static string NewFolder() => Path.Combine(Path.GetTempPath(), "map-test-" + Guid.NewGuid().ToString("N"));
+
+    static string[] Screens(string folder, string commands)
+    {
+        Host.Start(folder);
+        return Host.Run(commands).Split("> show");
+    }
+
+    static string At(string screen, string name) => Regex.Match(screen, Regex.Escape(name) + @" \((-?\d+), (-?\d+)\)").Value.Substring(name.Length + 1);
+
+    static string Line(string screen, string name) => Regex.Match(screen, "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
+
+    // Vase n's lines on the screen: its own line (open ones have an enabled box) and its children.
+    static string Vase(string screen, int n) => Regex.Match(screen, $@"Vase1-{n} \((.|\n)*?(?=Vase1-|$)").Value;
+
+    [Fact]
+    public void BootPlaysTheLogoLoadsTheMapThenTheLogoCanvasGoes()
+    {
+        var s = Screens(NewFolder(), "wait 1.2\nshow\nwait 1.8\nshow\nwait 4\nshow");
+        Assert.Contains("track0=HairLoop_track(loop)", Line(s[1], "Logo"));
+        Assert.DoesNotContain("Vase1-1", s[1]);
+        Assert.Contains("track0=Outro", Line(s[2], "Logo"));
+        Assert.Contains("triggers=[Map]", Line(s[2], "Canvas"));
+        Assert.Contains("Vase1-1", s[2]);
+        Assert.DoesNotContain("Logo", s[3]);
+        Assert.Contains("Vase1-1", s[3]);
+    }
+
+    [Fact]
+    public void MapShowsTheFirstVaseOpenGlidesToItStopsOnATapAndPansOnADrag()
+    {
+        var s = Screens(NewFolder(), "wait 3\nshow Map\nwait 0.5\nshow Map\n" + PastWelcome +
+            "tap 100 2000\nwait 0.5\nshow Map\nwait 1\nshow Map\ndrag 500 1000 500 1600\nwait 2\nshow Map");
+        Assert.Contains("Passed", Vase(s[4], 1));
+        Assert.Contains("box | ", Vase(s[4], 1));
+        Assert.Contains("Locked", Vase(s[4], 2));
+        Assert.Contains("box enabled=false", Vase(s[4], 2));
+        Assert.NotEqual(At(s[1], "Map"), At(s[2], "Map"));
+        Assert.Equal(At(s[3], "Map"), At(s[4], "Map"));
+        int y(string screen) => int.Parse(At(screen, "Map").Split(", ")[1].TrimEnd(')'));
+        Assert.True(y(s[5]) > y(s[4]) + 100, "the map follows the finger up");
+    }
+
+    [Fact]
+    public void TappingAnOpenVaseLoadsItsLevelAndALockedOneDoesNothing()
+    {
+        var s = Screens(NewFolder(), PastWelcome + "tap 100 2000\nwait 0.5\nshow Map");
+        string locked = At(s[1], "Vase1-2").Trim('(', ')').Replace(",", ""), open = At(s[1], "Vase1-1").Trim('(', ')').Replace(",", "");
+        MapController.levelNumber = 0;
+        Host.Run($"tap {locked}\nwait 2.5");
+        Assert.Equal("_MainMap", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, MapController.levelNumber);
+        Host.Run($"tap {open}\nwait 2.5");
+        Assert.Equal(1, MapController.levelNumber);
+        Assert.Equal("Gameboard", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void MusicAndSoundButtonsMuteSwapIconsAndAreKeptAfterARestart()
+    {
+        string folder = NewFolder();
+        var s = Screens(folder, "wait 4.8\npress UIMapController.ClickedOnSetingsButton true\nshow panelSettings\n" +
+            "press UIMapController.OpenPopUpGnoodi false\nwait 1.5\npress UIMapController.ClickedOnSetingsButton true\n" +
+            "press UIMapController.MusicButton\nshow panelSettings\nshow musicSource\nquit");
+        Assert.Contains("(no active panelSettings)", s[1]);
+        Assert.Contains("musicIcon", s[2]);
+        Assert.DoesNotContain("soundIcon", s[2]);
+        Assert.Contains(" mute", s[3]);
+        s = Screens(folder, "wait 3\npress UIMapController.ClickedOnSetingsButton true\nshow panelSettings\nshow SoundManager");
+        Assert.Contains("musicIcon", s[1]);
+        Assert.DoesNotContain("soundIcon", s[1]);
+        Assert.Contains(" mute", Line(s[2], "musicSource"));
+        Assert.DoesNotContain(" mute", Line(s[2], "soundEffectSource"));
+    }
+
+    [Fact]
+    public void ARestartShowsTheSavedProgress()
+    {
+        string folder = NewFolder();
+        Screens(folder, "wait 3");
+        // A two-star win of level 1, recorded and saved as the board's win does.
+        PlayerInfoManager.ins.AddCompletedAndUpdateStarLevel(1, 1, 2);
+        PlayerInfoManager.ins.UpdateHeart(-2);
+        PlayerInfoManager.ins.SaveLocalFile();
+        var s = Screens(folder, "wait 3\nshow Map\nshow UpperUI");
+        Assert.Contains("Star2", Vase(s[1], 1));
+        Assert.DoesNotContain("Passed", Vase(s[1], 1));
+        Assert.Contains("Passed", Vase(s[1], 2));
+        Assert.Contains("box | ", Vase(s[1], 2));
+        Assert.Contains("box enabled=false", Vase(s[1], 3));
+        Assert.Contains("text=\"3\"", Line(s[2], "heartText"));
+    }
+}
