@@ -61,7 +61,7 @@ public static class SceneMap
         Obj("Canvas Upper UI/UpperUI/heartText", typeof(UpdateHeartTextAfterHeartAnimation)).GetComponent<UpdateHeartTextAfterHeartAnimation>().text = hud.heartText;
         Obj("Canvas Upper UI/UpperUI/heartAnimator", typeof(HeartAnimationEvent)).GetComponent<HeartAnimationEvent>().script = hud.heartText.GetComponent<UpdateHeartTextAfterHeartAnimation>();
         var hearts = Add<HeartLiveManager>("Canvas Upper UI/UpperUI", "Canvas Upper UI/UpperUI");
-        hearts.timerType = HeartLiveManager.TimerType.Minutes; hearts.timerInMinutes = 30; hearts.timerInHours = 1;
+        hearts.timerType = HeartLiveManager.TimerType.Minutes; hearts.timerInMinutes = 30;
         var ui = Add<UIMapController>("Canvas Upper UI", "Canvas Upper UI");
         var upgrade = F(ui, "panelUpgrade");
         upgrade.AddComponent<SwipeZuperUI>().maxTime = 0.5f;
@@ -71,7 +71,8 @@ public static class SceneMap
         foreach (var zuper in "green red purple blue white brown".Split(' '))
             Off(Obj("Canvas Upper UI/panelUpgrade/" + zuper + "ZuperUG", typeof(SkeletonGraphic), typeof(UpgradeZoonyAnimation)));
         At(F(ui, "padLock"), "1", typeof(SkeletonGraphic), typeof(UpgradePadlockAnimation));
-        for (int i = 0; i < 6; i++) { At(F(ui, "zzIcon"), i + "/0", typeof(Text)); At(F(ui, "headerAndLevel"), "" + i); }
+        string[] powers = { "Clears a diagonal", "Clears a row", "Wakes the sleepers", "Clears a column", "Turns multicolour", "Shakes the board" };
+        for (int i = 0; i < 6; i++) { At(F(ui, "zzIcon"), i + "/0", typeof(Text)).GetComponent<Text>().text = powers[i]; At(F(ui, "headerAndLevel"), "" + i); }
         F(ui, "facebookLogAnim").transform.SetParent(F(ui, "panelFacebook").transform, false);
         foreach (var icon in new[] { "musicIcon", "soundIcon" }) F(ui, icon).transform.SetParent(F(ui, "panelSettings").transform, false);
         F(ui, "textPopGnoodi").transform.SetParent(F(ui, "panelPopupWelcome").transform, false);

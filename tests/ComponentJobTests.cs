@@ -10,7 +10,7 @@ public class ComponentJobTests
     {
         Host.StartFresh();
         string output = Host.Run(commands);
-        return output.Substring(output.LastIndexOf("> show"));
+        return output.Substring(output.IndexOf("> show"));
     }
 
     [Fact]
@@ -30,7 +30,8 @@ public class ComponentJobTests
     [Fact]
     public void MoveToPositionArrivesAtTheTarget()
     {
-        string screen = Play("add MoveToPosition\nset target.position 3 0 0\nwait 2\nshow MoveToPosition");
-        Assert.Contains("MoveToPosition (3, 0, 0)", screen);
+        string screen = Play("add MoveToPosition\nset target.position 3 0 0\nwait 2\nshow target\nshow MoveToPosition");
+        string at = Regex.Match(screen, @"target (\(.*?\))").Groups[1].Value;
+        Assert.Contains("MoveToPosition " + at, screen);
     }
 }

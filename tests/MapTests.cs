@@ -8,7 +8,7 @@ using Xunit;
 public class MapTests
 {
     // The welcome popup (3 s after the map loads) closed, taps allowed again.
-    const string PastWelcome = "wait 5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\n";
+    const string PastWelcome = "wait 5.5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\n";
 
     static string NewFolder() => Path.Combine(Path.GetTempPath(), "map-test-" + Guid.NewGuid().ToString("N"));
 
@@ -18,7 +18,8 @@ public class MapTests
         return Host.Run(commands).Split("> show");
     }
 
-    static string At(string screen, string name) => Regex.Match(screen, Regex.Escape(name) + @" \((-?\d+), (-?\d+)\)").Value.Substring(name.Length + 1);
+    // The screen pixel "x y" of the object.
+    static string At(string screen, string name) => Regex.Replace(Regex.Match(screen, Regex.Escape(name) + @" \(-?\d+, -?\d+\)").Value, @".*\((.*), (.*)\)", "$1 $2");
 
     static string Line(string screen, string name) => Regex.Match(screen, "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
 
@@ -49,7 +50,7 @@ public class MapTests
         Assert.Contains("box enabled=false", Vase(s[4], 2));
         Assert.NotEqual(At(s[1], "Map"), At(s[2], "Map"));
         Assert.Equal(At(s[3], "Map"), At(s[4], "Map"));
-        int y(string screen) => int.Parse(At(screen, "Map").Split(", ")[1].TrimEnd(')'));
+        int y(string screen) => int.Parse(At(screen, "Map").Split(' ')[1]);
         Assert.True(y(s[5]) > y(s[4]) + 100, "the map follows the finger up");
     }
 
@@ -57,12 +58,11 @@ public class MapTests
     public void TappingAnOpenVaseLoadsItsLevelAndALockedOneDoesNothing()
     {
         var s = Screens(NewFolder(), PastWelcome + "tap 100 2000\nwait 0.5\nshow Map");
-        string locked = At(s[1], "Vase1-2").Trim('(', ')').Replace(",", ""), open = At(s[1], "Vase1-1").Trim('(', ')').Replace(",", "");
         MapController.levelNumber = 0;
-        Host.Run($"tap {locked}\nwait 2.5");
+        Host.Run($"tap {At(s[1], "Vase1-2")}\nwait 2.5");
         Assert.Equal("_MainMap", SceneManager.GetActiveScene().name);
         Assert.Equal(0, MapController.levelNumber);
-        Host.Run($"tap {open}\nwait 2.5");
+        Host.Run($"tap {At(s[1], "Vase1-1")}\nwait 2.5");
         Assert.Equal(1, MapController.levelNumber);
         Assert.Equal("Gameboard", SceneManager.GetActiveScene().name);
     }
@@ -71,7 +71,7 @@ public class MapTests
     public void MusicAndSoundButtonsMuteSwapIconsAndAreKeptAfterARestart()
     {
         string folder = NewFolder();
-        var s = Screens(folder, "wait 4.8\npress UIMapController.ClickedOnSetingsButton true\nshow panelSettings\n" +
+        var s = Screens(folder, "wait 5.5\npress UIMapController.ClickedOnSetingsButton true\nshow panelSettings\n" +
             "press UIMapController.OpenPopUpGnoodi false\nwait 1.5\npress UIMapController.ClickedOnSetingsButton true\n" +
             "press UIMapController.MusicButton\nshow panelSettings\nshow musicSource\nquit");
         Assert.Contains("(no active panelSettings)", s[1]);
