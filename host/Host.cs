@@ -95,7 +95,7 @@ public static class Host
                 var k = Enum.Parse<KeyCode>(w[1], true);
                 Input.keys.Add(k); Engine.Step(); Input.keys.Remove(k);
                 break;
-            case "show": Show(w.Length > 1 ? w[1] : null); break;
+            case "show": Show(w.Length > 1 ? string.Join(" ", w.Skip(1)) : null); break;
             case "add": Add(w.Skip(1).ToArray()); break;
             case "set": Set(w[1], w.Skip(2).ToArray()); break;
             case "quit": return false;
@@ -156,7 +156,7 @@ public static class Host
                     || (f.GetValue(c) as Object) != null || ft.IsAbstract) continue;
                 if (ft == typeof(GameObject)) f.SetValue(c, new GameObject(f.Name));
                 else if (typeof(Component).IsAssignableFrom(ft)) f.SetValue(c, new GameObject(f.Name).AddComponent(ft));
-                else if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)))
+                else if (f.GetValue(c) == null && (ft.IsArray && ft.GetArrayRank() == 1 || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)))
                     f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft)); // never null in Unity
             }
     }

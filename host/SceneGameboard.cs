@@ -77,7 +77,7 @@ public static class SceneGameboard
         (walk.InitAnimation, walk.animWalkDown, walk.animWalkUp, walk.animWalkRight, walk.foot1, walk.foot2) = ("idle_1", "walk_down", "walk_up", "walk_right", "foot_right", "foot_left");
 
         // The board's controller and its zuper bar, meters and panels (in the gameplay canvas).
-        var lc = Add<LevelController>("LevelController", "Canvas", l => { l._pathWall = new string[0, 0]; l._pathWallObjects = new GameObject[0, 0]; l.allCheckedWallPositions = new bool[0, 0]; l.winPanel = win; l.loosePanel = lose; l.pauseButton = ui.pauseButton; l.timeToShowWinScreen = 2.3f; });
+        var lc = Add<LevelController>("LevelController", "Canvas", l => { l.winPanel = win; l.loosePanel = lose; l.pauseButton = ui.pauseButton; l.timeToShowWinScreen = 2.3f; });
         Assets<Sprite>(ui); Assets<Sprite>(lc);
         Off(win, lose, F(lc, "currentManaText"), F(lc, "totalManaText"));
         foreach (string c in Colours)
@@ -118,7 +118,7 @@ public static class SceneGameboard
         for (int i = 0; i < 8; i++) { At(ll.orderColors, i + "", typeof(Image)); At(ll.orderColors, i + "/0", typeof(Text)); OffAt(ll.orderColors, i + "", i + "/1"); }
         At(ll.moveSR, "0/0/0", typeof(Text)); At(ll.useZuperSR, "0/0/0", typeof(Text));
         Put(ll.moveSR, ll.moveCountQuestUIText.gameObject); Put(ll.useZuperSR, ll.zuperCountQuestUIText.gameObject); Put(ll.subCrystalSR, ll.subCrystalQuestUIText.gameObject);
-        foreach (var row in new[] { ll.moveSR, ll.dontUseZuperSR, ll.useZuperSR, ll.extreme, ll.subCrystalSR }) Put(ll.rootOfSR, Obj("Spacer"), row);
+        foreach (var row in new[] { ll.moveSR, ll.dontUseZuperSR, ll.useZuperSR, ll.extreme, ll.subCrystalSR }) Put(ll.rootOfSR, new GameObject("Spacer"), row);
         foreach (Transform t in ll.rootOfSR.transform) t.gameObject.SetActive(false);
         Put(ll.srGrid.gameObject, ll.rootOfSR);
         Put(pre, ll.coreQuest, ll.srGrid.gameObject, ll.levelNumberText.gameObject, ll.preLevelAnimator.gameObject, ll.panelBeforeHeartRewardedPopup, ll.panelAfterHeartRewardedPopup);
@@ -129,7 +129,7 @@ public static class SceneGameboard
         Put(ll.coreQuestPowerUI, ll.anyZoonyQuest, ll.manaQuest, ll.crystalQuest, ll.clearBoardQuest, ll.orderQuest, ll.colorsQuest);
         Put(ll.colorsQuest, ll.greenZoony, ll.redZoony, ll.purpleZoony, ll.blueZoony, ll.whiteZoony, ll.brownZoony);
         Put(ll.anyZoonyQuest, ll.zoonyCountPowerUiText.gameObject); Put(ll.manaQuest, ll.manaCountText.gameObject); Put(ll.crystalQuest, ll.crystalCountText.gameObject);
-        Put(ll.orderQuest, ll.currenColorOrder.gameObject, Obj("Arrow"), Obj("Next"));
+        Put(ll.orderQuest, ll.currenColorOrder.gameObject, new GameObject("Done1"), new GameObject("Done2"));
         Text[] counts = { ll.greenCountText, ll.redCountText, ll.purpleCountText, ll.blueCountText, ll.whiteCountText, ll.brownCountText };
         for (int i = 0; i < 6; i++) Put(quests[4 + i], counts[i].gameObject);
         Off(At(ll.specialRulePowerUI, "2/1", typeof(Animator)));

@@ -13,8 +13,8 @@ public class AdsManager : MonoBehaviour, IRewardedVideoAdListener
     public int countOfLevelsToShowAds = 0;
     
     /// <summary>
-    /// Set only by ShowVideoAdsForCountOfLevels and cleared on close. While it is true, the
-    /// rewarded callbacks grant nothing.
+    /// Set only by ShowVideoAdsForCountOfLevels; cleared on close and when a rewarded video is
+    /// asked for. While it is true, the rewarded callbacks grant nothing.
     /// </summary>
     bool isNonSkipableVideo = false;
 
@@ -90,6 +90,7 @@ public class AdsManager : MonoBehaviour, IRewardedVideoAdListener
         // Stored before showing so the callbacks can route to the right screen. It must match one
         // of the case strings exactly, or no handler runs.
         describtionRewarded = desc;
+        isNonSkipableVideo = false;
         if (Appodeal.isLoaded(Appodeal.REWARDED_VIDEO))
         {
             Appodeal.show(Appodeal.REWARDED_VIDEO);
@@ -174,6 +175,7 @@ public class AdsManager : MonoBehaviour, IRewardedVideoAdListener
     public void GetRewardedValue()
     {
         PlayerInfoManager.ins.UpdateHeart(rewardedValue, "RewardedVideo");
+        PlayerInfoManager.ins.SaveLocalFile();
     }
     /// <summary>
     /// Grants the reward without a video by running the before and after steps in the same order as

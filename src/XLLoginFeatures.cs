@@ -34,6 +34,8 @@ public static class XLLoginFeatures {
 					{
 					LoggedIn (gamer);
 					XLManager.ins.InitDataFunction ();
+					// The local save loads after this login: XLController then uploads play made offline.
+					XLManager.ins.loginAsAnonymous = true;
 					},
 					(ex) =>
 					{

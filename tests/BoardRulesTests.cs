@@ -123,19 +123,26 @@ public class BoardRulesTests
         Assert.Equal(3, Match(lc, 1, 6, true).allMatchedList.Count);
     }
 
+    // A match counted as LevelController's AddProgress counts it, then its CheckQuest.
+    static bool Progress(LevelController lc, int x, int y)
+    {
+        Match(lc, x, y, true);
+        Call(lc, "AddProgress");
+        return (bool)Call(lc, "CheckQuest");
+    }
+
     [Fact]
     public void TheQuestIsCompletedWhenItsCountIsReachedNotBefore()
     {
         var lc = Board();
-        QuestsManager.ins.Restart();
-        Assert.False((bool)Call(lc, "CheckQuest"));
         Put(lc, "AAAA", 1, 2);
-        Match(lc, 1, 2, true);
-        Call(lc, "AddProgress");
-        Assert.False((bool)Call(lc, "CheckQuest"));
+        Put(lc, "CCCC", 1, 6);
         Put(lc, "BBBBB", 6, 4, 0, 1);
-        Match(lc, 6, 4, true);
-        Call(lc, "AddProgress");
-        Assert.True((bool)Call(lc, "CheckQuest"));
+        QuestsManager.ins.Restart();
+        Assert.False(Progress(lc, 1, 2));   // 4 of 9
+        Assert.False(Progress(lc, 1, 6));   // 8
+        QuestsManager.ins.Restart();
+        Assert.False(Progress(lc, 1, 2));   // 4
+        Assert.True(Progress(lc, 6, 4));    // 9
     }
 }

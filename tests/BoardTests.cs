@@ -14,43 +14,38 @@ public class BoardTests
 
     string folder = Path.Combine(Path.GetTempPath(), "board-test-" + Guid.NewGuid().ToString("N"));
 
-    string Run(string commands) => Host.Run(commands);
+    static string Show(string commands) => Host.Run(commands + "show\n");
 
     // Boots the game (again) on this test's data folder and shows the map.
-    string Boot(string commands = "") { Host.Start(folder); return Run(ToMap + commands + "show Map\n"); }
+    string Boot() { Host.Start(folder); return Show(ToMap); }
 
     string Vase(string mapScreen, int n)
     {
         var m = Regex.Match(mapScreen, $@"Vase1-{n} \((-?\d+), (-?\d+)\)");
-        return Run($"tap {m.Groups[1]} {m.Groups[2]}\nwait 3\nshow\n");
+        return Show($"tap {m.Groups[1]} {m.Groups[2]}\nwait 3\n");
     }
 
-    static string Line(string screen, string name) => Regex.Match(screen, "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
+    // The line of the object name on the last screen shown.
+    static string Line(string screen, string name) => Regex.Match(Last(screen), "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
+    static string Text(string screen, string name) => Regex.Match(Line(screen, name), "text=\"(.*?)\"").Groups[1].Value;
+    static bool Has(string screen, string name) => Line(screen, name) != "";
     static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
 
-    // The board from the screen: cell -> colour letter. Cells are 1 x 0.9 world units around the centre; the camera is 7.2 high.
-    static Dictionary<(int x, int y), char> Board(string screen) => Regex.Matches(Last(screen), @"(?m)^Zoony([A-F]) \((-?\d+), (-?\d+)\)")
-        .ToDictionary(m => ((int)Math.Round((int.Parse(m.Groups[2].Value) / 1125.0 * 2 - 1) * 7.2 * 1125 / 2436 + 3.5),
-            (int)Math.Round((int.Parse(m.Groups[3].Value) / 2436.0 * 2 - 1) * 8 + 4.5)), m => m.Groups[1].Value[0]);
-
-    static string Tap((int x, int y) c) =>
-        $"tap {Math.Round(((c.x - 3.5) / (7.2 * 1125 / 2436) + 1) / 2 * 1125)} {Math.Round(((c.y - 4.5) / 8 + 1) / 2 * 2436)}\n";
+    // The board on the screen: cell -> colour. Cells are 1 x 0.9 world units about the centre; the camera is 7.2 high (W wide).
+    const double W = 7.2 * 1125 / 2436;
+    static Dictionary<(int x, int y), char> Board(string screen) => Regex.Matches(Last(screen), @"(?m)^Zoony([A-F]) \((-?\d+), (-?\d+)\)").ToDictionary(
+        m => ((int)Math.Round((int.Parse(m.Groups[2].Value) / 562.5 - 1) * W + 3.5), (int)Math.Round((int.Parse(m.Groups[3].Value) / 1218.0 - 1) * 8 + 4.5)), m => m.Groups[1].Value[0]);
+    static string Pixel((int x, int y) c) => $"{Math.Round(((c.x - 3.5) / W + 1) * 562.5)} {Math.Round(((c.y - 4.5) / 8 + 1) * 1218)}";
+    static string Tap((int x, int y) c) => $"tap {Pixel(c)}\n";
+    static string ZoonyAt(string screen, (int x, int y) c) => Regex.Match(Last(screen), $@"(?m)^Zoony[A-F] \({Pixel(c).Replace(" ", ", ")}\).*").Value;
 
     static readonly (int x, int y)[] Steps = { (1, 0), (-1, 0), (0, 1), (0, -1) };
 
-    // Whether colour c put at e (the zoony at from gone) makes a line of three, across, up or diagonal.
+    // Whether the zoony at from, put at e, makes a line of three: across, up or diagonal.
     static bool Lines(Dictionary<(int x, int y), char> b, (int x, int y) from, (int x, int y) e)
     {
-        char c = b[from];
-        bool Same(int x, int y) => (x, y) != from && b.TryGetValue((x, y), out char o) && o == c;
-        foreach (var (dx, dy) in new[] { (1, 0), (0, 1), (1, 1), (1, -1) })
-        {
-            int n = 1;
-            for (int k = 1; Same(e.x + k * dx, e.y + k * dy); k++) n++;
-            for (int k = 1; Same(e.x - k * dx, e.y - k * dy); k++) n++;
-            if (n >= 3) return true;
-        }
-        return false;
+        int Reach(int dx, int dy) { int k = 1; while ((e.x + k * dx, e.y + k * dy) != from && b.GetValueOrDefault((e.x + k * dx, e.y + k * dy)) == b[from]) k++; return k - 1; }
+        return new[] { (1, 0), (0, 1), (1, 1), (1, -1) }.Any(d => Reach(d.Item1, d.Item2) + Reach(-d.Item1, -d.Item2) >= 2);
     }
 
     // A zoony moved one free cell (inside the ring of the 8 x 10 board) that makes a line (match) or not.
@@ -59,24 +54,24 @@ public class BoardTests
             .Where(p => p.e.x is >= 1 and <= 6 && p.e.y is >= 1 and <= 8 && !b.ContainsKey(p.e) && Lines(b, p.z, p.e) == match)
             .Select(p => Tap(p.z) + "wait 0.3\n" + Tap(p.e) + "wait 4\n").FirstOrDefault();
 
-    // Moves until a panel (WinPanel / LosePanel) shows: matching moves first (win) or plain ones only (lose).
-    string PlayUntil(string panel, bool match)
+    // Moves until the win or the lose panel shows: matching moves first, or plain ones (a line only when nothing else is left).
+    string PlayOut(bool match)
     {
-        string screen = Run("show\n");
-        for (int i = 0; i < 60 && !Line(Last(screen), panel).Contains(panel); i++)
-            screen = Run(((match ? Move(Board(screen), true) : null) ?? Move(Board(screen), false) ?? "wait 1\n") + "show\n");
+        string screen = Show("");
+        for (int i = 0; i < 60 && !Has(screen, "WinPanel") && !Has(screen, "LosePanel"); i++)
+            screen = Show(Move(Board(screen), match) ?? Move(Board(screen), !match) ?? "wait 1\n");
         return screen;
     }
 
-    string WinLevel1() { Vase(Boot(), 1); Run(Play); return PlayUntil("WinPanel", true); }
+    string WinLevel1() { Vase(Boot(), 1); Show(Play); PlayOut(true); return Show("wait 2\n"); }
 
     [Fact]
     public void TheVaseTappedIsTheLevelLoaded()
     {
         string screen = Vase(Boot(), 1);
-        Assert.Contains("Level1-1(Clone)", screen);
-        Assert.Contains("text=\"Match 9 zoonies\"", screen);
-        Assert.Contains("text=\"1\"", Line(screen, "levelNumberText"));
+        Assert.True(Has(screen, "Level1-1(Clone)"));
+        Assert.Equal("Match 9 zoonies", Text(screen, "coreQuest_0_0_0_0"));
+        Assert.Equal("1", Text(screen, "levelNumberText"));
     }
 
     static string VaseLines(string map, int n) => Regex.Match(Last(map), $@"Vase1-{n} \((.|\n)*?(?=Vase1-|$)").Value;
@@ -84,18 +79,134 @@ public class BoardTests
     [Fact]
     public void AWinShowsTheResultsThenTheMapKeepsTheStarsTheNextVaseManaAndHearts()
     {
-        string win = Last(WinLevel1());
-        Assert.Contains("text=\"9\"", Line(win, "zoonyObjPL_0"));
-        string mana = Regex.Match(Line(win, "manaGainObjectPL_0"), "text=\"(\\d+)\"").Groups[1].Value;
-        Assert.Contains($"text=\"{mana}\"", Line(win, "manaText"));
-        Assert.Contains("text=\"5\"", Line(win, "heartText"));
-        foreach (string map in new[] { Run("press LevelController.OnWinButton\nwait 4\nshow Map\n"), Boot() })
+        string win = WinLevel1();
+        Assert.Equal("9", Text(win, "zoonyObjPL_0"));
+        string mana = Text(win, "manaGainObjectPL_0");
+        Assert.Equal(mana, Text(win, "manaText"));
+        Assert.Equal("5", Text(win, "heartText"));
+        foreach (string map in new[] { Show("press LevelController.OnWinButton\nwait 4\n"), Boot() })
         {
             Assert.Contains("Star3", VaseLines(map, 1));
             Assert.Contains("box | ", VaseLines(map, 2));
-            Assert.Contains($"text=\"{mana}\"", Line(Last(map), "manaText"));
-            Assert.Contains("text=\"5\"", Line(Last(map), "heartText"));
+            Assert.Equal(mana, Text(map, "manaText"));
+            Assert.Equal("5", Text(map, "heartText"));
         }
-        Assert.Contains("text=\"Gather 300 mana\"", Vase(Boot(), 2));
+        Assert.Equal("Gather 300 mana", Text(Vase(Boot(), 2), "coreQuest_1_0_0_0"));
+    }
+
+    [Fact]
+    public void StartSpendsAHeartAndFillsTheBoardAndWithNoHeartOffersAVideo()
+    {
+        Assert.Empty(Board(Vase(Boot(), 1)));
+        string play = Show(Play + "press LevelLauncher.PowerUIClicked\n");
+        Assert.Equal(10, Board(play).Count);
+        Assert.Equal("4", Text(play, "heartAmountText"));
+
+        string prefs = Path.Combine(folder, "PlayerPrefs.json");
+        File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), "\"heart\": \\d+", "\"heart\": 0"));
+        string none = Vase(Boot(), 1) + Show("press LevelLauncher.StartQuest\nwait 2\n");
+        Assert.True(Has(none, "panelBeforeHeartRewardedPopup"));
+        Assert.Empty(Board(none));
+        string video = Show("press LevelLauncher.ShowRewardedVideo\nwait 1\nshow initialUI\npress LevelLauncher.ClickOnAfterRewardedVideoHeart false\n" + Play);
+        Assert.Contains("panelAfterHeartRewardedPopup", video);
+        Assert.Equal(10, Board(video).Count);
+    }
+
+    // An empty cell shut in on four sides and a zoony not beside it: no path between them.
+    static (int x, int y)[] NoPath(Dictionary<(int x, int y), char> b) =>
+        (from x in Enumerable.Range(1, 6) from y in Enumerable.Range(1, 8) let e = (x, y)
+         where !b.ContainsKey(e) && Steps.All(s => x + s.x is 0 or 7 || y + s.y is 0 or 9 || b.ContainsKey((x + s.x, y + s.y)))
+         from z in b.Keys where Math.Abs(z.x - x) + Math.Abs(z.y - y) > 1 select new[] { z, e }).FirstOrDefault();
+
+    [Fact]
+    public void TapsSelectMoveAndMatchZooniesSpawnOthersAndTheQuestPanelCounts()
+    {
+        Vase(Boot(), 1);
+        string screen = Show(Play);
+        var z = Board(screen).Keys.Min();
+        screen = Show(Tap(z) + "wait 0.3\ntap 562 2400\nwait 0.5\n");
+        Assert.Matches("track0=select.*lastOneShot=selectZoonySound", ZoonyAt(screen, z));
+        int before = Board(screen).Count;
+        screen = Show(Move(Board(screen), false));
+        Assert.True(Board(screen).Count > before, "new zoonies come when a move makes no match");
+        for (int i = 0; i < 10 && NoPath(Board(screen)) == null; i++) screen = Show(Move(Board(screen), false));
+        var (from, to) = (NoPath(Board(screen))[0], NoPath(Board(screen))[1]);
+        string cant = Show(Tap(from) + "wait 0.3\n" + Tap(to) + "wait 0.2\n");
+        Assert.Matches("track0=no_path.*lastOneShot=zoonyCanNotMoveSound", ZoonyAt(cant, from));
+        int left = int.Parse(Text(cant, "zoonyCountPowerUiText"));
+        for (int i = 0; i < 10 && Move(Board(screen), true) == null; i++) screen = Show("wait 1\n" + Move(Board(screen), false));
+        screen = Show(Move(Board(screen), true));
+        Assert.True(int.Parse(Text(screen, "zoonyCountPowerUiText")) <= left - 3, "a line of three counts for the quest");
+        Assert.Equal("x1", Text(screen, "TextContainerObj_0"));
+    }
+
+    [Fact]
+    public void OutOfMovesShowsTheLosePanelRetryReplaysAndBackGoesToTheMap()
+    {
+        WinLevel1();
+        string screen = Show("press LevelController.OnWinButton\nwait 4\n"), level2 = "";
+        bool retried = false;
+        for (int i = 0; i < 8; i++)
+        {
+            if (!screen.Contains("initialUI")) screen = Vase(screen, 2);
+            screen = Show(Play);
+            Assert.Equal("20", Text(screen, "countOfMoveText"));
+            screen = PlayOut(false);
+            if (!Has(screen, "LosePanel")) { screen = Show("press LevelController.OnWinButton\nwait 4\n"); continue; }
+            Assert.Matches("text=\"\\d+/20\"", Line(screen, "specialRuleRL_1_1"));
+            if (retried) break;
+            retried = true;
+            level2 = screen = Show("press UI_Manager_script.RetryFail\nwait 1\n");
+        }
+        Assert.Contains("text=\"In 20 Moves\"", level2);
+        Assert.False(Has(level2, "LosePanel"));
+        Assert.True(Has(screen, "LosePanel"));
+        string map = Show("press UI_Manager_script.BackToMapGameOver\nwait 3\n");
+        Assert.Contains("Star3", VaseLines(map, 1));
+        Assert.False(Has(map, "LevelController"));
+    }
+
+    const string Pause = "press UI_Manager_script.EnableBoolAnimator PausePopup\nwait 1\n";
+
+    [Fact]
+    public void PauseHoldsTheBoardShowsTheQuestAndConfirmsRetryAndLeaving()
+    {
+        Vase(Boot(), 1);
+        string screen = Show(Play + "press UI_Manager_script.PauseButtonAnimation\n" + Pause);
+        var z = Board(screen).Keys.Min();
+        Assert.Contains("IsDisplayed=True", Line(screen, "PausePopup"));
+        Assert.Contains("blur=1", Line(screen, "Main Camera"));
+        Assert.DoesNotContain("track0=select", ZoonyAt(Show(Tap(z) + "wait 0.5\n"), z));
+        screen = Show("press LevelLauncher.ShowQuestsFromPauseMenuButtonClicked\nwait 1\n");
+        Assert.Equal("Match 9 zoonies", Text(screen, "coreQuest_0_0_0_0"));
+        screen = Show("press LevelLauncher.CloseQuest\nwait 1\npress UI_Manager_script.Retry\nwait 0.5\n");
+        Assert.Contains("retry this level", Line(screen, "popUpMessage"));
+        Assert.Contains("IsDisplayed=True", Line(screen, "PausePopup"));
+        screen = Show("press UI_Manager_script.UnConfirm\nwait 1\npress UI_Manager_script.DisableBoolAnimator PausePopup\nwait 1\n" + Tap(z) + "wait 0.5\n");
+        Assert.False(Has(screen, "pauseMenu"));
+        Assert.Contains("track0=select", ZoonyAt(screen, z));
+        screen = Show(Pause + "press UI_Manager_script.BackToMap\n");
+        Assert.Contains("lose the heart", Line(screen, "popUpMessage"));
+        string map = Show("press UI_Manager_script.Confirm\nwait 3\n");
+        Assert.True(Has(map, "Vase1-1"));
+        Assert.False(Has(map, "LevelController"));
+    }
+
+    [Fact]
+    public void MusicAndSoundButtonsOnTheBoardMuteShowTheirIconsAndAreKept()
+    {
+        Vase(Boot(), 1);
+        string screen = Show(Play + Pause + "press UI_Manager_script.MusicButton\npress UI_Manager_script.SoundButton\n");
+        Assert.True(Has(screen, "musicIcon"));
+        Assert.True(Has(screen, "soundIcon"));
+        Assert.EndsWith(" mute", Line(screen, "soundEffectSource"));
+        screen = Show("press UI_Manager_script.SoundButton\n");
+        Assert.False(Has(screen, "soundIcon"));
+        Assert.DoesNotContain("mute", Line(screen, "soundEffectSource"));
+        Vase(Boot(), 1);
+        screen = Show(Play + Pause);
+        Assert.True(Has(screen, "musicIcon"));
+        Assert.False(Has(screen, "soundIcon"));
+        Assert.Contains(" mute", Line(screen, "musicSource"));
     }
 }

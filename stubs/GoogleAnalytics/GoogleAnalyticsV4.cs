@@ -14,6 +14,8 @@ public class EventHitBuilder
 
 public class GoogleAnalyticsV4 : MonoBehaviour
 {
+	// The plugin keeps its object (and the game's analytics scripts on it) across scene loads.
+	void Awake() { DontDestroyOnLoad(gameObject); }
 	public void LogScreen(string title) { Debug.Log("[GA] screen " + title); }
 	public void LogEvent(EventHitBuilder builder) { Debug.Log("[GA] event " + builder); }
 }
