@@ -37,12 +37,15 @@ namespace Facebook.Unity
 		const string TestUserId = "100000000000042";
 		const string TestUserToken = "EAATestUserAccessToken42";
 
-		public static bool IsInitialized { get; private set; }
+		// The launch (the engine's generation) that initialized the SDK: each launch starts signed out.
+		static int initialized;
+		public static bool IsInitialized { get { return initialized == Engine.gen; } }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
 		public static void Init(InitDelegate onInitComplete)
 		{
-			IsInitialized = true;
+			initialized = Engine.gen;
+			AccessToken.CurrentAccessToken = null;
 			onInitComplete();
 		}
 
