@@ -71,9 +71,10 @@ public static class SceneMap
         upgrade.GetComponent<SwipeZuperUI>().minSwipeDi = 100;
         foreach (var part in "zupersAnimator padLock greenZuperUG redZuperUG purpleZuperUG blueZuperUG whiteZuperUG brownZuperUG buttonClose buttonUnlocked zzIcon headerAndLevel swipeTextObj swipeLeftObject swipeRightObject".Split(' '))
             F(ui, part).transform.SetParent(upgrade.transform, false);
-        foreach (var zuper in "green red purple blue white brown".Split(' '))
-            Off(Obj("Canvas Upper UI/panelUpgrade/" + zuper + "ZuperUG", typeof(SkeletonGraphic), typeof(UpgradeZoonyAnimation)));
-        At(F(ui, "padLock"), "1", typeof(SkeletonGraphic), typeof(UpgradePadlockAnimation));
+        // The six zupers and the padlock are saved shown and shut: the new-zuper unlock plays on them as they are.
+        var shut = "green red purple blue white brown".Split(' ').Select(z => Obj("Canvas Upper UI/panelUpgrade/" + z + "ZuperUG", typeof(SkeletonGraphic), typeof(UpgradeZoonyAnimation)))
+            .Append(At(F(ui, "padLock"), "1", typeof(SkeletonGraphic), typeof(UpgradePadlockAnimation)));
+        foreach (var spine in shut.Select(g => g.GetComponent<SkeletonGraphic>())) { spine.startingAnimation = "Locked"; spine.startingLoop = true; }
         string[] powers = { "Clears a diagonal", "Clears a row", "Wakes the sleepers", "Clears a column", "Turns multicolour", "Shakes the board" };
         for (int i = 0; i < 6; i++) { At(F(ui, "zzIcon"), i + "/0", typeof(Text)).GetComponent<Text>().text = powers[i]; At(F(ui, "headerAndLevel"), "" + i); }
         F(ui, "facebookLogAnim").transform.SetParent(F(ui, "panelFacebook").transform, false);

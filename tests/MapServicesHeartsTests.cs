@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+using Cell = (int x, int y);
+using Board = System.Collections.Generic.Dictionary<(int x, int y), char>;
+
+// Issue 7 jobs 1-4: hearts, the rewarded video, the every-N-levels video, the zuper unlock and upgrade panel;
+// played from the game's start through the host's commands (wins by tapping moves read off the screen).
+public class MapServicesHeartsTests
+{
+    const string U = "press UIMapController.", PastWelcome = "wait 5.5\n" + U + "OpenPopUpGnoodi false\nwait 1.5\n";
+    // Level 1 started (a heart spent) and left for the map.
+    const string SpendAHeart = "tap 557 1192\nwait 3\npress LevelLauncher.StartQuest\nwait 3\npress UI_Manager_script.BackToMap\npress UI_Manager_script.Confirm\nwait 5\n";
+    const string Play = "press LevelLauncher.StartQuest\nwait 3\npress TutorialManager.Tut_MakeInactive\nwait 2\n";
+
+    readonly Random pick = new Random(1);
+    string output = "";
+
+    string Run(string commands) => output += Host.Run(commands);
+    static string Last(string o) => o.Substring(o.LastIndexOf("> show"));
+    static string Line(string screen, string name) => Regex.Match(screen, "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
+
+    // The board on the screen: cell -> zoony colour, or '#' for an obstacle.
+    static Board Cells(string screen) => Regex.Matches(Last(screen), @"(?m)^(Zoony([A-F])|ImmovableTree|Removable\w*|\w+Growing) \((-?\d+), (-?\d+)\)").ToDictionary(
+        m => ((int)Math.Round(int.Parse(m.Groups[3].Value) * 14.4 / 2436 + .175), (int)Math.Round(int.Parse(m.Groups[4].Value) * 16 / 2436.0 - 3.5)),
+        m => m.Groups[2].Success ? m.Groups[2].Value[0] : '#');
+
+    static string Tap(Cell c) => $"tap {Math.Round((c.x - .175) * 2436 / 14.4)} {Math.Round((c.y + 3.5) * 2436 / 16)}\n";
+
+    // Whether the zoony at from, moved to e, makes a line of three.
+    static bool Lines(Board b, Cell from, Cell e) => new[] { (1, 0), (0, 1), (1, 1), (1, -1) }.Any(d =>
+    {
+        int n = 1;
+        foreach (int s in new[] { 1, -1 })
+            for (int k = 1; (e.x + s * k * d.Item1, e.y + s * k * d.Item2) is var c && c != from && b.TryGetValue(c, out char o) && o == b[from]; k++) n++;
+        return n >= 3;
+    });
+
+    // The free cells the zoony at z can walk to.
+    static IEnumerable<Cell> Reach(Board b, Cell z)
+    {
+        var seen = new HashSet<Cell> { z };
+        for (var todo = new Stack<Cell>(seen); todo.TryPop(out var c);)
+            foreach (var e in new Cell[] { (c.x + 1, c.y), (c.x - 1, c.y), (c.x, c.y + 1), (c.x, c.y - 1) })
+                if (e.x is >= 1 and <= 6 && e.y is >= 1 and <= 8 && !b.ContainsKey(e) && seen.Add(e)) todo.Push(e);
+        return seen.Where(e => e != z);
+    }
+
+    // Plays the vase's level to a win (moves making a line, else readying one), then back to the map.
+    string Win(int vase)
+    {
+        var at = Regex.Matches(Run("show Map\n"), $@"Vase1-{vase} \((-?\d+), (-?\d+)\)").Last().Groups;
+        string screen = Run($"tap {at[1]} {at[2]}\nwait 3\n" + Play + "show\n");
+        var bad = new HashSet<(Cell, Cell)>(); // moves that moved nothing (a wall in the way)
+        for (int i = 0; i < 150 && Line(Last(screen), "WinPanel") == ""; i++)
+        {
+            var b = Cells(screen);
+            var moves = b.Keys.Where(z => b[z] != '#').SelectMany(z => Reach(b, z).Select(e => (z, e))).Where(m => !bad.Contains(m)).ToList();
+            bool Ready((Cell z, Cell e) m)
+            {
+                var a = new Board(b); a.Remove(m.z); a[m.e] = b[m.z];
+                return a.Keys.Any(z => a[z] != '#' && Reach(a, z).Any(e => Lines(a, z, e)));
+            }
+            var pool = moves.Where(m => Lines(b, m.z, m.e)).ToList();
+            if (pool.Count == 0) pool = moves.Where(Ready).DefaultIfEmpty(moves[0]).ToList();
+            var move = pool[pick.Next(pool.Count)];
+            screen = Run(Tap(move.z) + "wait 0.3\n" + Tap(move.e) + "wait 4\nshow\n");
+            if (Cells(screen).OrderBy(p => p.Key).SequenceEqual(b.OrderBy(p => p.Key))) bad.Add(move);
+        }
+        Assert.Contains("WinPanel", Line(Last(screen), "WinPanel"));
+        return Run("wait 2\npress LevelController.OnWinButton\nwait 4\nshow\n");
+    }
+
+    const string Unlock = $"{U}OpenPopup_BeforeUpgrade false\nwait 1\n{U}UnLockedZuperButton\nwait 3\n{U}ClickedOnUpgradeButton false\nwait 3\n";
+
+    [Fact]
+    public void TheTimerRunsOutThePopupTopsHeartsUpAndARestartKeepsTheClock()
+    {
+        string folder = Host.StartFresh();
+        string s = Last(Run(PastWelcome + SpendAHeart + "show UpperUI\n"));
+        Assert.Contains("text=\"4\"", Line(s, "heartText"));
+        Assert.Matches("text=\"0:29:5\\d\"", Line(s, "timeText"));
+        s = Run($"wait 1805\nshow panelReceivedFullHeartPopUp\n{U}ClickedOnReceivedFullHeartPopUpButton false\nwait 2\nshow UpperUI\n");
+        Assert.Contains("panelReceivedFullHeartPopUp (", s);
+        System.Threading.Thread.Sleep(1100); // closed a second
+        Host.Start(folder);
+        s = Last(Host.Run("wait 4\nshow UpperUI\n"));
+        Assert.Contains("text=\"5\"", Line(s, "heartText"));
+        Assert.Matches("text=\"0:29:([0-4]\\d|5[0-8])\"", Line(s, "timeText")); // not a new period
+    }
+
+    [Fact]
+    public void AVideoWatchedGivesAHeartClosedEarlyNoneAndAtFiveItIsNotOffered()
+    {
+        string folder = Host.StartFresh();
+        Run(PastWelcome + SpendAHeart);
+        Environment.SetEnvironmentVariable("GAME_ADS_WATCHED", "0"); // closed early
+        string s = Run($"{U}ClickOnRewardedVideoHeartButton true\n{U}ShowRewardedVideo\nwait 1.5\nshow\n");
+        Environment.SetEnvironmentVariable("GAME_ADS_WATCHED", null);
+        Assert.Contains("text=\"4\"", Line(Last(s), "heartText"));
+        s = Run($"{U}ClickOnRewardedVideoHeartButton true\nshow panelBeforeHeartRewardedPopup\n{U}ShowRewardedVideo\nshow\n");
+        Assert.Contains("panelBeforeHeartRewardedPopup (", s);
+        Assert.DoesNotContain("panelBeforeHeartRewardedPopup", Last(s));
+        Assert.Contains("panelAfterHeartRewardedPopup", Last(s));
+        s = Run($"{U}ClickOnAfterRewardedVideoHeart false\nwait 1.5\n{U}ClickOnRewardedVideoHeartButton true\nshow\n");
+        Assert.Contains("text=\"5\"", Line(Last(s), "heartText"));
+        Assert.DoesNotContain("panelBeforeHeartRewardedPopup", Last(s));
+        Assert.Contains("\"heart\": 5", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+    }
+
+    [Fact]
+    public void TheFifthCompletedLevelShowsTheVideoAndALaterRewardedVideoStillPays()
+    {
+        Host.StartFresh();
+        Run(PastWelcome + SpendAHeart);
+        for (int vase = 1; vase <= 5; vase++)
+        {
+            Assert.DoesNotContain("non-skippable", output);
+            if (Line(Last(Win(vase)), "panelPopupBeforeUpgrade") != "") Run(Unlock);
+        }
+        Assert.Single(Regex.Matches(output, @"\[Appodeal\] show non-skippable"));
+        string s = Run($"{U}ClickOnRewardedVideoHeartButton true\n{U}ShowRewardedVideo\nshow panelAfterHeartRewardedPopup\n{U}ClickOnAfterRewardedVideoHeart false\nwait 1.5\nshow heartText\n");
+        Assert.Contains("panelAfterHeartRewardedPopup (", s);
+        Assert.Contains("text=\"5\"", Last(s));
+    }
+
+    [Fact]
+    public void TheLevelThreeWinUnlocksTheRedZuperAndSwipesMoveBetweenSlots()
+    {
+        string folder = Host.StartFresh();
+        Run(PastWelcome);
+        Win(1); Win(2);
+        Assert.Contains("panelPopupBeforeUpgrade", Line(Last(Win(3)), "panelPopupBeforeUpgrade"));
+        string s = Last(Run($"{U}OpenPopup_BeforeUpgrade false\nwait 1\nshow panelUpgrade\n"));
+        Assert.Contains("text=\"???\"", Line(s, "zzIcon_1_0"));
+        Assert.Contains("track0=Locked", Line(s, "redZuperUG"));
+        s = Last(Run($"{U}UnLockedZuperButton\nwait 0.5\nshow\n"));
+        Assert.Contains("track0=Unlock queue=[Idle02(loop)]", Line(s, "redZuperUG"));
+        Assert.Contains("track0=Open", Line(s, "padLock_1"));
+        Assert.Contains("text=\"Clears a row\"", Line(s, "zzIcon_1_0"));
+        Assert.Contains("clip=newZuperMusic", Line(s, "musicSource"));
+        Run($"{U}UnLockedZuperButton\n{U}ClickedOnUpgradeButton false\nwait 3\n");
+        Host.Start(folder);
+        output = "";
+        s = Run($"wait 4\nshow panelPopupBeforeUpgrade\n{U}ClickedOnUpgradeButton true\nshow panelUpgrade\ndrag 900 1200 300 1200\nshow panelUpgrade\ndrag 300 1200 900 1200\ndrag 300 1200 900 1200\nshow panelUpgrade\n");
+        var v = s.Split("> show");
+        Assert.Contains("(no active panelPopupBeforeUpgrade)", v[1]);
+        Assert.EndsWith("triggers=[red]", Line(v[2], "zupersAnimator"));
+        Assert.Contains("track0=Idle02(loop)", Line(v[2], "redZuperUG"));
+        Assert.Contains("triggers=[red,green]", Line(v[3], "zupersAnimator"));
+        Assert.Contains("track0=Locked", Line(v[3], "padLock_1"));
+        Assert.Contains("triggers=[green,red,brown]", Line(v[4], "zupersAnimator"));
+    }
+}
