@@ -56,6 +56,7 @@ public static class SceneGameboard
         var hooks = Add<TutorialEvents>("TutorialManager", "PopupCanvas");
         Put(tut.tutorialObject, tut.tutorialAnimatior.gameObject, tut.contentAnimator.gameObject, tut.contentObject, hooks.bigHoohButton, hooks.smallHookButton);
         Off(tut.tutorialObject, hooks.bigHoohButton, hooks.smallHookButton);
+        var hook = tut.contentAnimator.gameObject.AddComponent<HookButtonTutorial>(); (hook.bigHoohButton, hook.smallHookButton) = (hooks.bigHoohButton, hooks.smallHookButton);
 
         // The HUD (child 0 of "Canvas Upper UI", shown after a win) and the mascot.
         Off(Add<UIData>("Canvas Upper UI", "Canvas Upper UI/HUD").goldText.gameObject);

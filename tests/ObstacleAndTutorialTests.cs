@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+using static MathTools;
+
+// Obstacles, each in its level of map 1, and tutorials, played with taps. A later level is opened by a save written by
+// PlayerInfoManager's SaveLocalFile with the levels before it won; some boards get their zoonies put as BoardRulesTests does.
+public class ObstacleAndTutorialTests
+{
+    const string ToMap = "wait 5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\ntap 100 2000\nwait 0.5\n";
+    readonly string folder = Path.Combine(Path.GetTempPath(), "obstacle-test-" + Guid.NewGuid().ToString("N"));
+    static LevelController Lc => LevelController.ins;
+    static Map BoardMap => (Map)typeof(LevelController).GetField("_map", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Lc);
+
+    // Vase n started from the map (its tutorial closed when asked); returns the screen.
+    string Level(int n, bool closeTutorial = true)
+    {
+        Host.Start(folder);
+        if (n > 1)
+        {
+            Host.Run(ToMap);
+            var map = PlayerInfoManager.ins.playerInfo.info.maps[0];
+            map.open = Enumerable.Range(1, n - 1).ToList();
+            map.completed = map.open.ToList();
+            map.stars = map.open.Select(i => i + "_3").ToList();
+            PlayerInfoManager.ins.SaveLocalFile();
+            Host.Start(folder);
+        }
+        var vase = Regex.Match(Host.Run(ToMap + "show Map\n"), $@"Vase1-{n} \((-?\d+), (-?\d+)\)").Groups;
+        return Host.Run($"tap {vase[1]} {vase[2]}\nwait 3\npress LevelLauncher.StartQuest\nwait 3\n" +
+            (closeTutorial ? "press TutorialManager.Tut_MakeInactive\n" : "") + "wait 2\nshow\n");
+    }
+
+    static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
+    static string Line(string screen, string name) => Regex.Match(Last(screen), "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
+    static bool Has(string screen, string name) => Line(screen, name) != "";
+    static string Text(string screen, string name) => Regex.Match(Line(screen, name), "text=\"(.*?)\"").Groups[1].Value;
+
+    // The board on the screen: cell -> the lines of the zoonies and obstacles shown there.
+    static Dictionary<(int x, int y), string> Board(string screen) =>
+        Regex.Matches(Last(screen), @"(?m)^((Sleeping|Multicolor)?Zoony\w|Wall\S*|ImmovableTree|Removable\w*|MushroomGrowing|SlimeGrowing) \((-?\d+), (-?\d+)\).*$")
+            .GroupBy(m => Map.CellInArray(Camera.main.ScreenToWorldPoint(new Vector3(int.Parse(m.Groups[3].Value), int.Parse(m.Groups[4].Value))), Lc._model.offset), m => m.Value)
+            .ToDictionary(g => (g.Key.x, g.Key.y), g => string.Join(" / ", g));
+    static string At(string screen, (int x, int y) c) => Board(screen).GetValueOrDefault(c) ?? "";
+    static int Count(string screen, string name) => Regex.Matches(Last(screen), $@"(?m)^{name} \(").Count;
+    static string Tap((int x, int y) c)
+    {
+        var p = Camera.main.WorldToScreenPoint(BoardMap.CellToWorld(new IntVector2(c.x, c.y), Lc._model.offset));
+        return $"tap {Math.Round(p.x)} {Math.Round(p.y)}\nwait 0.3\n";
+    }
+    static string Move((int x, int y) from, (int x, int y) to, double wait = 4) => Host.Run(Tap(from) + Tap(to) + $"wait {wait}\nshow\n");
+
+    // Takes the zoonies off the board; puts some made by the board's Map, a colour letter a cell, (dx, dy) apart.
+    static void Clear()
+    {
+        var m = Lc._model._map;
+        foreach (var c in from x in Enumerable.Range(0, m.GetLength(0)) from y in Enumerable.Range(0, m.GetLength(1)) select (x, y))
+            if (m[c.x, c.y] != null && m[c.x, c.y].name.StartsWith("Zoony")) { UnityEngine.Object.Destroy(m[c.x, c.y]); m[c.x, c.y] = null; }
+    }
+    static void Put(string colours, int x, int y, int dx = 1, int dy = 0)
+    {
+        for (int i = 0; i < colours.Length; i++, x += dx, y += dy)
+            Lc._model._map[x, y] = BoardMap.CreateZoonyDuringGame(BoardMap.CellToWorld(new IntVector2(x, y), Lc._model.offset), colours[i], y);
+    }
+
+    // A move of a free zoony one cell (inside the ring) that makes no line; the last such zoony first.
+    static string PlainMove(string screen)
+    {
+        var b = Board(screen).ToDictionary(k => k.Key, k => k.Value.StartsWith("Zoony") && !k.Value.Contains(" / ") ? k.Value[5] : '#');
+        int Reach((int x, int y) z, (int x, int y) e, int dx, int dy) { int k = 1; while ((e.x + k * dx, e.y + k * dy) != z && b.GetValueOrDefault((e.x + k * dx, e.y + k * dy)) == b[z]) k++; return k - 1; }
+        bool Lines((int x, int y) z, (int x, int y) e) => new[] { (1, 0), (0, 1), (1, 1), (1, -1) }.Any(d => Reach(z, e, d.Item1, d.Item2) + Reach(z, e, -d.Item1, -d.Item2) >= 2);
+        var m = (from z in b.Keys.OrderByDescending(k => k) where b[z] != '#' from s in new (int x, int y)[] { (1, 0), (-1, 0), (0, 1), (0, -1) } let e = (x: z.x + s.x, y: z.y + s.y)
+                 where e.x is >= 1 and <= 6 && e.y is >= 1 and <= 8 && !b.ContainsKey(e) && !Lines(z, e) select (z, e)).First();
+        return Move(m.z, m.e);
+    }
+
+    [Fact]
+    public void WallsStopPathsAndLinesAndAMatchBesideThemCracksPlainBreaksCrackedButNotStone()
+    {
+        Level(4);
+        Clear(); Put("AA", 2, 5, 0, 1); Put("A", 5, 1);
+        string s = Move((5, 1), (2, 7));                      // a column of A beside a plain and a cracked wall
+        Assert.Contains("sprite=wallHorCrack", At(s, (2, 4)));
+        Assert.StartsWith("WallCrackHorizontal", At(s, (2, 4)));
+        Assert.DoesNotContain("Wall", At(s, (2, 7)));
+
+        Clear(); Put("B", 1, 5); Put("A", 2, 5); Put("A", 1, 4);
+        s = Move((1, 5), (1, 6), 0.5);                        // the only way, up, crosses a stone wall
+        Assert.Matches("ZoonyB .*track0=no_path.*lastOneShot=zoonyCanNotMoveSound", At(s, (1, 5)));
+        Clear(); Put("C", 3, 3);
+        Assert.StartsWith("ZoonyC", At(Move((3, 3), (3, 4), 1.5), (3, 4)));   // walled above and left: goes round
+
+        Host.Run("wait 3\n");                                 // the zoonies that came are in
+        Clear(); Put("BB", 1, 6, 0, 1); Put("B", 1, 3);
+        s = Move((1, 3), (1, 5), 1);                          // three in a column across the stone wall: no line
+        Assert.All(new[] { (1, 5), (1, 6), (1, 7) }, c => Assert.Contains("ZoonyB", At(s, c)));
+
+        Host.Run("wait 3\n");
+        Clear(); Put("BB", 1, 5); Put("B", 3, 4);
+        s = Move((3, 4), (3, 5));
+        Assert.Equal("", At(s, (2, 5)));
+        Assert.Contains("WallStoneHorizontal", At(s, (1, 5)));
+        Assert.DoesNotContain("Wall", At(s, (2, 4)));
+        Assert.Matches("^WallCrackVertical .*sprite=wallVerCrack", At(s, (4, 5)));
+    }
+
+    [Fact]
+    public void ATreeCannotBeWalkedOntoStaysAndOneGrowsEveryNineZoonies()
+    {
+        Level(5);
+        if (Lc._model._map[2, 4] == null) Put("A", 2, 4);
+        string s = Host.Run(Tap((2, 4)) + Tap((3, 4)) + "wait 1\nshow\n");
+        Assert.Contains("track0=select", At(s, (2, 4)));
+        Assert.StartsWith("ImmovableTree", At(s, (3, 4)));
+        Assert.Equal(2, Count(s, "ImmovableTree"));
+        for (int i = 0; i < 10; i++) s = PlainMove(s);      // one zoony a move
+        Assert.Equal(3, Count(s, "ImmovableTree"));
+        Assert.StartsWith("ImmovableTree", At(s, (4, 4)));
+    }
+
+    [Fact]
+    public void ACrystalBreaksAfterTwoHitsEachHitCountingASubCrystal()
+    {
+        string s = Level(6);
+        Assert.Equal("3", Text(s, "crystalCountText"));
+        Assert.Equal("4", Text(s, "countOfSubCrystalText"));
+        for (int hit = 1; hit <= 2; hit++)
+        {
+            Clear(); Put("AA", 1, 2); Put("A", 3, 1);
+            s = Move((3, 1), (3, 2));                          // a row under the crystal at (2, 3)
+            Assert.Equal(hit == 1, At(s, (2, 3)).StartsWith("RemovableCrystal"));
+            Assert.Equal(hit == 1 ? "3" : "2", Text(s, "crystalCountText"));
+            Assert.Equal((4 - hit).ToString(), Text(s, "countOfSubCrystalText"));
+        }
+    }
+
+    [Fact]
+    public void AMushroomBreaksAtOnceBesideAMatchCannotBeWalkedOntoAndOneComesEverySixZoonies()
+    {
+        Level(7);
+        Clear(); Put("AA", 1, 3); Put("A", 3, 4);
+        string s = Move((3, 4), (3, 3));
+        Assert.Equal("", At(s, (2, 2)));
+        Assert.Equal(2, Count(s, "Removable(BlueMushroom)?"));
+        Put("B", 4, 5);
+        s = Host.Run(Tap((4, 5)) + Tap((5, 5)) + "wait 1\nshow\n");
+        Assert.Contains("track0=select", At(s, (4, 5)));
+        Assert.StartsWith("RemovableBlueMushroom", At(s, (5, 5)));
+        for (int i = 0; i < 3; i++) s = PlainMove(s);       // three zoonies a move
+        Assert.Equal(3, Count(s, @"Removable\w*"));
+    }
+
+    [Fact]
+    public void AGrowingMushroomTrapsAZoonyBesideItEveryTwoMovesAndOneComesEveryEightZoonies()
+    {
+        Level(8, false);
+        Clear(); Put("A", 2, 1); Put("BC", 5, 7);
+        string s = PlainMove(PlainMove(Host.Run("show\n")));
+        var trapped = new[] { (2, 1), (1, 2) }.Single(c => At(s, c).Contains("MushroomGrowing") && At(s, c).Contains("Zoony"));
+        var free = (from x in Enumerable.Range(1, 6) from y in Enumerable.Range(1, 8) where At(s, (x, y)) == "" select (x, y)).First();
+        string tapped = Host.Run(Tap(trapped) + Tap(free) + "wait 1\nshow\n");
+        Assert.Matches("^(?=.*MushroomGrowing)(?=.*Zoony)(?!.*track0=select)", At(tapped, trapped));
+        Assert.Equal("", At(tapped, free));
+        Assert.Equal(3, Count(PlainMove(tapped), "MushroomGrowing"));
+    }
+
+    [Fact]
+    public void ASleepingZoonyCannotBeMovedAnAwakeOneCan()
+    {
+        Level(10);
+        Clear(); Put("A", 1, 1);
+        string s = Host.Run(Tap((2, 2)) + Tap((2, 3)) + "wait 1\nshow\n");
+        Assert.Matches("^SleepingZoonyA .*track0=sleep", At(s, (2, 2)));
+        Assert.Equal("", At(s, (2, 3)));
+        Assert.StartsWith("ZoonyA", At(Move((1, 1), (1, 2), 1), (1, 2)));
+    }
+
+    [Fact]
+    public void AMulticolourZoonyMakesALineWithAnyColour()
+    {
+        Level(11, false);
+        Clear(); Put("B", 2, 3); Put("B", 4, 2);
+        string s = Move((4, 2), (2, 5));
+        Assert.DoesNotContain("Multicolor", At(s, (2, 4)));
+        Assert.StartsWith("MulticolorZoonyi", At(s, (4, 6)));
+        Assert.Equal("6", Text(s, "zoonyCountPowerUiText"));
+    }
+
+    [Fact]
+    public void ABoardFilledUpLosesTheLevel()
+    {
+        Level(12, false);
+        Clear();
+        for (int x = 0; x < 8; x++)
+            for (int y = 0; y < 10; y++)
+                if ((x, y) != (0, 0) && Lc._model._map[x, y] == null) Put("ABCDEF"[(x + 3 * y) % 6].ToString(), x, y);
+        string s = Move((1, 0), (0, 0), 5);
+        Assert.True(Has(s, "boardFilled"));
+        Assert.True(Has(s, "LosePanel"));
+    }
+
+    [Fact]
+    public void ATutorialLevelShowsItsTutorialWithItsHooksUntilClosedALevelWithoutStartsAtOnce()
+    {
+        var z = Board(Level(1, false)).First(c => c.Value.StartsWith("Zoony")).Key;
+        string s = Host.Run("press LevelLauncher.PowerUIClicked\npress UI_Manager_script.EnableBoolAnimator PausePopup\n" + Tap(z) +
+            "press TutorialEvents.BigHook\npress HookButtonTutorial.SmallHook\nshow\n");
+        Assert.Contains("state=Tut_Match", Line(s, "contentAnimator"));
+        Assert.True(Has(s, "bigHoohButton") && Has(s, "smallHookButton"));
+        Assert.False(Has(s, "initialUI") || Has(s, "pauseMenu"));    // the quest and pause menus wait for the tutorial
+        Assert.DoesNotContain("track0=select", At(s, z));
+        s = Host.Run("press TutorialManager.Tut_MakeInactive\nwait 4\n" + Tap(z) + "show\n");
+        Assert.False(Has(s, "tutorialObject"));
+        Assert.Contains("track0=select", At(s, z));
+
+        s = Level(8, false);
+        Assert.False(Has(s, "tutorialObject"));
+        z = Board(s).First(c => c.Value.StartsWith("Zoony")).Key;
+        Assert.Contains("track0=select", At(Host.Run(Tap(z) + "show\n"), z));
+    }
+}
