@@ -497,6 +497,8 @@ public partial class LevelController : MonoBehaviour
         if(returnBool == true)
         {
             SoundManager.ins.PlayCloseUI();
+            // As a tap outside the board does: the power state resets once the helper is gone.
+            Invoke("SetActionStateToDefault", 0.5f);
         }
         return returnBool;
     }
@@ -604,12 +606,11 @@ public partial class LevelController : MonoBehaviour
         {
             case ActionState.EarthQuake:
                 {
+                    // oneTabForEarth is set on a first spawn and when a helper of another
+                    // colour is replaced.
+                    oneTabForEarth = true;
                     if (currentZuperZoony == null)
                     {
-                        // oneTabForEarth is set only on a first spawn, not when a helper of
-                        // another colour is replaced.
-                        oneTabForEarth = true;
-                        
                         currentZuperZoony = (GameObject)Instantiate(Resources.Load("Prefabs/ZZ_Brown", typeof(GameObject)));
 
                         currentZuperZoonySA = currentZuperZoony.GetComponent<SkeletonAnimation>();

@@ -451,7 +451,7 @@ public class UI_Manager_script : MonoBehaviour
             {
                 specialRulePL.transform.GetChild(2).gameObject.SetActive(true);
                 // This shows zupers used over the required count, for example "1/3".
-                specialRulePL.transform.GetChild(2).transform.GetChild(0).GetComponent<Text>().text = _levelController.countOfUseSM.ToString() + "/" + zuperCount.ToString();
+                specialRulePL.transform.GetChild(2).transform.GetChild(0).GetComponent<Text>().text = (zuperCount - _levelController.countOfUseSM).ToString() + "/" + zuperCount.ToString();
 
             }
         }

@@ -9,7 +9,8 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
+        float fill = 1f;
+        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
 
         internal override string ShowState() =>
             "sprite=" + ComponentShow.Name(sprite) + (fillAmount != 1f ? " fill=" + ComponentShow.F(fillAmount) : "")
