@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace CotcSdk
 {
-	public enum ErrorCode { Ok, NetworkError, ServerError }
+	public enum ErrorCode { NetworkError, ServerError }
 
 	public class CotcException : Exception
 	{

@@ -19,7 +19,6 @@ namespace Facebook.Unity
 
 	public interface ILoginResult
 	{
-		AccessToken AccessToken { get; }
 		bool Cancelled { get; }
 		string Error { get; }
 	}

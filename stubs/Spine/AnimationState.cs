@@ -38,13 +38,11 @@ namespace Spine
 
     public class EventData
     {
-        public EventData(string name) { Name = name; }
         public string Name { get; }
     }
 
     public class Event
     {
-        public Event(EventData data) { Data = data; }
         public EventData Data { get; }
     }
 
@@ -107,7 +105,6 @@ namespace Spine
             if (trackIndex < tracks.Count) tracks[trackIndex] = null;
         }
 
-        public void ClearTracks() { tracks.Clear(); }
 
         // Advances every track: Complete at the end of each pass (once for an entry that does not loop), then the
         // queued entry takes over when its start time comes.

@@ -19,13 +19,9 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) { parameters[name] = value; }
 
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-
         internal override string ShowState() =>
             "anim" + (playedState != null ? " state=" + playedState : "")
-            + (parameters.Count > 0 ? " params{" + string.Join(",", parameters.Select(p => p.Key + "=" + (p.Value is float f ? ComponentShow.F(f) : p.Value))) + "}" : "")
+            + (parameters.Count > 0 ? " params{" + string.Join(",", parameters.Select(p => p.Key + "=" + p.Value)) + "}" : "")
             + (triggers.Count > 0 ? " triggers=[" + string.Join(",", triggers) + "]" : "")
             + ComponentShow.Off(this);
     }

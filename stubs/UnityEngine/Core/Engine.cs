@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         internal const float FrameTime = 1f / 30;
         internal static int gen = 1, frame, screenWidth = 1125, screenHeight = 2436;
-        internal static double now, unscaledNow;
+        internal static double now;
         internal static string dataPath = Path.GetFullPath("data");
         internal static bool online, quit, loadingTemplate;
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -31,13 +31,13 @@ namespace UnityEngine
         // Starts afresh: every object from before compares as null, no scenes, time 0, the given settings.
         internal static void Init(string data, int width, int height, int seed, bool isOnline)
         {
-            gen++; frame = 0; now = unscaledNow = 0; quit = false; pending = null; load = null;
+            gen++; frame = 0; now = 0; quit = false; pending = null; load = null;
             objects.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear(); scenes.Clear();
             active = new Scene("", -1);
             dataPath = Path.GetFullPath(data);
             Directory.CreateDirectory(dataPath);
             screenWidth = width; screenHeight = height; online = isOnline;
-            Time.timeScale = 1; Time.deltaTime = Time.unscaledDeltaTime = FrameTime;
+            Time.timeScale = 1; Time.deltaTime = FrameTime;
             Random.InitState(seed);
             PlayerPrefs.prefs = null;
             Resources.cache.Clear();
@@ -132,10 +132,8 @@ namespace UnityEngine
         internal static void Step()
         {
             frame++;
-            Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             now += Time.deltaTime;
-            unscaledNow += FrameTime;
             var scripts = objects.ToArray().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             foreach (var m in scripts) if (m.live && !m.started) { m.started = true; m.Call("Start"); }
             foreach (var m in scripts) if (m.live && m.started) m.Call("Update");
@@ -205,10 +203,6 @@ namespace UnityEngine
     {
         public static float time => (float)Engine.now;
         public static float deltaTime { get; internal set; } = Engine.FrameTime;
-        public static float unscaledDeltaTime { get; internal set; } = Engine.FrameTime;
-        public static float unscaledTime => (float)Engine.unscaledNow;
-        public static float realtimeSinceStartup => (float)Engine.unscaledNow;
         public static float timeScale { get; set; } = 1;
-        public static int frameCount => Engine.frame;
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         // Loading a path twice gives the same object.
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -41,7 +40,6 @@ namespace UnityEngine
                 .Select(f => Path.GetRelativePath(Root, f)).Select(f => Path.ChangeExtension(f, null).Replace('\\', '/'))
                 .Select(p => Load(p, systemTypeInstance)).Where(o => o != null).ToArray();
         }
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
 
         // A ScriptableObject asset names its "$class"; anything else is a prefab: a template outside the scene.
         static Object Read(JsonElement e)

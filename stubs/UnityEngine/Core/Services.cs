@@ -19,13 +19,9 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button == 0 && held && !wasHeld;
         public static bool GetMouseButtonUp(int button) => button == 0 && !held && wasHeld;
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => !keys.Contains(key) && lastKeys.Contains(key);
-        public static bool anyKey => held || keys.Count > 0;
         public static int touchCount => touchList.Count;
         public static Touch GetTouch(int index) => touchList[index];
-        public static Touch[] touches => touchList.ToArray();
         internal static void EndFrame() { wasHeld = held; lastKeys = new HashSet<KeyCode>(keys); }
         internal static void Clear() { held = wasHeld = false; mouse = Vector3.zero; keys.Clear(); lastKeys.Clear(); touchList.Clear(); }
     }
@@ -35,7 +31,6 @@ namespace UnityEngine
         public static int width => Engine.screenWidth;
         public static int height => Engine.screenHeight;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static void SetResolution(int width, int height, bool fullscreen) { Engine.screenWidth = width; Engine.screenHeight = height; }
     }
 
     public static class Random
@@ -50,15 +45,10 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + (message ?? "Null"));
         public static void LogError(object message) => Console.WriteLine("Error: " + (message ?? "Null"));
         public static void LogException(Exception e) =>
             LogError($"{e.GetType().Name}: {e.Message}\n{string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.Reflection.")).Take(3))}");
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
     }
 
     public static class Application
@@ -89,14 +79,11 @@ namespace UnityEngine
         }
         static void Set(string key, object value) { P[key] = value; Save(); }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) => P.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => P.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => P.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => P.ContainsKey(key);
         public static void DeleteKey(string key) { P.Remove(key); Save(); }
-        public static void DeleteAll() { P.Clear(); Save(); }
         public static void Save()
         {
             var o = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -113,13 +100,11 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
         public string name { get; }
         public int buildIndex { get; }
-        public bool IsValid() => buildIndex >= 0;
     }
 
     // Scenes are registered by the host by build index and name; a load happens at the end of the frame.
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings => Engine.scenes.Count;
         public static Scene GetActiveScene() => Engine.active;
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestLoad(sceneBuildIndex, null);
         public static void LoadScene(string sceneName) => LoadScene(Engine.SceneIndex(sceneName));
@@ -129,6 +114,5 @@ namespace UnityEngine.SceneManagement
             Engine.RequestLoad(sceneBuildIndex, op);
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(Engine.SceneIndex(sceneName));
     }
 }

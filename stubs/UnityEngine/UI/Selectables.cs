@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.UI's Selectable and Button (engine stand-in; interactable and onClick, no input handling).
-using UnityEngine.Events;
-
+// Stand-in for UnityEngine.UI's Selectable and Button (engine stand-in; interactable, no input handling).
 namespace UnityEngine.UI
 {
     public class Selectable : MonoBehaviour
@@ -10,12 +8,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
         internal override string ShowState() => "button" + (interactable ? "" : " interactable=false") + ComponentShow.Off(this);
     }
 }
