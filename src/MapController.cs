@@ -59,6 +59,7 @@ public class MapController : MonoBehaviour {
     private void Awake () {
         Debug.Log("MapController : Awake");
         ins = this;
+        quests = questsResources;
         SoundManager.ins.PlayMapMusic();
         GAManager.ins.CurrentScreenLog("Map Scene");
         var obj = Resources.Load("PlayerInfo/PlayerInfo");

@@ -43,17 +43,10 @@ public class QuestsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// MapController.quests carries the quests from scene to scene; the first call reads them from
-    /// Resources/Quests.
+    /// MapController.quests carries the map's quests (its questsResources) to the Gameboard.
     /// </summary>
     public void SetCurrentQuest(int mapID, int levelID)
     {
-        if (MapController.quests == null)
-        {
-            MapController.quests = new List<Quest>();
-            foreach (Object quest in Resources.LoadAll("Quests", typeof(Quest)))
-                MapController.quests.Add((Quest)quest);
-        }
         Quest current = MapController.quests.Find(q => q.mapID == mapID && q.levelID == levelID);
 
         name = current.title;
