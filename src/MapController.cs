@@ -320,9 +320,10 @@ public class MapController : MonoBehaviour {
 
     /// <summary>
     /// A locked vase gets the mark under its locked image with trigger color + "1". An open one
-    /// gets it under its passed image with color + "2". Each call makes a new instance.
+    /// gets it under its passed image with color + "2", once: a second map refresh keeps it.
     /// </summary>
     private void CreateQuestionMarkForZuper (int index, string color, bool isOpen) {
+        if ( levels[index].transform.GetChild(isOpen ? 1 : 0).childCount > 0 ) return;
         if ( !isOpen ) {
             GameObject question = Instantiate(Resources.Load("Prefabs/QuestionSignObject", typeof(GameObject))) as GameObject;
             question.transform.parent = levels[index].transform.GetChild(0).transform;
@@ -476,9 +477,13 @@ public class MapController : MonoBehaviour {
     /// <summary>
     /// Each label shows its 1-based vase position, e.g. i = 11 shows "12". Labels are placed 0.5
     /// units below the passed image. From the 100th vase on, the label keeps the sprites copied
-    /// from the template.
+    /// from the template. A second map refresh shows again the labels (child 5) it finds.
     /// </summary>
     public void ShowLevelNumber () {
+        if ( levels.Count > 0 && levels[0].transform.childCount > 5 ) {
+            foreach ( GameObject level in levels ) level.transform.GetChild(5).gameObject.SetActive(true);
+            return;
+        }
         int number = 1;
         for ( int i = 0 ; i < levels.Count ; i++ ) {
             GameObject temp = Instantiate(levelNumberText);

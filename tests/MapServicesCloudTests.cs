@@ -114,6 +114,8 @@ public class MapServicesCloudTests
         Assert.Matches("(?m)^Pull$", s);
         Assert.Contains("box |", Shown(s, 2));
         Assert.Contains("Star3", Shown(s, 3));
+        Assert.DoesNotContain("LevelNumber", Shown(s, 2));
+        Assert.Contains("LevelNumber", Shown(s, 3));
         Assert.Contains("\"SyncOption\":2", Read(a, "cloud.json"));
         s = Launch(a, "wait 7");
         Assert.Contains("1 < 2", s);
