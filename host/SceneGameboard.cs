@@ -20,11 +20,7 @@ public static class SceneGameboard
         cam.GetComponent<CoolGaussianBlur>().screenMat = new Material();
         Obj("Main Camera For CanvasUI", typeof(Camera));
         Obj("BG", typeof(SpriteRenderer));
-        if (GAManager.ins == null)
-        {
-            var ga = Obj("GoogleAnalyticsV4", typeof(GoogleAnalyticsV4), typeof(GAManager), typeof(FBAManager));
-            ga.GetComponent<GAManager>().googleAnalyticsV4 = ga.GetComponent<GoogleAnalyticsV4>();
-        }
+        Analytics();
         if (AdsManager.ins == null) Obj("AdsManager", typeof(AdsManager)).GetComponent<AdsManager>().countOfLevelsToShowAds = 3;
 
         // Menus: pause, confirm, win and lose panels; their manager wakes before the LevelController.

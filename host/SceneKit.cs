@@ -25,14 +25,6 @@ public static class SceneKit
         return go;
     }
 
-    // Adds T to the object at path and fills its null inspector fields with new objects named after them.
-    public static T Add<T>(string path) where T : Component
-    {
-        var c = Obj(path).AddComponent<T>();
-        Host.Fill(c);
-        return c;
-    }
-
     // Gives the object n children (named name_0 .. name_{n-1}) where it has fewer; returns the object.
     public static GameObject Kids(GameObject go, int n, params Type[] components)
     {
@@ -43,6 +35,7 @@ public static class SceneKit
         }
         return go;
     }
+
     // Adds T to the object at path; its null inspector fields get new objects made under the object at under.
     // preset sets fields first, as the designer dragged existing objects into them.
     public static T Add<T>(string path, string under, Action<T> preset = null) where T : Component
@@ -76,6 +69,14 @@ public static class SceneKit
     {
         foreach (var kid in kids) kid.transform.SetParent(parent.transform, false);
         return parent;
+    }
+
+    // The analytics object (Google Analytics with GAManager and FBAManager), unless one is kept from an earlier scene.
+    public static void Analytics()
+    {
+        if (GAManager.ins != null) return;
+        var ga = Obj("GoogleAnalyticsV4", typeof(GoogleAnalyticsV4), typeof(GAManager), typeof(FBAManager));
+        ga.GetComponent<GAManager>().googleAnalyticsV4 = ga.GetComponent<GoogleAnalyticsV4>();
     }
 
     // Makes objects inactive, as they are saved in the scene.

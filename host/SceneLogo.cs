@@ -25,7 +25,6 @@ public static class SceneLogo
         logo.GetComponent<SkeletonGraphic>().startingAnimation = "Intro";
         logo.AddComponent<LogoAnimation>().canvas = canvas;
 
-        var ga = Obj("GoogleAnalytics", typeof(GoogleAnalyticsV4), typeof(GAManager), typeof(FBAManager));
-        ga.GetComponent<GAManager>().googleAnalyticsV4 = ga.GetComponent<GoogleAnalyticsV4>();
+        Analytics();
     }
 }

@@ -19,11 +19,7 @@ public static class SceneMap
         drag.dragSpeed = 2; drag.initSmooth = 0.5f; drag.checkDraggingTimer = 0.3f; drag.minZoom = 4; drag.maxZoom = 8;
 
         // Managers in the Awake order the scripts rely on (jobs.md 1.3).
-        if (GAManager.ins == null) // kept from the logo scene
-        {
-            var ga = Obj("GoogleAnalytics", typeof(GoogleAnalyticsV4), typeof(GAManager), typeof(FBAManager));
-            ga.GetComponent<GAManager>().googleAnalyticsV4 = ga.GetComponent<GoogleAnalyticsV4>();
-        }
+        Analytics();
         var sound = Add<SoundManager>("SoundManager", "SoundManager");
         Assets<AudioClip>(sound);
         sound.musicSource.loop = true;
