@@ -1,8 +1,7 @@
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
+using static HostPlay;
 using static MathTools;
 
 // The board's rules through the game's own classes as LevelController calls them, on level 1 (8x10, a ring of
@@ -17,9 +16,7 @@ public class BoardRulesTests
     static LevelController Board()
     {
         Host.StartFresh();
-        var vase = Regex.Match(Host.Run("wait 5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\ntap 100 2000\nwait 0.5\nshow Map"),
-            @"Vase1-1 \((\d+), (\d+)\)").Groups;
-        Host.Run($"tap {vase[1]} {vase[2]}\nwait 2.5\npress LevelLauncher.StartQuest\nwait 3");
+        OpenVase(1, "wait 2.5\n" + StartQuest);
         var lc = LevelController.ins;
         Clear(lc);
         return lc;
@@ -33,14 +30,6 @@ public class BoardRulesTests
                 if (lc._model._map[x, y] == null || lc._model._map[x, y].name != "nonWalkable") lc._model._map[x, y] = null;
                 lc._pathWall[x, y] = null;
             }
-    }
-
-    // Zoonies made by the board's Map, one colour letter a cell, from (x, y) a step (dx, dy) apart.
-    static void Put(LevelController lc, string colours, int x, int y, int dx = 1, int dy = 0)
-    {
-        var map = Get<Map>(lc, "_map");
-        for (int i = 0; i < colours.Length; i++, x += dx, y += dy)
-            lc._model._map[x, y] = map.CreateZoonyDuringGame(map.CellToWorld(new IntVector2(x, y), lc._model.offset), colours[i], y);
     }
 
     // CreatePath as the tap on a free cell calls it: the path found, or null when its no-path callback ran.

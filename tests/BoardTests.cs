@@ -4,14 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static HostPlay;
 
 // The Gameboard jobs, played as a player does: boot, the map, a vase tap, then the board's buttons and taps.
 public class BoardTests
 {
-    // Past the map's welcome popup, the camera stopped; then vase n tapped and the Gameboard loaded.
-    const string ToMap = "wait 5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\ntap 100 2000\nwait 0.5\n";
-    const string Play = "press LevelLauncher.StartQuest\nwait 3\npress TutorialManager.Tut_MakeInactive\nwait 2\n";
-
     string folder = Path.Combine(Path.GetTempPath(), "board-test-" + Guid.NewGuid().ToString("N"));
 
     static string Show(string commands) => Host.Run(commands + "show\n");
@@ -19,39 +16,18 @@ public class BoardTests
     // Boots the game (again) on this test's data folder and shows the map.
     string Boot() { Host.Start(folder); return Show(ToMap); }
 
-    string Vase(string mapScreen, int n)
-    {
-        var m = Regex.Match(mapScreen, $@"Vase1-{n} \((-?\d+), (-?\d+)\)");
-        return Show($"tap {m.Groups[1]} {m.Groups[2]}\nwait 3\n");
-    }
+    // Vase n tapped on the map screen and the Gameboard loaded.
+    string Vase(string mapScreen, int n) => Show(TapVase(mapScreen, n) + "wait 3\n");
 
-    // The line of the object name on the last screen shown.
-    static string Line(string screen, string name) => Regex.Match(Last(screen), "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
-    static string Text(string screen, string name) => Regex.Match(Line(screen, name), "text=\"(.*?)\"").Groups[1].Value;
-    static bool Has(string screen, string name) => Line(screen, name) != "";
-    static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
-
-    // The board on the screen: cell -> colour. Cells are 1 x 0.9 world units about the centre; the camera is 7.2 high (W wide).
-    const double W = 7.2 * 1125 / 2436;
+    // The board on the screen: cell -> colour.
     static Dictionary<(int x, int y), char> Board(string screen) => Regex.Matches(Last(screen), @"(?m)^Zoony([A-F]) \((-?\d+), (-?\d+)\)").ToDictionary(
-        m => ((int)Math.Round((int.Parse(m.Groups[2].Value) / 562.5 - 1) * W + 3.5), (int)Math.Round((int.Parse(m.Groups[3].Value) / 1218.0 - 1) * 8 + 4.5)), m => m.Groups[1].Value[0]);
-    static string Pixel((int x, int y) c) => $"{Math.Round(((c.x - 3.5) / W + 1) * 562.5)} {Math.Round(((c.y - 4.5) / 8 + 1) * 1218)}";
+        m => CellAt(int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value)), m => m.Groups[1].Value[0]);
     static string Tap((int x, int y) c) => $"tap {Pixel(c)}\n";
     static string ZoonyAt(string screen, (int x, int y) c) => Regex.Match(Last(screen), $@"(?m)^Zoony[A-F] \({Pixel(c).Replace(" ", ", ")}\).*").Value;
 
-    static readonly (int x, int y)[] Steps = { (1, 0), (-1, 0), (0, 1), (0, -1) };
-
-    // Whether the zoony at from, put at e, makes a line of three: across, up or diagonal.
-    static bool Lines(Dictionary<(int x, int y), char> b, (int x, int y) from, (int x, int y) e)
-    {
-        int Reach(int dx, int dy) { int k = 1; while ((e.x + k * dx, e.y + k * dy) != from && b.GetValueOrDefault((e.x + k * dx, e.y + k * dy)) == b[from]) k++; return k - 1; }
-        return new[] { (1, 0), (0, 1), (1, 1), (1, -1) }.Any(d => Reach(d.Item1, d.Item2) + Reach(-d.Item1, -d.Item2) >= 2);
-    }
-
     // A zoony moved one free cell (inside the ring of the 8 x 10 board) that makes a line (match) or not.
     static string Move(Dictionary<(int x, int y), char> b, bool match) =>
-        b.Keys.SelectMany(z => Steps.Select(s => (z, e: (x: z.x + s.x, y: z.y + s.y))))
-            .Where(p => p.e.x is >= 1 and <= 6 && p.e.y is >= 1 and <= 8 && !b.ContainsKey(p.e) && Lines(b, p.z, p.e) == match)
+        OneStepMoves(b, b.Keys).Where(p => Lines(b, p.z, p.e) == match)
             .Select(p => Tap(p.z) + "wait 0.3\n" + Tap(p.e) + "wait 4\n").FirstOrDefault();
 
     // Moves until the win or the lose panel shows: matching moves first, or plain ones (a line only when nothing else is left).

@@ -4,11 +4,11 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
+using static HostPlay;
 
 // The map's services played from the game's start: popups, Facebook, the cloud save, analytics, the debug reporter.
 public class MapServicesCloudTests
 {
-    const string PastWelcome = "wait 5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\n";
     const string FacebookLogin = "press UIMapController.ClickedOnFacebookButton true\npress UIMapController.LoginToFacebookTest\n" +
         "press UIMapController.ClickedOnFacebookButton false\nwait 1.5\n";
 
@@ -37,9 +37,8 @@ public class MapServicesCloudTests
     // Stops the map camera, then taps the first vase (the Gameboard loads).
     static string ToLevel1(string before = "")
     {
-        string map = Host.Run(before + "tap 100 2000\nwait 0.5\nshow Map");
-        var at = Regex.Match(map, @"Vase1-1 \((-?\d+), (-?\d+)\)").Groups;
-        return map + Host.Run($"tap {at[1]} {at[2]}\nwait 3\n");
+        string map = Host.Run(before + StopCamera + "show Map");
+        return map + Host.Run(TapVase(map, 1) + "wait 3\n");
     }
 
     [Fact]
@@ -128,9 +127,9 @@ public class MapServicesCloudTests
     {
         string f = Folder();
         string s = Launch(f, PastWelcome) + ToLevel1() + Host.Run("press UI_Manager_script.BackToMap\npress UI_Manager_script.Confirm\nwait 5\n");
-        s += ToLevel1() + Host.Run("press LevelLauncher.StartQuest\nwait 3\npress TutorialManager.Tut_MakeInactive\nwait 2\n" +
+        s += ToLevel1() + Host.Run(Play +
             "press UI_Manager_script.EnableBoolAnimator PausePopup\nwait 1\npress UI_Manager_script.Retry\npress UI_Manager_script.Confirm\nwait 3\n" +
-            "press LevelLauncher.StartQuest\nwait 3\npress TutorialManager.Tut_MakeInactive\nwait 2\npress UI_Manager_script.EnableBoolAnimator PausePopup\n" +
+            Play + "press UI_Manager_script.EnableBoolAnimator PausePopup\n" +
             "wait 1\npress UI_Manager_script.BackToMap\npress UI_Manager_script.Confirm\nwait 5\n" +
             "press UIMapController.ClickOnRewardedVideoHeartButton true\npress UIMapController.ClickOnRewardedVideoHeartButton false\n");
         s += Launch(f, "wait 7\n" + FacebookLogin, fbCancel: "1");

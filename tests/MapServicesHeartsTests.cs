@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static HostPlay;
 using Cell = (int x, int y);
 using Board = System.Collections.Generic.Dictionary<(int x, int y), char>;
 
@@ -11,17 +12,14 @@ using Board = System.Collections.Generic.Dictionary<(int x, int y), char>;
 // played from the game's start through the host's commands (wins by tapping moves read off the screen).
 public class MapServicesHeartsTests
 {
-    const string U = "press UIMapController.", PastWelcome = "wait 5.5\n" + U + "OpenPopUpGnoodi false\nwait 1.5\n";
+    const string U = "press UIMapController.";
     // Level 1 started (a heart spent) and left for the map.
-    const string SpendAHeart = "tap 557 1192\nwait 3\npress LevelLauncher.StartQuest\nwait 3\npress UI_Manager_script.BackToMap\npress UI_Manager_script.Confirm\nwait 5\n";
-    const string Play = "press LevelLauncher.StartQuest\nwait 3\npress TutorialManager.Tut_MakeInactive\nwait 2\n";
+    const string SpendAHeart = "tap 557 1192\nwait 3\n" + StartQuest + "press UI_Manager_script.BackToMap\npress UI_Manager_script.Confirm\nwait 5\n";
 
     readonly Random pick = new Random(1);
     string output = "";
 
     string Run(string commands) => output += Host.Run(commands);
-    static string Last(string o) => o.Substring(o.LastIndexOf("> show"));
-    static string Line(string screen, string name) => Regex.Match(screen, "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
 
     // The board on the screen: cell -> zoony colour, or '#' for an obstacle.
     static Board Cells(string screen) => Regex.Matches(Last(screen), @"(?m)^(Zoony([A-F])|ImmovableTree|Removable\w*|\w+Growing) \((-?\d+), (-?\d+)\)").ToDictionary(
@@ -29,15 +27,6 @@ public class MapServicesHeartsTests
         m => m.Groups[2].Success ? m.Groups[2].Value[0] : '#');
 
     static string Tap(Cell c) => $"tap {Math.Round((c.x - .175) * 2436 / 14.4)} {Math.Round((c.y + 3.5) * 2436 / 16)}\n";
-
-    // Whether the zoony at from, moved to e, makes a line of three.
-    static bool Lines(Board b, Cell from, Cell e) => new[] { (1, 0), (0, 1), (1, 1), (1, -1) }.Any(d =>
-    {
-        int n = 1;
-        foreach (int s in new[] { 1, -1 })
-            for (int k = 1; (e.x + s * k * d.Item1, e.y + s * k * d.Item2) is var c && c != from && b.TryGetValue(c, out char o) && o == b[from]; k++) n++;
-        return n >= 3;
-    });
 
     // The free cells the zoony at z can walk to.
     static IEnumerable<Cell> Reach(Board b, Cell z)
@@ -80,7 +69,7 @@ public class MapServicesHeartsTests
     public void TheTimerRunsOutThePopupTopsHeartsUpAndARestartKeepsTheClock()
     {
         string folder = Host.StartFresh();
-        string s = Last(Run(PastWelcome + SpendAHeart + "show UpperUI\n"));
+        string s = Last(Run(PastWelcomeLate + SpendAHeart + "show UpperUI\n"));
         Assert.Contains("text=\"4\"", Line(s, "heartText"));
         Assert.Matches("text=\"0:29:5\\d\"", Line(s, "timeText"));
         s = Run($"wait 1805\nshow panelReceivedFullHeartPopUp\n{U}ClickedOnReceivedFullHeartPopUpButton false\nwait 2\nshow UpperUI\n");
@@ -96,7 +85,7 @@ public class MapServicesHeartsTests
     public void AVideoWatchedGivesAHeartClosedEarlyNoneAndAtFiveItIsNotOffered()
     {
         string folder = Host.StartFresh();
-        Run(PastWelcome + SpendAHeart);
+        Run(PastWelcomeLate + SpendAHeart);
         Environment.SetEnvironmentVariable("GAME_ADS_WATCHED", "0"); // closed early
         string s = Run($"{U}ClickOnRewardedVideoHeartButton true\n{U}ShowRewardedVideo\nwait 1.5\nshow\n");
         Environment.SetEnvironmentVariable("GAME_ADS_WATCHED", null);
@@ -115,7 +104,7 @@ public class MapServicesHeartsTests
     public void TheFifthCompletedLevelShowsTheVideoAndALaterRewardedVideoStillPays()
     {
         Host.StartFresh();
-        Run(PastWelcome + SpendAHeart);
+        Run(PastWelcomeLate + SpendAHeart);
         for (int vase = 1; vase <= 5; vase++)
         {
             Assert.DoesNotContain("non-skippable", output);
@@ -131,7 +120,7 @@ public class MapServicesHeartsTests
     public void TheLevelThreeWinUnlocksTheRedZuperAndSwipesMoveBetweenSlots()
     {
         string folder = Host.StartFresh();
-        Run(PastWelcome);
+        Run(PastWelcomeLate);
         Win(1); Win(2);
         Assert.Contains("panelPopupBeforeUpgrade", Line(Last(Win(3)), "panelPopupBeforeUpgrade"));
         string s = Last(Run($"{U}OpenPopup_BeforeUpgrade false\nwait 1\nshow panelUpgrade\n"));

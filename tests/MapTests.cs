@@ -3,13 +3,11 @@ using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static HostPlay;
 
 // The logo and map jobs, played through the host's commands from the game's start, on a fresh data folder.
 public class MapTests
 {
-    // The welcome popup (3 s after the map loads) closed, taps allowed again.
-    const string PastWelcome = "wait 5.5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\n";
-
     static string NewFolder() => Path.Combine(Path.GetTempPath(), "map-test-" + Guid.NewGuid().ToString("N"));
 
     static string[] Screens(string folder, string commands)
@@ -20,8 +18,6 @@ public class MapTests
 
     // The screen pixel "x y" of the object.
     static string At(string screen, string name) => Regex.Replace(Regex.Match(screen, Regex.Escape(name) + @" \(-?\d+, -?\d+\)").Value, @".*\((.*), (.*)\)", "$1 $2");
-
-    static string Line(string screen, string name) => Regex.Match(screen, "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
 
     // Vase n's lines on the screen: its own line (open ones have an enabled box) and its children.
     static string Vase(string screen, int n) => Regex.Match(screen, $@"Vase1-{n} \((.|\n)*?(?=Vase1-|$)").Value;
@@ -42,8 +38,8 @@ public class MapTests
     [Fact]
     public void MapShowsTheFirstVaseOpenGlidesToItStopsOnATapAndPansOnADrag()
     {
-        var s = Screens(NewFolder(), "wait 3\nshow Map\nwait 0.5\nshow Map\n" + PastWelcome +
-            "tap 100 2000\nwait 0.5\nshow Map\nwait 1\nshow Map\ndrag 500 1000 500 1600\nwait 2\nshow Map");
+        var s = Screens(NewFolder(), "wait 3\nshow Map\nwait 0.5\nshow Map\n" + PastWelcomeLate +
+            StopCamera + "show Map\nwait 1\nshow Map\ndrag 500 1000 500 1600\nwait 2\nshow Map");
         Assert.Contains("Passed", Vase(s[4], 1));
         Assert.Contains("box | ", Vase(s[4], 1));
         Assert.Contains("Locked", Vase(s[4], 2));
@@ -57,7 +53,7 @@ public class MapTests
     [Fact]
     public void TappingAnOpenVaseLoadsItsLevelAndALockedOneDoesNothing()
     {
-        var s = Screens(NewFolder(), PastWelcome + "tap 100 2000\nwait 0.5\nshow Map");
+        var s = Screens(NewFolder(), PastWelcomeLate + StopCamera + "show Map");
         MapController.levelNumber = 0;
         Host.Run($"tap {At(s[1], "Vase1-2")}\nwait 2.5");
         Assert.Equal("_MainMap", SceneManager.GetActiveScene().name);

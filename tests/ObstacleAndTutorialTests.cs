@@ -2,20 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static HostPlay;
 using static MathTools;
 
 // Obstacles, each in its level of map 1, and tutorials, played with taps. A later level is opened by a save written by
 // PlayerInfoManager's SaveLocalFile with the levels before it won; some boards get their zoonies put as BoardRulesTests does.
 public class ObstacleAndTutorialTests
 {
-    const string ToMap = "wait 5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\ntap 100 2000\nwait 0.5\n";
     readonly string folder = Path.Combine(Path.GetTempPath(), "obstacle-test-" + Guid.NewGuid().ToString("N"));
     static LevelController Lc => LevelController.ins;
-    static Map BoardMap => (Map)typeof(LevelController).GetField("_map", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Lc);
 
     // Vase n started from the map (its tutorial closed when asked); returns the screen.
     string Level(int n, bool closeTutorial = true)
@@ -31,15 +29,8 @@ public class ObstacleAndTutorialTests
             PlayerInfoManager.ins.SaveLocalFile();
             Host.Start(folder);
         }
-        var vase = Regex.Match(Host.Run(ToMap + "show Map\n"), $@"Vase1-{n} \((-?\d+), (-?\d+)\)").Groups;
-        return Host.Run($"tap {vase[1]} {vase[2]}\nwait 3\npress LevelLauncher.StartQuest\nwait 3\n" +
-            (closeTutorial ? "press TutorialManager.Tut_MakeInactive\n" : "") + "wait 2\nshow\n");
+        return OpenVase(n, "wait 3\n" + (closeTutorial ? Play : StartQuest + "wait 2\n") + "show\n");
     }
-
-    static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
-    static string Line(string screen, string name) => Regex.Match(Last(screen), "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
-    static bool Has(string screen, string name) => Line(screen, name) != "";
-    static string Text(string screen, string name) => Regex.Match(Line(screen, name), "text=\"(.*?)\"").Groups[1].Value;
 
     // The board on the screen: cell -> the lines of the zoonies and obstacles shown there.
     static Dictionary<(int x, int y), string> Board(string screen) =>
@@ -50,7 +41,7 @@ public class ObstacleAndTutorialTests
     static int Count(string screen, string name) => Regex.Matches(Last(screen), $@"(?m)^{name} \(").Count;
     static string Tap((int x, int y) c)
     {
-        var p = Camera.main.WorldToScreenPoint(BoardMap.CellToWorld(new IntVector2(c.x, c.y), Lc._model.offset));
+        var p = Camera.main.WorldToScreenPoint(BoardMap(Lc).CellToWorld(new IntVector2(c.x, c.y), Lc._model.offset));
         return $"tap {Math.Round(p.x)} {Math.Round(p.y)}\nwait 0.3\n";
     }
     static string Move((int x, int y) from, (int x, int y) to, double wait = 4) => Host.Run(Tap(from) + Tap(to) + $"wait {wait}\nshow\n");
@@ -62,20 +53,13 @@ public class ObstacleAndTutorialTests
         foreach (var c in from x in Enumerable.Range(0, m.GetLength(0)) from y in Enumerable.Range(0, m.GetLength(1)) select (x, y))
             if (m[c.x, c.y] != null && m[c.x, c.y].name.StartsWith("Zoony")) { UnityEngine.Object.Destroy(m[c.x, c.y]); m[c.x, c.y] = null; }
     }
-    static void Put(string colours, int x, int y, int dx = 1, int dy = 0)
-    {
-        for (int i = 0; i < colours.Length; i++, x += dx, y += dy)
-            Lc._model._map[x, y] = BoardMap.CreateZoonyDuringGame(BoardMap.CellToWorld(new IntVector2(x, y), Lc._model.offset), colours[i], y);
-    }
+    static void Put(string colours, int x, int y, int dx = 1, int dy = 0) => HostPlay.Put(Lc, colours, x, y, dx, dy);
 
     // A move of a free zoony one cell (inside the ring) that makes no line; the last such zoony first.
     static string PlainMove(string screen)
     {
         var b = Board(screen).ToDictionary(k => k.Key, k => k.Value.StartsWith("Zoony") && !k.Value.Contains(" / ") ? k.Value[5] : '#');
-        int Reach((int x, int y) z, (int x, int y) e, int dx, int dy) { int k = 1; while ((e.x + k * dx, e.y + k * dy) != z && b.GetValueOrDefault((e.x + k * dx, e.y + k * dy)) == b[z]) k++; return k - 1; }
-        bool Lines((int x, int y) z, (int x, int y) e) => new[] { (1, 0), (0, 1), (1, 1), (1, -1) }.Any(d => Reach(z, e, d.Item1, d.Item2) + Reach(z, e, -d.Item1, -d.Item2) >= 2);
-        var m = (from z in b.Keys.OrderByDescending(k => k) where b[z] != '#' from s in new (int x, int y)[] { (1, 0), (-1, 0), (0, 1), (0, -1) } let e = (x: z.x + s.x, y: z.y + s.y)
-                 where e.x is >= 1 and <= 6 && e.y is >= 1 and <= 8 && !b.ContainsKey(e) && !Lines(z, e) select (z, e)).First();
+        var m = OneStepMoves(b, b.Keys.OrderByDescending(k => k).Where(z => b[z] != '#')).First(p => !Lines(b, p.z, p.e));
         return Move(m.z, m.e);
     }
 

@@ -1,19 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
-using static MathTools;
+using static HostPlay;
 
 // The zuper powers, played from the host's commands on a save the game's own save code wrote (the vases before
 // this one won, the six zupers unlocked). The level is opened from its vase and started; where a case needs a
 // known board, its zoonies are set by the board's own Map as in BoardRulesTests, then the screen is read.
 public class ZuperTests
 {
-    const string ToMap = "wait 5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\ntap 100 2000\nwait 0.5\n";
-
     static LevelController Level(int vase)
     {
         string folder = Host.StartFresh();
@@ -23,12 +19,11 @@ public class ZuperTests
         foreach (var f in typeof(ZZLevelData).GetFields().Where(f => f.FieldType == typeof(bool))) f.SetValue(pim.playerInfo.info.zzLevelData, true);
         pim.SaveLocalFile();
         Host.Start(folder);
-        var v = Regex.Match(Host.Run(ToMap + "show Map"), $@"Vase1-{vase} \((-?\d+), (-?\d+)\)").Groups;
-        Host.Run($"tap {v[1]} {v[2]}\nwait 3\npress LevelLauncher.StartQuest\nwait 3\npress TutorialManager.Tut_MakeInactive\nwait 2\n");
+        OpenVase(vase, "wait 3\n" + Play);
         return LevelController.ins;
     }
 
-    // The board emptied of zoonies (and walls), then zoonies made by the board's Map, one colour letter a cell.
+    // The board emptied of zoonies (and walls); zoonies are then put by HostPlay.Put.
     static void Clear(LevelController lc)
     {
         for (int x = 0; x < 8; x++)
@@ -40,27 +35,15 @@ public class ZuperTests
             }
     }
 
-    static void Put(LevelController lc, string colours, int x, int y, int dx = 1, int dy = 0)
-    {
-        var map = (Map)typeof(LevelController).GetField("_map", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lc);
-        for (int i = 0; i < colours.Length; i++, x += dx, y += dy)
-            lc._model._map[x, y] = map.CreateZoonyDuringGame(map.CellToWorld(new IntVector2(x, y), lc._model.offset), colours[i], y);
-    }
-
     // A meter filled as twenty matched zoonies of the colour of the one at (x, y) fill it.
     static void Fill(LevelController lc, int x, int y) => lc.AddMeter(Enumerable.Repeat(lc._model._map[x, y], 20).ToList());
 
     static string Show(string commands) => Last(Host.Run(commands + "show\n"));
-    static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
-    static string Line(string screen, string name) => Regex.Match(screen, "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
-    static bool Has(string screen, string name) => Line(screen, name) != "";
 
-    // The board on the screen: cell -> name's last letter (a..f for sleepers, i multicolour). Cells are 1 x 0.9 units about the centre.
-    const double W = 7.2 * 1125 / 2436;
+    // The board on the screen: cell -> name's last letter (a..f for sleepers, i multicolour).
     static Dictionary<(int x, int y), char> Board(string screen) => Regex.Matches(screen, @"(?m)^(Sleeping)?(Zoony([A-F])|MulticolorZoony(i)) \((-?\d+), (-?\d+)\)").ToDictionary(
-        m => ((int)Math.Round((int.Parse(m.Groups[5].Value) / 562.5 - 1) * W + 3.5), (int)Math.Round((int.Parse(m.Groups[6].Value) / 1218.0 - 1) * 8 + 4.5)),
+        m => CellAt(int.Parse(m.Groups[5].Value), int.Parse(m.Groups[6].Value)),
         m => m.Groups[1].Success ? char.ToLower(m.Groups[3].Value[0]) : (m.Groups[3].Value + m.Groups[4].Value)[0]);
-    static string Pixel((int x, int y) c) => $"{Math.Round(((c.x - 3.5) / W + 1) * 562.5)} {Math.Round(((c.y - 4.5) / 8 + 1) * 1218)}";
     static string Tap((int x, int y) c) => $"tap {Pixel(c)}\nwait 0.3\n";
     static string Arm(int n) => $"press LevelController.SetActionState {n}\nwait 1\n";
 

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using static MathTools;
+
+// What the tests share to drive the game through the host's commands and read its screens (`using static HostPlay;`).
+public static class HostPlay
+{
+    // The map's welcome popup (it comes 3 s after the map loads) closed, taps allowed again.
+    public const string PastWelcome = "wait 5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\n";
+    // The same, closed half a second later (wait 5.5), as the map and hearts tests have always played it.
+    public const string PastWelcomeLate = "wait 5.5\npress UIMapController.OpenPopUpGnoodi false\nwait 1.5\n";
+    // A tap that stops the map's camera gliding to the open vase.
+    public const string StopCamera = "tap 100 2000\nwait 0.5\n";
+    // Past the welcome popup, the camera stopped.
+    public const string ToMap = PastWelcome + StopCamera;
+    // The level's quest started (a heart spent), then the same with its tutorial closed.
+    public const string StartQuest = "press LevelLauncher.StartQuest\nwait 3\n";
+    public const string Play = StartQuest + "press TutorialManager.Tut_MakeInactive\nwait 2\n";
+
+    // The output from the last `show` on.
+    public static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
+    // The line of the object name on the last screen shown (a text holding no `> show`, a piece of output split at them, is read whole).
+    public static string Line(string screen, string name) =>
+        Regex.Match(screen.Contains("> show") ? Last(screen) : screen, "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
+    public static bool Has(string screen, string name) => Line(screen, name) != "";
+    public static string Text(string screen, string name) => Regex.Match(Line(screen, name), "text=\"(.*?)\"").Groups[1].Value;
+
+    // The tap on vase n of a map screen, at the position the screen shows it.
+    public static string TapVase(string map, int n)
+    {
+        var v = Regex.Match(map, $@"Vase1-{n} \((-?\d+), (-?\d+)\)").Groups;
+        return $"tap {v[1]} {v[2]}\n";
+    }
+
+    // On the game just started: the map (past its welcome popup), vase n tapped, then commands; what they printed.
+    public static string OpenVase(int n, string commands) => Host.Run(TapVase(Host.Run(ToMap + "show Map"), n) + commands);
+
+    // The board's own Map (LevelController's private _map).
+    public static Map BoardMap(LevelController lc) =>
+        (Map)typeof(LevelController).GetField("_map", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lc);
+
+    // Zoonies made by the board's Map, one colour letter a cell, from (x, y) a step (dx, dy) apart.
+    public static void Put(LevelController lc, string colours, int x, int y, int dx = 1, int dy = 0)
+    {
+        var map = BoardMap(lc);
+        for (int i = 0; i < colours.Length; i++, x += dx, y += dy)
+            lc._model._map[x, y] = map.CreateZoonyDuringGame(map.CellToWorld(new IntVector2(x, y), lc._model.offset), colours[i], y);
+    }
+
+    // Board cells and screen pixels on the 1125 x 2436 screen: cells are 1 x 0.9 world units about the centre; the camera is 7.2 high (W wide).
+    public const double W = 7.2 * 1125 / 2436;
+    public static (int x, int y) CellAt(int px, int py) => ((int)Math.Round((px / 562.5 - 1) * W + 3.5), (int)Math.Round((py / 1218.0 - 1) * 8 + 4.5));
+    public static string Pixel((int x, int y) c) => $"{Math.Round(((c.x - 3.5) / W + 1) * 562.5)} {Math.Round(((c.y - 4.5) / 8 + 1) * 1218)}";
+
+    public static readonly (int x, int y)[] Steps = { (1, 0), (-1, 0), (0, 1), (0, -1) };
+
+    // Whether the zoony at from (a board cell -> colour), put at e, makes a line of three: across, up or diagonal.
+    public static bool Lines(Dictionary<(int x, int y), char> b, (int x, int y) from, (int x, int y) e)
+    {
+        int Reach(int dx, int dy) { int k = 1; while ((e.x + k * dx, e.y + k * dy) != from && b.GetValueOrDefault((e.x + k * dx, e.y + k * dy)) == b[from]) k++; return k - 1; }
+        return new[] { (1, 0), (0, 1), (1, 1), (1, -1) }.Any(d => Reach(d.Item1, d.Item2) + Reach(-d.Item1, -d.Item2) >= 2);
+    }
+
+    // The moves of the zoonies at zs one step to a free cell inside the ring of the 8 x 10 board, zoony by zoony.
+    public static IEnumerable<((int x, int y) z, (int x, int y) e)> OneStepMoves(Dictionary<(int x, int y), char> b, IEnumerable<(int x, int y)> zs) =>
+        zs.SelectMany(z => Steps.Select(s => (z, e: (x: z.x + s.x, y: z.y + s.y))))
+            .Where(p => p.e.x is >= 1 and <= 6 && p.e.y is >= 1 and <= 8 && !b.ContainsKey(p.e));
+}
