@@ -18,7 +18,7 @@ public static class SceneMap
         var drag = cam.AddComponent<CameraDrag>();
         drag.dragSpeed = 2; drag.initSmooth = 0.5f; drag.checkDraggingTimer = 0.3f; drag.minZoom = 4; drag.maxZoom = 8;
 
-        // Managers in the Awake order the scripts rely on (jobs.md 1.3).
+        // Managers in the Awake order the scripts rely on: SoundManager before MapController, XLManager before PlayerInfoManager.
         Analytics();
         var sound = Add<SoundManager>("SoundManager", "SoundManager");
         Assets<AudioClip>(sound);

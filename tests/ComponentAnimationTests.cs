@@ -3,7 +3,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 3's jobs: the Spine animation helpers, the effects and the screen adaptation, each put on an object with
+// The Spine animation helpers, the effects and the screen adaptation, each put on an object with
 // the host's `add` and `set`, driven by `wait`/`press`/`drag`, and looked at with `show`.
 public class ComponentAnimationTests
 {

@@ -8,7 +8,7 @@ using static HostPlay;
 using Cell = (int x, int y);
 using Board = System.Collections.Generic.Dictionary<(int x, int y), char>;
 
-// Issue 7 jobs 1-4: hearts, the rewarded video, the every-N-levels video, the zuper unlock and upgrade panel;
+// Hearts, the rewarded video, the every-N-levels video, the zuper unlock and upgrade panel;
 // played from the game's start through the host's commands (wins by tapping moves read off the screen).
 public class MapServicesHeartsTests
 {
