@@ -21,7 +21,7 @@ public static class SceneGameboard
         Obj("Main Camera For CanvasUI", typeof(Camera));
         Obj("BG", typeof(SpriteRenderer));
         Analytics();
-        if (AdsManager.ins == null) Obj("AdsManager", typeof(AdsManager)).GetComponent<AdsManager>().countOfLevelsToShowAds = 3;
+        Obj("AdsManager", typeof(AdsManager));
 
         // Menus: pause, confirm, win and lose panels; their manager wakes before the LevelController.
         foreach (string c in new[] { "Canvas", "PopupCanvas", "Canvas Upper UI" }) Obj(c, typeof(Canvas));

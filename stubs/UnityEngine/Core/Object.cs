@@ -79,7 +79,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject s, Dictionary<object, object> map)
         {
-            var c = new GameObject(s.name) { tag = s.tag, layer = s.layer, active = s.active };
+            var c = new GameObject(s.name) { tag = s.tag, active = s.active };
             map[s] = c; map[s.transform] = c.transform;
             c.transform.CopyFrom(s.transform);
             foreach (var comp in s.components)
@@ -134,7 +134,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true, sleeping, template, dontDestroy;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public Transform transform { get; }
         public GameObject gameObject => this;
 
