@@ -770,35 +770,35 @@ public partial class LevelController : MonoBehaviour
         HitWall(position.x, position.y, "Wall");
         HitWall(position.x, position.y - 1, "Hor");
         HitWall(position.x + 1, position.y, "Ver");
+    }
 
-        void HitWall(int x, int y, string part)
+    private void HitWall(int x, int y, string part)
+    {
+        if (!new MathTools.IntVector2(x, y).CheckBounds(_model.level.levelWidth, _model.level.levelHeight) || _pathWall[x, y] == null ||
+            !_pathWall[x, y].Contains(part) || _pathWall[x, y].Contains("Stone") || allCheckedWallPositions[x, y])
+            return;
+        allCheckedWallPositions[x, y] = true;
+
+        if (_pathWall[x, y].Contains("Crack"))
         {
-            if (!new MathTools.IntVector2(x, y).CheckBounds(_model.level.levelWidth, _model.level.levelHeight) || _pathWall[x, y] == null ||
-                !_pathWall[x, y].Contains(part) || _pathWall[x, y].Contains("Stone") || allCheckedWallPositions[x, y])
-                return;
-            allCheckedWallPositions[x, y] = true;
+            Destroy(_pathWallObjects[x, y]);
+            _pathWallObjects[x, y] = null;
+            _pathWall[x, y] = null;
+            return;
+        }
 
-            if (_pathWall[x, y].Contains("Crack"))
-            {
-                Destroy(_pathWallObjects[x, y]);
-                _pathWallObjects[x, y] = null;
-                _pathWall[x, y] = null;
-                return;
-            }
-
-            // A Hor&Ver wall cracks as one: child 0 is its horizontal part and child 1 its
-            // vertical part.
-            _pathWall[x, y] = _pathWall[x, y].Replace("Wall", "WallCrack");
-            _pathWallObjects[x, y].name = _pathWall[x, y];
-            if (_pathWall[x, y].Contains("Hor&Ver"))
-            {
-                _pathWallObjects[x, y].transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = wallHorCrack;
-                _pathWallObjects[x, y].transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = wallVerCrack;
-            }
-            else
-            {
-                _pathWallObjects[x, y].GetComponent<SpriteRenderer>().sprite = _pathWall[x, y].Contains("Horizontal") ? wallHorCrack : wallVerCrack;
-            }
+        // A Hor&Ver wall cracks as one: child 0 is its horizontal part and child 1 its
+        // vertical part.
+        _pathWall[x, y] = _pathWall[x, y].Replace("Wall", "WallCrack");
+        _pathWallObjects[x, y].name = _pathWall[x, y];
+        if (_pathWall[x, y].Contains("Hor&Ver"))
+        {
+            _pathWallObjects[x, y].transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = wallHorCrack;
+            _pathWallObjects[x, y].transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = wallVerCrack;
+        }
+        else
+        {
+            _pathWallObjects[x, y].GetComponent<SpriteRenderer>().sprite = _pathWall[x, y].Contains("Horizontal") ? wallHorCrack : wallVerCrack;
         }
     }
 

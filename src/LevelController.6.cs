@@ -828,11 +828,21 @@ public partial class LevelController : MonoBehaviour
     string effect = "white";
     switch (color)
     {
-      case "A": effect = "green"; break;
-      case "B": effect = "red"; break;
-      case "C": effect = "purple"; break;
-      case "D": effect = "blue"; break;
-      case "F": effect = "brown"; break;
+      case "A":
+        effect = "green";
+        break;
+      case "B":
+        effect = "red";
+        break;
+      case "C":
+        effect = "purple";
+        break;
+      case "D":
+        effect = "blue";
+        break;
+      case "F":
+        effect = "brown";
+        break;
     }
     Destroy(Instantiate(Resources.Load("Particals/PFX_P_Match_v1_" + effect, typeof(GameObject)), position, rotation), timeToDestroyManaParticle);
   }
