@@ -784,24 +784,9 @@ public partial class LevelController : MonoBehaviour
 		this.StateChosing();
 	}
 
-	/// <summary>
-	/// An empty cell is one whose _map entry is null; nonWalkable cells, obstacles and zoonies all
-	/// fill their cell.
-	/// </summary>
 	public int NumberOfAvailablePositionOnMap()
 	{
-		int count = 0;
-		for (int i = 0; i < this._model.level.levelWidth; i++)
-		{
-			for (int j = 0; j < this._model.level.levelHeight; j++)
-			{
-				if (this._model._map[i, j] == null)
-				{
-					count++;
-				}
-			}
-		}
-		return count;
+		return this._map.FreeCells().Count;
 	}
 
 	public bool CheckAvailablePositionOnMap()

@@ -58,12 +58,10 @@ public class Map
     /// <summary>
     /// True when a wall stands between two side by side cells: a horizontal wall at (x, y) closes
     /// the edge between rows y and y + 1, a vertical wall at (x, y) the edge between columns x - 1
-    /// and x. Without a level there are no walls.
+    /// and x.
     /// </summary>
     public static bool WallBetween(int x1, int y1, int x2, int y2)
     {
-        if (LevelController.ins == null)
-            return false;
         string wall;
         if (x1 == x2)
         {
@@ -292,13 +290,23 @@ public class Map
         return clone;
     }
 
-    private IntVector2 RandomFreeCell()
+    /// <summary>
+    /// The empty cells: those whose _map entry is null; nonWalkable cells, obstacles and zoonies
+    /// all fill their cell.
+    /// </summary>
+    public List<IntVector2> FreeCells()
     {
         List<IntVector2> free = new List<IntVector2>();
         for (int x = 0; x < _model.level.levelWidth; x++)
             for (int y = 0; y < _model.level.levelHeight; y++)
                 if (_model._map[x, y] == null)
                     free.Add(new IntVector2(x, y));
+        return free;
+    }
+
+    private IntVector2 RandomFreeCell()
+    {
+        List<IntVector2> free = FreeCells();
         return free[Random.Range(0, free.Count)];
     }
 
