@@ -12,7 +12,7 @@ public class BoardRulesTests
     static object Call(object o, string method, params object[] args) => o.GetType().GetMethod(method, Any).Invoke(o, args);
     static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, Any).GetValue(o);
 
-    // The level in play, its board emptied inside the ring (zoonies and walls are then placed per case).
+    // The level in play, its zoonies taken off; each case puts its zoonies and walls.
     static LevelController Board()
     {
         Host.StartFresh();
@@ -20,16 +20,6 @@ public class BoardRulesTests
         var lc = LevelController.ins;
         Clear(lc);
         return lc;
-    }
-
-    static void Clear(LevelController lc)
-    {
-        for (int x = 0; x < 8; x++)
-            for (int y = 0; y < 10; y++)
-            {
-                if (lc._model._map[x, y] == null || lc._model._map[x, y].name != "nonWalkable") lc._model._map[x, y] = null;
-                lc._pathWall[x, y] = null;
-            }
     }
 
     // CreatePath as the tap on a free cell calls it: the path found, or null when its no-path callback ran.

@@ -19,16 +19,10 @@ public class BoardTests
     // Vase n tapped on the map screen and the Gameboard loaded.
     string Vase(string mapScreen, int n) => Show(TapVase(mapScreen, n) + "wait 3\n");
 
-    // The board on the screen: cell -> colour.
-    static Dictionary<(int x, int y), char> Board(string screen) => Regex.Matches(Last(screen), @"(?m)^Zoony([A-F]) \((-?\d+), (-?\d+)\)").ToDictionary(
-        m => CellAt(int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value)), m => m.Groups[1].Value[0]);
-    static string Tap((int x, int y) c) => $"tap {Pixel(c)}\n";
-    static string ZoonyAt(string screen, (int x, int y) c) => Regex.Match(Last(screen), $@"(?m)^Zoony[A-F] \({Pixel(c).Replace(" ", ", ")}\).*").Value;
-
     // A zoony moved one free cell (inside the ring of the 8 x 10 board) that makes a line (match) or not.
     static string Move(Dictionary<(int x, int y), char> b, bool match) =>
         OneStepMoves(b, b.Keys).Where(p => Lines(b, p.z, p.e) == match)
-            .Select(p => Tap(p.z) + "wait 0.3\n" + Tap(p.e) + "wait 4\n").FirstOrDefault();
+            .Select(p => Tap(p.z) + Tap(p.e) + "wait 4\n").FirstOrDefault();
 
     // Moves until the win or the lose panel shows: matching moves first, or plain ones (a line only when nothing else is left).
     string PlayOut(bool match)
@@ -49,8 +43,6 @@ public class BoardTests
         Assert.Equal("Match 9 zoonies", Text(screen, "coreQuest_0_0_0_0"));
         Assert.Equal("1", Text(screen, "levelNumberText"));
     }
-
-    static string VaseLines(string map, int n) => Regex.Match(Last(map), $@"Vase1-{n} \((.|\n)*?(?=Vase1-|$)").Value;
 
     [Fact]
     public void AWinShowsTheResultsThenTheMapKeepsTheStarsTheNextVaseManaAndHearts()
@@ -100,15 +92,15 @@ public class BoardTests
         Vase(Boot(), 1);
         string screen = Show(Play);
         var z = Board(screen).Keys.Min();
-        screen = Show(Tap(z) + "wait 0.3\ntap 562 2400\nwait 0.5\n");
-        Assert.Matches("track0=select.*lastOneShot=selectZoonySound", ZoonyAt(screen, z));
+        screen = Show(Tap(z) + "tap 562 2400\nwait 0.5\n");
+        Assert.Matches("track0=select.*lastOneShot=selectZoonySound", At(screen, z));
         int before = Board(screen).Count;
         screen = Show(Move(Board(screen), false));
         Assert.True(Board(screen).Count > before, "new zoonies come when a move makes no match");
         for (int i = 0; i < 10 && NoPath(Board(screen)) == null; i++) screen = Show(Move(Board(screen), false));
         var (from, to) = (NoPath(Board(screen))[0], NoPath(Board(screen))[1]);
-        string cant = Show(Tap(from) + "wait 0.3\n" + Tap(to) + "wait 0.2\n");
-        Assert.Matches("track0=no_path.*lastOneShot=zoonyCanNotMoveSound", ZoonyAt(cant, from));
+        string cant = Show(Tap(from) + Tap(to));
+        Assert.Matches("track0=no_path.*lastOneShot=zoonyCanNotMoveSound", At(cant, from));
         int left = int.Parse(Text(cant, "zoonyCountPowerUiText"));
         for (int i = 0; i < 10 && Move(Board(screen), true) == null; i++) screen = Show("wait 1\n" + Move(Board(screen), false));
         screen = Show(Move(Board(screen), true));
@@ -152,7 +144,7 @@ public class BoardTests
         var z = Board(screen).Keys.Min();
         Assert.Contains("IsDisplayed=True", Line(screen, "PausePopup"));
         Assert.Contains("blur=1", Line(screen, "Main Camera"));
-        Assert.DoesNotContain("track0=select", ZoonyAt(Show(Tap(z) + "wait 0.5\n"), z));
+        Assert.DoesNotContain("track0=select", At(Show(Tap(z)), z));
         screen = Show("press LevelLauncher.ShowQuestsFromPauseMenuButtonClicked\nwait 1\n");
         Assert.Equal("Match 9 zoonies", Text(screen, "coreQuest_0_0_0_0"));
         screen = Show("press LevelLauncher.CloseQuest\nwait 1\npress UI_Manager_script.Retry\nwait 0.5\n");
@@ -160,7 +152,7 @@ public class BoardTests
         Assert.Contains("IsDisplayed=True", Line(screen, "PausePopup"));
         screen = Show("press UI_Manager_script.UnConfirm\nwait 1\npress UI_Manager_script.DisableBoolAnimator PausePopup\nwait 1\n" + Tap(z) + "wait 0.5\n");
         Assert.False(Has(screen, "pauseMenu"));
-        Assert.Contains("track0=select", ZoonyAt(screen, z));
+        Assert.Contains("track0=select", At(screen, z));
         screen = Show(Pause + "press UI_Manager_script.BackToMap\n");
         Assert.Contains("lose the heart", Line(screen, "popUpMessage"));
         string map = Show("press UI_Manager_script.Confirm\nwait 3\n");

@@ -20,27 +20,53 @@ public static class HostPlay
     public const string StartQuest = "press LevelLauncher.StartQuest\nwait 3\n";
     public const string Play = StartQuest + "press TutorialManager.Tut_MakeInactive\nwait 2\n";
 
-    // The output from the last `show` on.
-    public static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
-    // The line of the object name on the last screen shown (a text holding no `> show`, a piece of output split at them, is read whole).
-    public static string Line(string screen, string name) =>
-        Regex.Match(screen.Contains("> show") ? Last(screen) : screen, "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
+    // The output from the last `show` on (a text holding none, a piece of output split at them, is read whole).
+    public static string Last(string output) => output.Substring(Math.Max(0, output.LastIndexOf("> show")));
+    // The line of the object name on the last screen shown.
+    public static string Line(string screen, string name) => Regex.Match(Last(screen), "(?m)^ *" + Regex.Escape(name) + " .*$").Value;
     public static bool Has(string screen, string name) => Line(screen, name) != "";
     public static string Text(string screen, string name) => Regex.Match(Line(screen, name), "text=\"(.*?)\"").Groups[1].Value;
 
-    // The tap on vase n of a map screen, at the position the screen shows it.
+    // The tap on vase n of the last map screen shown, at the position the screen shows it.
     public static string TapVase(string map, int n)
     {
-        var v = Regex.Match(map, $@"Vase1-{n} \((-?\d+), (-?\d+)\)").Groups;
+        var v = Regex.Match(Last(map), $@"Vase1-{n} \((-?\d+), (-?\d+)\)").Groups;
         return $"tap {v[1]} {v[2]}\n";
     }
+
+    // Vase n's lines on the last map screen shown: its own line (an open one has an enabled box) and its children's.
+    public static string VaseLines(string map, int n) => Regex.Match(Last(map), $@"Vase1-{n} \((.|\n)*?(?=Vase1-|$)").Value;
 
     // On the game just started: the map (past its welcome popup), vase n tapped, then commands; what they printed.
     public static string OpenVase(int n, string commands) => Host.Run(TapVase(Host.Run(ToMap + "show Map"), n) + commands);
 
+    // Vases 1 to n - 1 won with three stars and each next one opened, saved by the game's own save code (map 1 has 12 vases).
+    public static void WonBefore(int n)
+    {
+        for (int i = 1; i < n; i++)
+        {
+            PlayerInfoManager.ins.AddCompletedAndUpdateStarLevel(1, i, 3);
+            if (i < 12) PlayerInfoManager.ins.AddNewOpenLevel(1, i + 1);
+        }
+        PlayerInfoManager.ins.SaveLocalFile();
+    }
+
     // The board's own Map (LevelController's private _map).
     public static Map BoardMap(LevelController lc) =>
         (Map)typeof(LevelController).GetField("_map", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lc);
+
+    // The board's awake zoonies taken off (sleeping ones, obstacles and walls stay); Put puts others.
+    public static void Clear(LevelController lc)
+    {
+        var map = lc._model._map;
+        for (int x = 0; x < map.GetLength(0); x++)
+            for (int y = 0; y < map.GetLength(1); y++)
+                if (map[x, y] != null && map[x, y].name.Contains("Zoony") && !map[x, y].name.StartsWith("Sleeping"))
+                {
+                    UnityEngine.Object.Destroy(map[x, y]);
+                    map[x, y] = null;
+                }
+    }
 
     // Zoonies made by the board's Map, one colour letter a cell, from (x, y) a step (dx, dy) apart.
     public static void Put(LevelController lc, string colours, int x, int y, int dx = 1, int dy = 0)
@@ -54,6 +80,19 @@ public static class HostPlay
     public const double W = 7.2 * 1125 / 2436;
     public static (int x, int y) CellAt(int px, int py) => ((int)Math.Round((px / 562.5 - 1) * W + 3.5), (int)Math.Round((py / 1218.0 - 1) * 8 + 4.5));
     public static string Pixel((int x, int y) c) => $"{Math.Round(((c.x - 3.5) / W + 1) * 562.5)} {Math.Round(((c.y - 4.5) / 8 + 1) * 1218)}";
+
+    public static string Tap((int x, int y) c) => $"tap {Pixel(c)}\nwait 0.3\n";
+
+    // The board on the last screen shown: cell -> the lines of its zoonies, obstacles and (unless left out) walls, " / " between.
+    public static Dictionary<(int x, int y), string> Cells(string screen, bool walls = true) =>
+        Regex.Matches(Last(screen), $@"(?m)^((Sleeping|Multicolor)?Zoony\w|ImmovableTree|Removable\w*|\w+Growing{(walls ? @"|Wall\S*" : "")}) \((-?\d+), (-?\d+)\).*$")
+            .GroupBy(m => CellAt(int.Parse(m.Groups[3].Value), int.Parse(m.Groups[4].Value)), m => m.Value)
+            .ToDictionary(g => g.Key, g => string.Join(" / ", g));
+    public static string At(string screen, (int x, int y) c) => Cells(screen).GetValueOrDefault(c) ?? "";
+
+    // The board as letters, walls left out: a zoony's colour A..F (a..f asleep, i multicolour), # an obstacle or a zoony in one.
+    public static Dictionary<(int x, int y), char> Board(string screen) => Cells(screen, false).ToDictionary(c => c.Key, c =>
+        c.Value.Split(' ')[0] is var name && name.Contains("Zoony") && !c.Value.Contains(" / ") ? (name.StartsWith("Sleeping") ? char.ToLower(name[^1]) : name[^1]) : '#');
 
     public static readonly (int x, int y)[] Steps = { (1, 0), (-1, 0), (0, 1), (0, -1) };
 

@@ -55,13 +55,7 @@ public class MapServicesCloudTests
         Assert.Contains("panelExit (", Shown(s, 4));
         Assert.Contains("(no active panelExit)", Shown(s, 5));
         Assert.EndsWith("Application quit.\n", s);
-        // Every vase won, as twelve board wins leave the save (the game's own save code; the host plays only the first boards).
-        for (int i = 1; i <= 12; i++)
-        {
-            PlayerInfoManager.ins.AddCompletedAndUpdateStarLevel(1, i, 3);
-            if (i < 12) PlayerInfoManager.ins.AddNewOpenLevel(1, i + 1);
-        }
-        PlayerInfoManager.ins.SaveLocalFile();
+        WonBefore(13);   // every vase won, as twelve board wins leave the save
         s = Launch(f, "wait 3.5\nshow panelPopupWelcome\nshow finalSceneClip\nshow Map\ntap 560 1200\nwait 2.5\n" +
             "press UIMapController.TurnOnFinalSceneClip false\nwait 0.5\nshow finalSceneClip\nshow panelPopupWelcome\nshow Map");
         Assert.Contains("(no active panelPopupWelcome)", Shown(s, 1));
@@ -70,7 +64,7 @@ public class MapServicesCloudTests
         Assert.Equal("_MainMap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Contains("(no active finalSceneClip)", Shown(s, 4));
         Assert.Contains("keep playing", Shown(s, 5));
-        Assert.Contains("Star3", Regex.Match(Shown(s, 6), @"Vase1-12 (.|\n)*").Value);
+        Assert.Contains("Star3", VaseLines(Shown(s, 6), 12));
         Assert.Contains("(no active finalSceneClip)", Launch(f, "wait 3.5\nshow finalSceneClip"));
     }
 

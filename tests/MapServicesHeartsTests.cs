@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static HostPlay;
 using Cell = (int x, int y);
-using Board = System.Collections.Generic.Dictionary<(int x, int y), char>;
 
 // Hearts, the rewarded video, the every-N-levels video, the zuper unlock and upgrade panel;
 // played from the game's start through the host's commands (wins by tapping moves read off the screen).
@@ -21,19 +20,12 @@ public class MapServicesHeartsTests
 
     string Run(string commands) => output += Host.Run(commands);
 
-    // The board on the screen: cell -> zoony colour, or '#' for an obstacle.
-    static Board Cells(string screen) => Regex.Matches(Last(screen), @"(?m)^(Zoony([A-F])|ImmovableTree|Removable\w*|\w+Growing) \((-?\d+), (-?\d+)\)").ToDictionary(
-        m => ((int)Math.Round(int.Parse(m.Groups[3].Value) * 14.4 / 2436 + .175), (int)Math.Round(int.Parse(m.Groups[4].Value) * 16 / 2436.0 - 3.5)),
-        m => m.Groups[2].Success ? m.Groups[2].Value[0] : '#');
-
-    static string Tap(Cell c) => $"tap {Math.Round((c.x - .175) * 2436 / 14.4)} {Math.Round((c.y + 3.5) * 2436 / 16)}\n";
-
     // The free cells the zoony at z can walk to.
-    static IEnumerable<Cell> Reach(Board b, Cell z)
+    static IEnumerable<Cell> Reach(Dictionary<Cell, char> b, Cell z)
     {
         var seen = new HashSet<Cell> { z };
         for (var todo = new Stack<Cell>(seen); todo.TryPop(out var c);)
-            foreach (var e in new Cell[] { (c.x + 1, c.y), (c.x - 1, c.y), (c.x, c.y + 1), (c.x, c.y - 1) })
+            foreach (Cell e in Steps.Select(s => (c.x + s.x, c.y + s.y)))
                 if (e.x is >= 1 and <= 6 && e.y is >= 1 and <= 8 && !b.ContainsKey(e) && seen.Add(e)) todo.Push(e);
         return seen.Where(e => e != z);
     }
@@ -41,25 +33,24 @@ public class MapServicesHeartsTests
     // Plays the vase's level to a win (moves making a line, else readying one), then back to the map.
     string Win(int vase)
     {
-        var at = Regex.Matches(Run("show Map\n"), $@"Vase1-{vase} \((-?\d+), (-?\d+)\)").Last().Groups;
-        string screen = Run($"tap {at[1]} {at[2]}\nwait 3\n" + Play + "show\n");
+        string screen = Run(TapVase(Run("show Map\n"), vase) + "wait 3\n" + Play + "show\n");
         var bad = new HashSet<(Cell, Cell)>(); // moves that moved nothing (a wall in the way)
-        for (int i = 0; i < 150 && Line(Last(screen), "WinPanel") == ""; i++)
+        for (int i = 0; i < 150 && Line(screen, "WinPanel") == ""; i++)
         {
-            var b = Cells(screen);
+            var b = Board(screen);
             var moves = b.Keys.Where(z => b[z] != '#').SelectMany(z => Reach(b, z).Select(e => (z, e))).Where(m => !bad.Contains(m)).ToList();
             bool Ready((Cell z, Cell e) m)
             {
-                var a = new Board(b); a.Remove(m.z); a[m.e] = b[m.z];
+                var a = new Dictionary<Cell, char>(b); a.Remove(m.z); a[m.e] = b[m.z];
                 return a.Keys.Any(z => a[z] != '#' && Reach(a, z).Any(e => Lines(a, z, e)));
             }
             var pool = moves.Where(m => Lines(b, m.z, m.e)).ToList();
             if (pool.Count == 0) pool = moves.Where(Ready).DefaultIfEmpty(moves[0]).ToList();
             var move = pool[pick.Next(pool.Count)];
-            screen = Run(Tap(move.z) + "wait 0.3\n" + Tap(move.e) + "wait 4\nshow\n");
-            if (Cells(screen).OrderBy(p => p.Key).SequenceEqual(b.OrderBy(p => p.Key))) bad.Add(move);
+            screen = Run(Tap(move.z) + Tap(move.e) + "wait 4\nshow\n");
+            if (Board(screen).OrderBy(p => p.Key).SequenceEqual(b.OrderBy(p => p.Key))) bad.Add(move);
         }
-        Assert.Contains("WinPanel", Line(Last(screen), "WinPanel"));
+        Assert.Contains("WinPanel", Line(screen, "WinPanel"));
         return Run("wait 2\npress LevelController.OnWinButton\nwait 4\nshow\n");
     }
 
@@ -89,13 +80,13 @@ public class MapServicesHeartsTests
         Environment.SetEnvironmentVariable("GAME_ADS_WATCHED", "0"); // closed early
         string s = Run($"{U}ClickOnRewardedVideoHeartButton true\n{U}ShowRewardedVideo\nwait 1.5\nshow\n");
         Environment.SetEnvironmentVariable("GAME_ADS_WATCHED", null);
-        Assert.Contains("text=\"4\"", Line(Last(s), "heartText"));
+        Assert.Contains("text=\"4\"", Line(s, "heartText"));
         s = Run($"{U}ClickOnRewardedVideoHeartButton true\nshow panelBeforeHeartRewardedPopup\n{U}ShowRewardedVideo\nshow\n");
         Assert.Contains("panelBeforeHeartRewardedPopup (", s);
         Assert.DoesNotContain("panelBeforeHeartRewardedPopup", Last(s));
         Assert.Contains("panelAfterHeartRewardedPopup", Last(s));
         s = Run($"{U}ClickOnAfterRewardedVideoHeart false\nwait 1.5\n{U}ClickOnRewardedVideoHeartButton true\nshow\n");
-        Assert.Contains("text=\"5\"", Line(Last(s), "heartText"));
+        Assert.Contains("text=\"5\"", Line(s, "heartText"));
         Assert.DoesNotContain("panelBeforeHeartRewardedPopup", Last(s));
         Assert.Contains("\"heart\": 5", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
     }
@@ -108,7 +99,7 @@ public class MapServicesHeartsTests
         for (int vase = 1; vase <= 5; vase++)
         {
             Assert.DoesNotContain("non-skippable", output);
-            if (Line(Last(Win(vase)), "panelPopupBeforeUpgrade") != "") Run(Unlock);
+            if (Line(Win(vase), "panelPopupBeforeUpgrade") != "") Run(Unlock);
         }
         Assert.Single(Regex.Matches(output, @"\[Appodeal\] show non-skippable"));
         string s = Run($"{U}ClickOnRewardedVideoHeartButton true\n{U}ShowRewardedVideo\nshow panelAfterHeartRewardedPopup\n{U}ClickOnAfterRewardedVideoHeart false\nwait 1.5\nshow heartText\n");
@@ -122,7 +113,7 @@ public class MapServicesHeartsTests
         string folder = Host.StartFresh();
         Run(PastWelcomeLate);
         Win(1); Win(2);
-        Assert.Contains("panelPopupBeforeUpgrade", Line(Last(Win(3)), "panelPopupBeforeUpgrade"));
+        Assert.Contains("panelPopupBeforeUpgrade", Line(Win(3), "panelPopupBeforeUpgrade"));
         string s = Last(Run($"{U}OpenPopup_BeforeUpgrade false\nwait 1\nshow panelUpgrade\n"));
         Assert.Contains("text=\"???\"", Line(s, "zzIcon_1_0"));
         Assert.Contains("track0=Locked", Line(s, "redZuperUG"));

@@ -19,9 +19,6 @@ public class MapTests
     // The screen pixel "x y" of the object.
     static string At(string screen, string name) => Regex.Replace(Regex.Match(screen, Regex.Escape(name) + @" \(-?\d+, -?\d+\)").Value, @".*\((.*), (.*)\)", "$1 $2");
 
-    // Vase n's lines on the screen: its own line (open ones have an enabled box) and its children.
-    static string Vase(string screen, int n) => Regex.Match(screen, $@"Vase1-{n} \((.|\n)*?(?=Vase1-|$)").Value;
-
     [Fact]
     public void BootPlaysTheLogoLoadsTheMapThenTheLogoCanvasGoes()
     {
@@ -40,10 +37,10 @@ public class MapTests
     {
         var s = Screens(NewFolder(), "wait 3\nshow Map\nwait 0.5\nshow Map\n" + PastWelcomeLate +
             StopCamera + "show Map\nwait 1\nshow Map\ndrag 500 1000 500 1600\nwait 2\nshow Map");
-        Assert.Contains("Passed", Vase(s[4], 1));
-        Assert.Contains("box | ", Vase(s[4], 1));
-        Assert.Contains("Locked", Vase(s[4], 2));
-        Assert.Contains("box enabled=false", Vase(s[4], 2));
+        Assert.Contains("Passed", VaseLines(s[4], 1));
+        Assert.Contains("box | ", VaseLines(s[4], 1));
+        Assert.Contains("Locked", VaseLines(s[4], 2));
+        Assert.Contains("box enabled=false", VaseLines(s[4], 2));
         Assert.NotEqual(At(s[1], "Map"), At(s[2], "Map"));
         Assert.Equal(At(s[3], "Map"), At(s[4], "Map"));
         int y(string screen) => int.Parse(At(screen, "Map").Split(' ')[1]);
@@ -91,11 +88,11 @@ public class MapTests
         PlayerInfoManager.ins.UpdateHeart(-2);
         PlayerInfoManager.ins.SaveLocalFile();
         var s = Screens(folder, "wait 3\nshow Map\nshow UpperUI");
-        Assert.Contains("Star2", Vase(s[1], 1));
-        Assert.DoesNotContain("Passed", Vase(s[1], 1));
-        Assert.Contains("Passed", Vase(s[1], 2));
-        Assert.Contains("box | ", Vase(s[1], 2));
-        Assert.Contains("box enabled=false", Vase(s[1], 3));
+        Assert.Contains("Star2", VaseLines(s[1], 1));
+        Assert.DoesNotContain("Passed", VaseLines(s[1], 1));
+        Assert.Contains("Passed", VaseLines(s[1], 2));
+        Assert.Contains("box | ", VaseLines(s[1], 2));
+        Assert.Contains("box enabled=false", VaseLines(s[1], 3));
         Assert.Contains("text=\"3\"", Line(s[2], "heartText"));
     }
 }

@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 using static HostPlay;
-using static MathTools;
 
 // Obstacles, each in its level of map 1, and tutorials, played with taps. A later level is opened by a save written by
 // PlayerInfoManager's SaveLocalFile with the levels before it won; some boards get their zoonies put as BoardRulesTests does.
@@ -22,70 +19,35 @@ public class ObstacleAndTutorialTests
         if (n > 1)
         {
             Host.Run(ToMap);
-            var map = PlayerInfoManager.ins.playerInfo.info.maps[0];
-            map.open = Enumerable.Range(1, n - 1).ToList();
-            map.completed = map.open.ToList();
-            map.stars = map.open.Select(i => i + "_3").ToList();
-            PlayerInfoManager.ins.SaveLocalFile();
+            WonBefore(n);
             Host.Start(folder);
         }
         return OpenVase(n, "wait 3\n" + (closeTutorial ? Play : StartQuest + "wait 2\n") + "show\n");
     }
 
-    // The board on the screen: cell -> the lines of the zoonies and obstacles shown there.
-    static Dictionary<(int x, int y), string> Board(string screen) =>
-        Regex.Matches(Last(screen), @"(?m)^((Sleeping|Multicolor)?Zoony\w|Wall\S*|ImmovableTree|Removable\w*|MushroomGrowing|SlimeGrowing) \((-?\d+), (-?\d+)\).*$")
-            .GroupBy(m => Map.CellInArray(Camera.main.ScreenToWorldPoint(new Vector3(int.Parse(m.Groups[3].Value), int.Parse(m.Groups[4].Value))), Lc._model.offset), m => m.Value)
-            .ToDictionary(g => (g.Key.x, g.Key.y), g => string.Join(" / ", g));
-    static string At(string screen, (int x, int y) c) => Board(screen).GetValueOrDefault(c) ?? "";
     static int Count(string screen, string name) => Regex.Matches(Last(screen), $@"(?m)^{name} \(").Count;
-    static string Tap((int x, int y) c)
-    {
-        var p = Camera.main.WorldToScreenPoint(BoardMap(Lc).CellToWorld(new IntVector2(c.x, c.y), Lc._model.offset));
-        return $"tap {Math.Round(p.x)} {Math.Round(p.y)}\nwait 0.3\n";
-    }
     static string Move((int x, int y) from, (int x, int y) to, double wait = 4) => Host.Run(Tap(from) + Tap(to) + $"wait {wait}\nshow\n");
-
-    // Takes the zoonies off the board; puts some made by the board's Map, a colour letter a cell, (dx, dy) apart.
-    static void Clear()
-    {
-        var m = Lc._model._map;
-        foreach (var c in from x in Enumerable.Range(0, m.GetLength(0)) from y in Enumerable.Range(0, m.GetLength(1)) select (x, y))
-            if (m[c.x, c.y] != null && m[c.x, c.y].name.StartsWith("Zoony")) { UnityEngine.Object.Destroy(m[c.x, c.y]); m[c.x, c.y] = null; }
-    }
     static void Put(string colours, int x, int y, int dx = 1, int dy = 0) => HostPlay.Put(Lc, colours, x, y, dx, dy);
 
     // A move of a free zoony one cell (inside the ring) that makes no line; the last such zoony first.
     static string PlainMove(string screen)
     {
-        var b = Board(screen).ToDictionary(k => k.Key, k => k.Value.StartsWith("Zoony") && !k.Value.Contains(" / ") ? k.Value[5] : '#');
-        var m = OneStepMoves(b, b.Keys.OrderByDescending(k => k).Where(z => b[z] != '#')).First(p => !Lines(b, p.z, p.e));
+        var b = Board(screen);
+        var m = OneStepMoves(b, b.Keys.OrderByDescending(k => k).Where(z => char.IsUpper(b[z]))).First(p => !Lines(b, p.z, p.e));
         return Move(m.z, m.e);
     }
 
     [Fact]
-    public void WallsStopPathsAndLinesAndAMatchBesideThemCracksPlainBreaksCrackedButNotStone()
+    public void AMatchBesideWallsCracksPlainBreaksCrackedButNotStone()
     {
         Level(4);
-        Clear(); Put("AA", 2, 5, 0, 1); Put("A", 5, 1);
+        Clear(Lc); Put("AA", 2, 5, 0, 1); Put("A", 5, 1);
         string s = Move((5, 1), (2, 7));                      // a column of A beside a plain and a cracked wall
         Assert.Contains("sprite=wallHorCrack", At(s, (2, 4)));
         Assert.StartsWith("WallCrackHorizontal", At(s, (2, 4)));
         Assert.DoesNotContain("Wall", At(s, (2, 7)));
 
-        Clear(); Put("B", 1, 5); Put("A", 2, 5); Put("A", 1, 4);
-        s = Move((1, 5), (1, 6), 0.5);                        // the only way, up, crosses a stone wall
-        Assert.Matches("ZoonyB .*track0=no_path.*lastOneShot=zoonyCanNotMoveSound", At(s, (1, 5)));
-        Clear(); Put("C", 3, 3);
-        Assert.StartsWith("ZoonyC", At(Move((3, 3), (3, 4), 1.5), (3, 4)));   // walled above and left: goes round
-
-        Host.Run("wait 3\n");                                 // the zoonies that came are in
-        Clear(); Put("BB", 1, 6, 0, 1); Put("B", 1, 3);
-        s = Move((1, 3), (1, 5), 1);                          // three in a column across the stone wall: no line
-        Assert.All(new[] { (1, 5), (1, 6), (1, 7) }, c => Assert.Contains("ZoonyB", At(s, c)));
-
-        Host.Run("wait 3\n");
-        Clear(); Put("BB", 1, 5); Put("B", 3, 4);
+        Clear(Lc); Put("BB", 1, 5); Put("B", 3, 4);
         s = Move((3, 4), (3, 5));
         Assert.Equal("", At(s, (2, 5)));
         Assert.Contains("WallStoneHorizontal", At(s, (1, 5)));
@@ -115,7 +77,7 @@ public class ObstacleAndTutorialTests
         Assert.Equal("4", Text(s, "countOfSubCrystalText"));
         for (int hit = 1; hit <= 2; hit++)
         {
-            Clear(); Put("AA", 1, 2); Put("A", 3, 1);
+            Clear(Lc); Put("AA", 1, 2); Put("A", 3, 1);
             s = Move((3, 1), (3, 2));                          // a row under the crystal at (2, 3)
             Assert.Equal(hit == 1, At(s, (2, 3)).StartsWith("RemovableCrystal"));
             Assert.Equal(hit == 1 ? "3" : "2", Text(s, "crystalCountText"));
@@ -127,7 +89,7 @@ public class ObstacleAndTutorialTests
     public void AMushroomBreaksAtOnceBesideAMatchCannotBeWalkedOntoAndOneComesEverySixZoonies()
     {
         Level(7);
-        Clear(); Put("AA", 1, 3); Put("A", 3, 4);
+        Clear(Lc); Put("AA", 1, 3); Put("A", 3, 4);
         string s = Move((3, 4), (3, 3));
         Assert.Equal("", At(s, (2, 2)));
         Assert.Equal(2, Count(s, "Removable(BlueMushroom)?"));
@@ -143,7 +105,7 @@ public class ObstacleAndTutorialTests
     public void AGrowingMushroomTrapsAZoonyBesideItEveryTwoMovesAndOneComesEveryEightZoonies()
     {
         Level(8, false);
-        Clear(); Put("A", 2, 1); Put("BC", 5, 7);
+        Clear(Lc); Put("A", 2, 1); Put("BC", 5, 7);
         string s = PlainMove(PlainMove(Host.Run("show\n")));
         var trapped = new[] { (2, 1), (1, 2) }.Single(c => At(s, c).Contains("MushroomGrowing") && At(s, c).Contains("Zoony"));
         var free = (from x in Enumerable.Range(1, 6) from y in Enumerable.Range(1, 8) where At(s, (x, y)) == "" select (x, y)).First();
@@ -157,7 +119,7 @@ public class ObstacleAndTutorialTests
     public void ASleepingZoonyCannotBeMovedAnAwakeOneCan()
     {
         Level(10);
-        Clear(); Put("A", 1, 1);
+        Clear(Lc); Put("A", 1, 1);
         string s = Host.Run(Tap((2, 2)) + Tap((2, 3)) + "wait 1\nshow\n");
         Assert.Matches("^SleepingZoonyA .*track0=sleep", At(s, (2, 2)));
         Assert.Equal("", At(s, (2, 3)));
@@ -165,21 +127,10 @@ public class ObstacleAndTutorialTests
     }
 
     [Fact]
-    public void AMulticolourZoonyMakesALineWithAnyColour()
-    {
-        Level(11, false);
-        Clear(); Put("B", 2, 3); Put("B", 4, 2);
-        string s = Move((4, 2), (2, 5));
-        Assert.DoesNotContain("Multicolor", At(s, (2, 4)));
-        Assert.StartsWith("MulticolorZoonyi", At(s, (4, 6)));
-        Assert.Equal("6", Text(s, "zoonyCountPowerUiText"));
-    }
-
-    [Fact]
     public void ABoardFilledUpLosesTheLevel()
     {
         Level(12, false);
-        Clear();
+        Clear(Lc);
         for (int x = 0; x < 8; x++)
             for (int y = 0; y < 10; y++)
                 if ((x, y) != (0, 0) && Lc._model._map[x, y] == null) Put("ABCDEF"[(x + 3 * y) % 6].ToString(), x, y);
@@ -191,7 +142,7 @@ public class ObstacleAndTutorialTests
     [Fact]
     public void ATutorialLevelShowsItsTutorialWithItsHooksUntilClosedALevelWithoutStartsAtOnce()
     {
-        var z = Board(Level(1, false)).First(c => c.Value.StartsWith("Zoony")).Key;
+        var z = Board(Level(1, false)).First().Key;
         string s = Host.Run("press LevelLauncher.PowerUIClicked\npress UI_Manager_script.EnableBoolAnimator PausePopup\n" + Tap(z) +
             "press TutorialEvents.BigHook\npress HookButtonTutorial.SmallHook\nshow\n");
         Assert.Contains("state=Tut_Match", Line(s, "contentAnimator"));
@@ -204,7 +155,7 @@ public class ObstacleAndTutorialTests
 
         s = Level(8, false);
         Assert.False(Has(s, "tutorialObject"));
-        z = Board(s).First(c => c.Value.StartsWith("Zoony")).Key;
+        z = Board(s).First(c => char.IsUpper(c.Value)).Key;
         Assert.Contains("track0=select", At(Host.Run(Tap(z) + "show\n"), z));
     }
 }

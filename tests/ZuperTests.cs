@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 using static HostPlay;
 
@@ -14,25 +12,11 @@ public class ZuperTests
     {
         string folder = Host.StartFresh();
         Host.Run(ToMap);
-        var pim = PlayerInfoManager.ins;
-        for (int n = 1; n < vase; n++) { pim.AddCompletedAndUpdateStarLevel(1, n, 3); pim.AddNewOpenLevel(1, n + 1); }
-        foreach (var f in typeof(ZZLevelData).GetFields().Where(f => f.FieldType == typeof(bool))) f.SetValue(pim.playerInfo.info.zzLevelData, true);
-        pim.SaveLocalFile();
+        foreach (var f in typeof(ZZLevelData).GetFields().Where(f => f.FieldType == typeof(bool))) f.SetValue(PlayerInfoManager.ins.playerInfo.info.zzLevelData, true);
+        WonBefore(vase);
         Host.Start(folder);
         OpenVase(vase, "wait 3\n" + Play);
         return LevelController.ins;
-    }
-
-    // The board emptied of zoonies (and walls); zoonies are then put by HostPlay.Put.
-    static void Clear(LevelController lc)
-    {
-        for (int x = 0; x < 8; x++)
-            for (int y = 0; y < 10; y++)
-            {
-                if (lc._model._map[x, y] != null && lc._model._map[x, y].name.Contains("Zoony")) UnityEngine.Object.Destroy(lc._model._map[x, y]);
-                if (lc._model._map[x, y] == null || lc._model._map[x, y].name != "nonWalkable") lc._model._map[x, y] = null;
-                lc._pathWall[x, y] = null;
-            }
     }
 
     // A meter filled as twenty matched zoonies of the colour of the one at (x, y) fill it.
@@ -40,11 +24,6 @@ public class ZuperTests
 
     static string Show(string commands) => Last(Host.Run(commands + "show\n"));
 
-    // The board on the screen: cell -> name's last letter (a..f for sleepers, i multicolour).
-    static Dictionary<(int x, int y), char> Board(string screen) => Regex.Matches(screen, @"(?m)^(Sleeping)?(Zoony([A-F])|MulticolorZoony(i)) \((-?\d+), (-?\d+)\)").ToDictionary(
-        m => CellAt(int.Parse(m.Groups[5].Value), int.Parse(m.Groups[6].Value)),
-        m => m.Groups[1].Success ? char.ToLower(m.Groups[3].Value[0]) : (m.Groups[3].Value + m.Groups[4].Value)[0]);
-    static string Tap((int x, int y) c) => $"tap {Pixel(c)}\nwait 0.3\n";
     static string Arm(int n) => $"press LevelController.SetActionState {n}\nwait 1\n";
 
     [Fact]
@@ -52,6 +31,7 @@ public class ZuperTests
     {
         var lc = Level(4);
         Clear(lc);
+        Array.Clear(lc._pathWall);   // no wall between the zoonies put
         for (int y = 1; y <= 7; y += 2) { Put(lc, "BBBBB", 1, y); Put(lc, "B", 6, y + 1); }
         Put(lc, "A", 3, 8);
         string s = "";
