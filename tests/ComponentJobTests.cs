@@ -10,6 +10,7 @@ public class ComponentJobTests
     {
         Host.StartFresh();
         string output = Host.Run(commands);
+        Assert.DoesNotMatch("(?m)^\\? ", output);   // no command failed
         return output.Substring(output.IndexOf("> show"));
     }
 
