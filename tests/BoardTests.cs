@@ -105,7 +105,28 @@ public class BoardTests
         for (int i = 0; i < 10 && Move(Board(screen), true) == null; i++) screen = Show("wait 1\n" + Move(Board(screen), false));
         screen = Show(Move(Board(screen), true));
         Assert.True(int.Parse(Text(screen, "zoonyCountPowerUiText")) <= left - 3, "a line of three counts for the quest");
-        Assert.Equal("x1", Text(screen, "TextContainerObj_0"));
+    }
+
+    [Fact]
+    public void LinesInARowRaiseTheComboAndTheChainsEndPaysItsTier()
+    {
+        Boot();
+        WonBefore(2);
+        Vase(Boot(), 2);   // Gather 300 mana: the mana left shows what is paid
+        Show(Play);
+        var lc = LevelController.ins;
+        Clear(lc);
+        var combo = new List<string>();
+        foreach (var (c, y) in new[] { ("A", 2), ("B", 4), ("C", 6) })
+        {
+            Put(lc, c + c, 1, y);
+            Put(lc, c, 3, y - 1);
+            string line = Show(Tap((3, y - 1)) + Tap((3, y)) + "wait 4\n");
+            combo.Add(Text(line, "TextContainerObj_0") + " " + Text(line, "TextContainerObj_2"));
+        }
+        Assert.Equal(new[] { "x1 0", "x2 30", "x3 90" }, combo);   // the bonus over the chain's mana: x1.5 of 60, x2 of 90
+        Put(lc, "D", 6, 8);
+        Assert.Equal("120", Text(Show(Tap((6, 8)) + Tap((6, 7)) + "wait 4\n"), "manaCountText"));   // 300 less 3 x 30 and the x2 bonus, 90
     }
 
     [Fact]
