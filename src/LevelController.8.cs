@@ -567,9 +567,20 @@ public partial class LevelController : MonoBehaviour
 			this.OnMatched(null, true);
 			return;
 		}
-		// Without a match the combo resets and a new batch of zoonies spawns.
+		// Without a match the combo resets and its bonus is paid; a quest it completes ends the
+		// level, otherwise a new batch of zoonies spawns.
 		this._model._combo = 0;
 		this.CalculateCombo();
+		if (this.CheckQuest())
+		{
+			if (QuestsManager.ins._countOfMove > 0 && this.countOfMoves <= 0)
+			{
+				LevelLauncher.ins.hookPowerUI[12].SetActive(true);
+			}
+			this.StartFinishLevelAnimationForAllZoonies();
+			base.Invoke("StateWin", this.timeToShowWinScreen);
+			return;
+		}
 		this.StatePutting(this._model.level.zoonyCountSpawn);
 	}
 

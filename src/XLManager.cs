@@ -1351,7 +1351,7 @@ public class XLManager : MonoBehaviour {
 				(getUserValueRes) =>
 				{
 				Debug.Log("Pulled last level played");
-				CotcSdk.Bundle data = getUserValueRes["result"];
+				CotcSdk.Bundle data = getUserValueRes["result"]["LastPlay"];
 				playerInfo.info.lastMapPlayed = (int)data ["MapId"];
 				playerInfo.info.lastLevelPlayed = (int)data ["LevelId"];
 				PlayerInfoManager.ins.SaveLocalFile ();

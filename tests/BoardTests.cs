@@ -133,23 +133,19 @@ public class BoardTests
     public void OutOfMovesShowsTheLosePanelRetryReplaysAndBackGoesToTheMap()
     {
         WinLevel1();
-        string screen = Show("press LevelController.OnWinButton\nwait 4\n"), level2 = "";
-        bool retried = false;
-        for (int i = 0; i < 8; i++)
+        string screen = Vase(Show("press LevelController.OnWinButton\nwait 4\n"), 2);
+        for (int play = 0; play < 2; play++)
         {
-            if (!screen.Contains("initialUI")) screen = Vase(screen, 2);
-            screen = Show(Play);
-            Assert.Equal("20", Text(screen, "countOfMoveText"));
-            screen = PlayOut(false);
-            if (!Has(screen, "LosePanel")) { screen = Show("press LevelController.OnWinButton\nwait 4\n"); continue; }
-            Assert.Matches("text=\"\\d+/20\"", Line(screen, "specialRuleRL_1_1"));
-            if (retried) break;
-            retried = true;
-            level2 = screen = Show("press UI_Manager_script.RetryFail\nwait 1\n");
+            Assert.Equal("20", Text(Show(Play), "countOfMoveText"));
+            // The twentieth move, making no line.
+            screen = Show("set LevelController.countOfMoves 1\n" + Move(Board(Show("")), false));
+            Assert.True(Has(screen, "LosePanel"));
+            Assert.Equal("20/20", Text(screen, "specialRuleRL_1_1"));
+            if (play == 1) break;
+            screen = Show("press UI_Manager_script.RetryFail\nwait 1\n");
+            Assert.Contains("text=\"In 20 Moves\"", screen);
+            Assert.False(Has(screen, "LosePanel"));
         }
-        Assert.Contains("text=\"In 20 Moves\"", level2);
-        Assert.False(Has(level2, "LosePanel"));
-        Assert.True(Has(screen, "LosePanel"));
         string map = Show("press UI_Manager_script.BackToMapGameOver\nwait 3\n");
         Assert.Contains("Star3", VaseLines(map, 1));
         Assert.False(Has(map, "LevelController"));
@@ -197,5 +193,28 @@ public class BoardTests
         Assert.True(Has(screen, "musicIcon"));
         Assert.False(Has(screen, "soundIcon"));
         Assert.Contains(" mute", Line(screen, "musicSource"));
+    }
+    [Fact]
+    public void AManaGoalReachedByTheComboBonusAtTheChainsEndWinsTheLevel()
+    {
+        Boot();
+        PlayerInfoManager.ins.AddCompletedAndUpdateStarLevel(1, 1, 3);
+        PlayerInfoManager.ins.AddNewOpenLevel(1, 2);
+        PlayerInfoManager.ins.SaveLocalFile();
+        Vase(Boot(), 2);
+        Show(Play);
+        var lc = LevelController.ins;
+        for (int x = 1; x <= 6; x++)
+            for (int y = 1; y <= 8; y++)
+                if (lc._model._map[x, y] != null) { UnityEngine.Object.Destroy(lc._model._map[x, y]); lc._model._map[x, y] = null; }
+        // Two lines of seven in a row (120 mana each, 240 of 300), then a move that makes none pays the x1.5 bonus (120).
+        Put(lc, "AAAAAA", 1, 1, 0, 1); Put(lc, "A", 2, 7);
+        Put(lc, "BBBBBB", 4, 1, 0, 1); Put(lc, "B", 5, 7);
+        Put(lc, "C", 6, 1);
+        string screen = Show(Tap((2, 7)) + "wait 0.3\n" + Tap((1, 7)) + "wait 4\n" + Tap((5, 7)) + "wait 0.3\n" + Tap((4, 7)) + "wait 4\n");
+        Assert.Equal("60", Text(screen, "manaCountText"));
+        screen = Show(Tap((6, 1)) + "wait 0.3\n" + Tap((6, 3)) + "wait 6\n");
+        Assert.True(Has(screen, "WinPanel"));
+        Assert.Equal("360", Text(screen, "manaGainObjectPL_0"));
     }
 }

@@ -117,6 +117,21 @@ public class MapServicesCloudTests
     }
 
     [Fact]
+    public void AFacebookLoginOnANewDevicePullsTheLastLevelPlayedAndKeepsItInTheCloud()
+    {
+        string a = Folder(), b = Folder();
+        Launch(a, PastWelcome + FacebookLogin);
+        ToLevel1();
+        Host.Run(StartQuest);
+        string lastPlay = "\"LastPlay\":{\"MapId\":1,\"LevelId\":1}";
+        Assert.Contains(lastPlay, Read(a, "cloud.json"));
+        Launch(b, PastWelcome + FacebookLogin, cloud: Path.Combine(a, "cloud.json"));
+        Launch(b, "wait 7", online: "0");
+        Assert.Equal((1, 1), (PlayerInfoManager.ins.playerInfo.info.lastMapPlayed, PlayerInfoManager.ins.playerInfo.info.lastLevelPlayed));
+        Assert.Contains(lastPlay, Read(a, "cloud.json"));
+    }
+
+    [Fact]
     public void EveryAnalyticsEventGoesToGoogleAnalyticsAndFirebase()
     {
         string f = Folder();
