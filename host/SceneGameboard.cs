@@ -70,6 +70,9 @@ public static class SceneGameboard
         var zoony = Obj("Zoony", typeof(SkeletonAnimation), typeof(Renderer), typeof(AudioSource), typeof(ZoonyAnimation), typeof(ZoonyAudioSourceManager), typeof(ZoonyTrackAnimation), typeof(ZoonyMovementAnimation));
         var walk = zoony.GetComponent<ZoonyMovementAnimation>();
         walk.audioSource = zoony.GetComponent<AudioSource>();
+        // The walk animations key a step every quarter of the animation, right foot first.
+        zoony.GetComponent<SkeletonAnimation>().eventKeys = new[] { "walk_down", "walk_up", "walk_right" }.SelectMany(a => Enumerable.Range(0, 4).Select(i =>
+            new Spine.EventKey { animation = a, name = i % 2 == 0 ? "foot_right" : "foot_left", time = 0.125f + i * 0.25f })).ToArray();
         zoony.GetComponent<SkeletonAnimation>().AnimationName = "idle_1";
         (walk.InitAnimation, walk.animWalkDown, walk.animWalkUp, walk.animWalkRight, walk.foot1, walk.foot2) = ("idle_1", "walk_down", "walk_up", "walk_right", "foot_right", "foot_left");
 
@@ -93,6 +96,7 @@ public static class SceneGameboard
             Off(F(lc, "hilight" + c));
         }
         foreach (var o in new[] { lc.comboObj, lc.canvasFXBlack, lc.canvasFXWhite, lc.scorePanel, lc.powerPanel, lc.nextZooniesPanel }) o.AddComponent<Animator>();
+        Kids(lc.nextZooniesPanel, 3, typeof(SkeletonAnimation));
         Kids(lc.TextContainerObj, 3, typeof(Text));
         At(lc.GMMana, "0", typeof(Animator)); Off(At(lc.GMMana, "1"));
 

@@ -65,6 +65,7 @@ public static class SceneMap
         var upgrade = F(ui, "panelUpgrade");
         upgrade.AddComponent<SwipeZuperUI>().maxTime = 0.5f;
         upgrade.GetComponent<SwipeZuperUI>().minSwipeDi = 100;
+        upgrade.GetComponent<SwipeZuperUI>().enabled = false;   // the Upgrade button enables it
         foreach (var part in "zupersAnimator padLock greenZuperUG redZuperUG purpleZuperUG blueZuperUG whiteZuperUG brownZuperUG buttonClose buttonUnlocked zzIcon headerAndLevel swipeTextObj swipeLeftObject swipeRightObject".Split(' '))
             F(ui, part).transform.SetParent(upgrade.transform, false);
         // The six zupers and the padlock are saved shown and shut: the new-zuper unlock plays on them as they are.

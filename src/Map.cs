@@ -94,13 +94,21 @@ public class Map
     }
 
     /// <summary>
-    /// Returns the colour to spawn now and draws a new one for the end of the three coming.
+    /// Returns the colour to spawn now and draws a new one for the end of the three coming, then
+    /// shows the three that spawn next, the returned one first, in the board's next-zoonies panel.
     /// </summary>
     public char NextThreeColor()
     {
         char color = _nextColors[0];
         _nextColors.RemoveAt(0);
         _nextColors.Add(RandomColor());
+        Transform panel = LevelController.ins.nextZooniesPanel.transform;
+        for (int i = 0; i < 3; i++)
+        {
+            SkeletonAnimation skeleton = panel.GetChild(i).GetComponent<SkeletonAnimation>();
+            skeleton.initialSkinName = "Color_" + (i == 0 ? color : _nextColors[i - 1]);
+            skeleton.Initialize(true);
+        }
         return color;
     }
 

@@ -217,4 +217,39 @@ public class BoardTests
         Assert.True(Has(screen, "WinPanel"));
         Assert.Equal("360", Text(screen, "manaGainObjectPL_0"));
     }
+    [Fact]
+    public void TheNextZooniesPanelShowsTheThreeColoursThatSpawnNextInTheirOrder()
+    {
+        Vase(Boot(), 1);
+        string screen = Show(Play);
+        string coming = string.Concat(Regex.Matches(Last(screen), @"nextZooniesPanel_\d .*skin=Color_(\w)").Select(m => m.Groups[1].Value));
+        Assert.Equal(3, coming.Length);
+        screen = Show(Move(Board(screen), false));
+        // The spawned zoonies are the last three made, in the order they spawned.
+        Assert.Equal(coming, string.Concat(Regex.Matches(Last(screen), @"(?m)^Zoony([A-F]) ").TakeLast(3).Select(m => m.Groups[1].Value)));
+    }
+
+    [Fact]
+    public void AWalkingZoonyPlaysRightAndLeftFootstepsUntilTheSoundIsMuted()
+    {
+        Vase(Boot(), 1);
+        Show(Play);
+        // The n-th zoony (by cell) and the free cell furthest from it along the board's free cells.
+        string Walk(int n)
+        {
+            var map = LevelController.ins._model._map;
+            var z = Board(Show("")).Keys.OrderBy(c => c).ElementAt(n);
+            var seen = new List<(int x, int y)> { z };
+            for (int i = 0; i < seen.Count; i++)
+                foreach (var (x, y) in Steps.Select(s => (seen[i].x + s.x, seen[i].y + s.y)))
+                    if (x is >= 0 and < 8 && y is >= 0 and < 10 && map[x, y] == null && !seen.Contains((x, y)))
+                        seen.Add((x, y));
+            return Tap(z) + "wait 0.3\n" + Tap(seen.Last());
+        }
+        // The last sound that the walking zoony played, read every frame of the walk ("-" before its first).
+        string Sounds(string walk) => string.Join(" ", Enumerable.Range(0, 45).Select(i => Regex.Match(Last(Show(i == 0 ? walk : "wait 0.03\n")), @"(?m)^Zoony.*walk_.*?(?:lastOneShot=(\w+)|$)"))
+            .Where(m => m.Success).Select(m => m.Groups[1].Success ? m.Groups[1].Value : "-").Distinct());
+        Assert.EndsWith("rightFootMove leftFootMove", Sounds(Walk(0)));
+        Assert.Equal("-", Sounds(Pause + "press UI_Manager_script.SoundButton\npress UI_Manager_script.DisableBoolAnimator PausePopup\nwait 1\n" + Walk(1)));
+    }
 }

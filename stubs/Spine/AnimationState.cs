@@ -38,12 +38,23 @@ namespace Spine
 
     public class EventData
     {
+        public EventData(string name) { Name = name; }
         public string Name { get; }
     }
 
     public class Event
     {
+        public Event(EventData data) { Data = data; }
         public EventData Data { get; }
+    }
+
+    // An event keyed in an animation of the placeholder skeleton: the animation, the event's name and its time in it.
+    [System.Serializable]
+    public class EventKey
+    {
+        public string animation;
+        public string name;
+        public float time;
     }
 
     public class Skin
@@ -66,10 +77,13 @@ namespace Spine
         public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
 
         public event TrackEntryDelegate Complete;
-        // Raised for events keyed in an animation; without skeleton data no animation has any.
+        // Raised for the events keyed in an animation when its track's time passes them.
         public event TrackEntryEventDelegate Event;
 
         readonly List<TrackEntry> tracks = new List<TrackEntry>();
+        readonly EventKey[] keys;
+
+        public AnimationState(EventKey[] keys = null) { this.keys = keys ?? new EventKey[0]; }
 
         public TrackEntry GetCurrent(int trackIndex) => trackIndex < tracks.Count ? tracks[trackIndex] : null;
 
@@ -117,6 +131,14 @@ namespace Spine
                 float before = e.TrackTime;
                 e.TrackTime += delta;
                 float d = e.Animation.Duration;
+                foreach (EventKey key in keys)
+                {
+                    if (key.animation != e.Animation.Name) continue;
+                    // Each pass of the animation (one unless it loops) keys the event at pass start + time.
+                    for (int pass = System.Math.Max(0, (int)(before / d)); pass <= (e.Loop ? (int)(e.TrackTime / d) : 0); pass++)
+                        if (before < pass * d + key.time && pass * d + key.time <= e.TrackTime)
+                            Event?.Invoke(e, new Event(new EventData(key.name)));
+                }
                 bool completed = e.Loop ? e.TrackTime >= d && (int)(e.TrackTime / d) > (int)(before / d) : before < d && e.TrackTime >= d;
                 if (completed)
                 {

@@ -6,6 +6,8 @@ namespace Spine.Unity
     public class SkeletonRenderer : MonoBehaviour
     {
         public string initialSkinName;
+        // The events keyed in the placeholder skeleton's animations.
+        public EventKey[] eventKeys;
         [System.NonSerialized] public Skeleton skeleton;
         [System.NonSerialized] public bool valid;
 
@@ -54,7 +56,7 @@ namespace Spine.Unity
         {
             if (valid && !overwrite) return;
             base.Initialize(overwrite);
-            state = new AnimationState();
+            state = new AnimationState(eventKeys);
             if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, loop);
         }
 
