@@ -194,29 +194,26 @@ public class BoardTests
         Assert.False(Has(screen, "soundIcon"));
         Assert.Contains(" mute", Line(screen, "musicSource"));
     }
+
     [Fact]
     public void AManaGoalReachedByTheComboBonusAtTheChainsEndWinsTheLevel()
     {
         Boot();
-        PlayerInfoManager.ins.AddCompletedAndUpdateStarLevel(1, 1, 3);
-        PlayerInfoManager.ins.AddNewOpenLevel(1, 2);
-        PlayerInfoManager.ins.SaveLocalFile();
+        WonBefore(2);
         Vase(Boot(), 2);
         Show(Play);
         var lc = LevelController.ins;
-        for (int x = 1; x <= 6; x++)
-            for (int y = 1; y <= 8; y++)
-                if (lc._model._map[x, y] != null) { UnityEngine.Object.Destroy(lc._model._map[x, y]); lc._model._map[x, y] = null; }
+        Clear(lc);
         // Two lines of seven in a row (120 mana each, 240 of 300), then a move that makes none pays the x1.5 bonus (120).
         Put(lc, "AAAAAA", 1, 1, 0, 1); Put(lc, "A", 2, 7);
         Put(lc, "BBBBBB", 4, 1, 0, 1); Put(lc, "B", 5, 7);
         Put(lc, "C", 6, 1);
-        string screen = Show(Tap((2, 7)) + "wait 0.3\n" + Tap((1, 7)) + "wait 4\n" + Tap((5, 7)) + "wait 0.3\n" + Tap((4, 7)) + "wait 4\n");
-        Assert.Equal("60", Text(screen, "manaCountText"));
-        screen = Show(Tap((6, 1)) + "wait 0.3\n" + Tap((6, 3)) + "wait 6\n");
+        Assert.Equal("60", Text(Show(Tap((2, 7)) + Tap((1, 7)) + "wait 4\n" + Tap((5, 7)) + Tap((4, 7)) + "wait 4\n"), "manaCountText"));
+        string screen = Show(Tap((6, 1)) + Tap((6, 3)) + "wait 6\n");
         Assert.True(Has(screen, "WinPanel"));
         Assert.Equal("360", Text(screen, "manaGainObjectPL_0"));
     }
+
     [Fact]
     public void TheNextZooniesPanelShowsTheThreeColoursThatSpawnNextInTheirOrder()
     {
@@ -244,7 +241,7 @@ public class BoardTests
                 foreach (var (x, y) in Steps.Select(s => (seen[i].x + s.x, seen[i].y + s.y)))
                     if (x is >= 0 and < 8 && y is >= 0 and < 10 && map[x, y] == null && !seen.Contains((x, y)))
                         seen.Add((x, y));
-            return Tap(z) + "wait 0.3\n" + Tap(seen.Last());
+            return Tap(z) + Tap(seen.Last());
         }
         // The last sound that the walking zoony played, read every frame of the walk ("-" before its first).
         string Sounds(string walk) => string.Join(" ", Enumerable.Range(0, 45).Select(i => Regex.Match(Last(Show(i == 0 ? walk : "wait 0.03\n")), @"(?m)^Zoony.*walk_.*?(?:lastOneShot=(\w+)|$)"))
