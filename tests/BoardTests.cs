@@ -231,17 +231,12 @@ public class BoardTests
     {
         Vase(Boot(), 1);
         Show(Play);
-        // The n-th zoony (by cell) and the free cell furthest from it along the board's free cells.
+        // The n-th zoony (by cell) and the free cell it can walk to that lies furthest from it.
         string Walk(int n)
         {
-            var map = LevelController.ins._model._map;
-            var z = Board(Show("")).Keys.OrderBy(c => c).ElementAt(n);
-            var seen = new List<(int x, int y)> { z };
-            for (int i = 0; i < seen.Count; i++)
-                foreach (var (x, y) in Steps.Select(s => (seen[i].x + s.x, seen[i].y + s.y)))
-                    if (x is >= 0 and < 8 && y is >= 0 and < 10 && map[x, y] == null && !seen.Contains((x, y)))
-                        seen.Add((x, y));
-            return Tap(z) + Tap(seen.Last());
+            var b = Board(Show(""));
+            var z = b.Keys.OrderBy(c => c).ElementAt(n);
+            return Tap(z) + Tap(Reach(b, z).MaxBy(e => Math.Abs(e.x - z.x) + Math.Abs(e.y - z.y)));
         }
         // The last sound that the walking zoony played, read every frame of the walk ("-" before its first).
         string Sounds(string walk) => string.Join(" ", Enumerable.Range(0, 45).Select(i => Regex.Match(Last(Show(i == 0 ? walk : "wait 0.03\n")), @"(?m)^Zoony.*walk_.*?(?:lastOneShot=(\w+)|$)"))

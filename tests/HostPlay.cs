@@ -96,6 +96,16 @@ public static class HostPlay
 
     public static readonly (int x, int y)[] Steps = { (1, 0), (-1, 0), (0, 1), (0, -1) };
 
+    // The free cells inside the ring of the 8 x 10 board that the zoony at z can walk to.
+    public static IEnumerable<(int x, int y)> Reach(Dictionary<(int x, int y), char> b, (int x, int y) z)
+    {
+        var seen = new HashSet<(int x, int y)> { z };
+        for (var todo = new Stack<(int x, int y)>(seen); todo.TryPop(out var c);)
+            foreach ((int x, int y) e in Steps.Select(s => (c.x + s.x, c.y + s.y)))
+                if (e.x is >= 1 and <= 6 && e.y is >= 1 and <= 8 && !b.ContainsKey(e) && seen.Add(e)) todo.Push(e);
+        return seen.Where(e => e != z);
+    }
+
     // Whether the zoony at from (a board cell -> colour), put at e, makes a line of three: across, up or diagonal.
     public static bool Lines(Dictionary<(int x, int y), char> b, (int x, int y) from, (int x, int y) e)
     {

@@ -20,16 +20,6 @@ public class MapServicesHeartsTests
 
     string Run(string commands) => output += Host.Run(commands);
 
-    // The free cells the zoony at z can walk to.
-    static IEnumerable<Cell> Reach(Dictionary<Cell, char> b, Cell z)
-    {
-        var seen = new HashSet<Cell> { z };
-        for (var todo = new Stack<Cell>(seen); todo.TryPop(out var c);)
-            foreach (Cell e in Steps.Select(s => (c.x + s.x, c.y + s.y)))
-                if (e.x is >= 1 and <= 6 && e.y is >= 1 and <= 8 && !b.ContainsKey(e) && seen.Add(e)) todo.Push(e);
-        return seen.Where(e => e != z);
-    }
-
     // Plays the vase's level to a win (moves making a line, else readying one), then back to the map.
     string Win(int vase)
     {
