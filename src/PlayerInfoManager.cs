@@ -54,8 +54,8 @@ using UnityEngine;
         {
             Debug.Log("PlayerInfoManager : Awake");
 
-            // Destroy is deferred to the end of the frame, so the rest of Awake still runs on a
-            // duplicate as well.
+            // Destroy is deferred to the end of the frame, so a duplicate returns at once and
+            // leaves the shared data alone.
             if (ins == null)
             {
                 DontDestroyOnLoad(gameObject);
@@ -64,9 +64,10 @@ using UnityEngine;
             else if (ins != this)
             {
                 Destroy(gameObject);
+                return;
             }
 
-            // Both assets are loaded from Resources on every Awake. Edits made at runtime last for
+            // Both assets are loaded from Resources on the kept instance's Awake. Edits made at runtime last for
             // the session only; the file and PlayerPrefs are what persist between launches.
             playerInfo = Resources.Load("PlayerInfo/PlayerInfo") as PlayerInfo;
             defaultData = Resources.Load("PlayerInfo/DefaultData") as PlayerInfo;
@@ -238,7 +239,7 @@ using UnityEngine;
             {
                 Debug.Log("File existsed");
                 var formatter = new BinaryFormatter { Binder = new SaveFileBinder() };
-                var file = File.Open(destination, FileMode.Open);
+                using var file = File.Open(destination, FileMode.Open);
                 var gLoadFile = (Info) formatter.Deserialize(file);
                 file.Close();
 
@@ -295,9 +296,9 @@ using UnityEngine;
             playerInfo.info.zzLevelData.isWhiteUnLocked = defaultData.info.zzLevelData.isWhiteUnLocked;
             playerInfo.info.zzLevelData.isBrownUnLocked = defaultData.info.zzLevelData.isBrownUnLocked;
 
-            // maps is assigned by reference, so later edits to playerInfo's maps also change
-            // defaultData's lists in memory.
-            playerInfo.info.maps = defaultData.info.maps;
+            // maps is copied list by list, so later edits to playerInfo's maps leave defaultData's
+            // lists as they are.
+            playerInfo.info.maps = defaultData.info.maps.ConvertAll(m => new Maps { open = new List<int>(m.open), completed = new List<int>(m.completed), stars = new List<string>(m.stars) });
         }
 
         /// <summary>

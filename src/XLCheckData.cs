@@ -18,8 +18,8 @@ public class XLCheckData : MonoBehaviour
     /// </summary>
     private bool isMapDone, isLastPlayDone, isZZLevelDataDone;
     /// <summary>
-    /// Keys used are LocalMapData, ServerMapData, LastPlay and ZZLevelData. Dictionary.Add throws
-    /// ArgumentException if a key is added twice while it is still present.
+    /// Keys used are LocalMapData, ServerMapData, LastPlay and ZZLevelData. A key logged again
+    /// keeps its latest entry.
     /// </summary>
     public Dictionary<string, string> dataTest = new Dictionary<string, string>();
 
@@ -65,17 +65,18 @@ public class XLCheckData : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds local progress as a clean prefix of the map's level ids, keeping only how many
-    /// levels were open. Example: 4 open gives open = ids[0..3], and completed and stars =
-    /// ids[0..2], each star entry "id_3". The open count must not exceed levelsID.Count, or
-    /// indexing throws.
+    /// Rebuilds local progress as a clean prefix of the map's level ids, keeping how many levels
+    /// were open and whether all of them were completed. Example: 4 open and 3 completed gives
+    /// open = ids[0..3], and completed and stars = ids[0..2], each star entry "id_3". The open
+    /// count must not exceed levelsID.Count, or indexing throws.
     /// </summary>
     private void FixLocalData(int mapNumber)
     {
         Debug.Log("FixLocalData");
-        dataTest.Add("LocalMapData", "Wrong " + System.DateTime.Now.ToString());
-        // Read before the lists are cleared, since the rebuild needs the old count.
+        dataTest["LocalMapData"] = "Wrong " + System.DateTime.Now.ToString();
+        // Read before the lists are cleared, since the rebuild needs the old counts.
         int _nbOpen = PlayerInfoManager.ins.playerInfo.info.maps[mapNumber].open.Count;
+        int _nbCompleted = PlayerInfoManager.ins.playerInfo.info.maps[mapNumber].completed.Count;
         PlayerInfoManager.ins.playerInfo.info.maps[mapNumber].open.Clear();
         PlayerInfoManager.ins.playerInfo.info.maps[mapNumber].completed.Clear();
         PlayerInfoManager.ins.playerInfo.info.maps[mapNumber].stars.Clear();
@@ -85,8 +86,8 @@ public class XLCheckData : MonoBehaviour
         {
             PlayerInfoManager.ins.playerInfo.info.maps[mapNumber].open.Add(MapController.ins.mapsAndLevelsId[mapNumber].levelsID[i]);
             // The last opened level is the one being played, so it is neither completed nor
-            // starred.
-            if (i < _nbOpen - 1)
+            // starred, unless every open level was completed.
+            if (i < _nbOpen - 1 || _nbCompleted == _nbOpen)
             {
                 PlayerInfoManager.ins.playerInfo.info.maps[mapNumber].completed.Add(MapController.ins.mapsAndLevelsId[mapNumber].levelsID[i]);
                 // Old star counts are discarded, so every completed level is given 3.
@@ -334,6 +335,12 @@ public class XLCheckData : MonoBehaviour
                                 return;
                             }
                         }
+                        else if (PlayerInfoManager.ins.playerInfo.info.maps[mapNumber].stars.Count > 0)
+                        {
+                            Debug.Log("Delete Map because listStars does not exist");
+                            DeleteMapUserAndRecreateIt(mapNumber + 1);
+                            return;
+                        }
                     }
                 }
                 else
@@ -364,7 +371,7 @@ public class XLCheckData : MonoBehaviour
             CotcException e = (CotcException)ex;
             if (e.ServerData["name"].AsString() == "KeyNotFound")
             {
-                dataTest.Add("ServerMapData", "Map_" + (mapNumber + 1).ToString() + " NotExist " + System.DateTime.Now.ToString());
+                dataTest["ServerMapData"] = "Map_" + (mapNumber + 1).ToString() + " NotExist " + System.DateTime.Now.ToString();
                 ReCreateMap(mapNumber);
             }
         });
@@ -377,7 +384,7 @@ public class XLCheckData : MonoBehaviour
     public void DeleteMapUserAndRecreateIt(int mapNumber)
     {
         Debug.Log("DeleteMapUserAndRecreateIt");
-        dataTest.Add("ServerMapData", "Map_" + mapNumber.ToString() + " Wrong" + System.DateTime.Now.ToString());
+        dataTest["ServerMapData"] = "Map_" + mapNumber.ToString() + " Wrong" + System.DateTime.Now.ToString();
         if (!XLCloudFeatures.IsGamerLoggedIn(true))
         {
             return;
@@ -473,7 +480,7 @@ public class XLCheckData : MonoBehaviour
             CotcException error = (CotcException)ex;
             if (error.ServerData["name"].AsString() == "KeyNotFound")
             {
-                dataTest.Add("LastPlay", "NotExist " + System.DateTime.Now.ToString());
+                dataTest["LastPlay"] = "NotExist " + System.DateTime.Now.ToString();
                 CopyLastLevelPlayed();
             }
             Debug.Log("XL Could not set user data due to error: " + error.ErrorCode + " (" + error.ErrorInformation + ")");
@@ -522,7 +529,7 @@ public class XLCheckData : MonoBehaviour
             CotcException error = (CotcException)ex;
             if (error.ServerData["name"].AsString() == "KeyNotFound")
             {
-                dataTest.Add("ZZLevelData", "NotExist " + System.DateTime.Now.ToString());
+                dataTest["ZZLevelData"] = "NotExist " + System.DateTime.Now.ToString();
                 CopyZZLevelData();
             }
         });

@@ -40,13 +40,14 @@ public class XLManager : MonoBehaviour {
 		if (ins == null)
 		{
 			// The first instance survives scene loads and becomes the shared ins. Any later copy
-			// destroys itself, but the rest of Awake still runs on that copy.
+			// destroys itself and stops here, so only the first one sets up the cloud.
 			DontDestroyOnLoad(gameObject);
 			ins = this;
 		}
 		else if (ins != this)
 		{
 			Destroy(gameObject);
+			return;
 		}
 
 		// Load player data
@@ -94,7 +95,7 @@ public class XLManager : MonoBehaviour {
 						if(!PlayerPrefs.HasKey ("IsLinkedToFacebook")){
 							// The "WasOffline" flag set to 1 marks local progress made while
 							// offline that has not been uploaded yet. It is cleared right after
-							// the copy starts, not when the copy succeeds.
+							// the copy starts, and a failed upload sets it again.
 							if(PlayerPrefs.GetInt ("WasOffline") == 1){
 								CopyDataFunction ();
 								PlayerPrefs.SetInt ("WasOffline", 0);
@@ -166,8 +167,9 @@ public class XLManager : MonoBehaviour {
 	//
 	public void StartInitiXtraLife(){
 		Debug.Log ("XLManager StartInit");
-		// Every call adds another handler. Calling this more than once makes OnCloudInitialized
-		// run once per registration.
+		// The handler is taken off before it is added, so a second call still runs
+		// OnCloudInitialized once.
+		XLCloudFeatures.CloudInitialized -= new Action<Cloud>(this.OnCloudInitialized);
 		XLCloudFeatures.CloudInitialized += new Action<Cloud>(this.OnCloudInitialized);
 		XLCloudFeatures.InitializeCloud ();
 		Debug.Log ("XLManager End StartInit");
@@ -177,9 +179,11 @@ public class XLManager : MonoBehaviour {
 	private void OnCloudInitialized(Cloud cloud)
 	{
 		Debug.Log ("XLManager OnCloudInitialized");
-		// These handlers are added on each cloud init, so a second init delivers every login and
-		// logout event twice.
+		// These handlers are taken off before they are added, so a second init still delivers
+		// every login and logout event once.
+		XLLoginFeatures.GamerLoggedIn -= new Action<Gamer>(this.OnGamerLoggedIn);
 		XLLoginFeatures.GamerLoggedIn += new Action<Gamer>(this.OnGamerLoggedIn);
+		XLLoginFeatures.GamerLoggedOut -= new Action(this.OnGamerLoggedOut);
 		XLLoginFeatures.GamerLoggedOut += new Action(this.OnGamerLoggedOut);
 
 		// Does it Converted to facebook before ?
@@ -216,7 +220,8 @@ public class XLManager : MonoBehaviour {
 		gamerSecret = gamer.GamerSecret;
 
 		// The "private" domain is the same one used for every balance and key-value call in this
-		// class.
+		// class. The loop of an earlier login is stopped first.
+		if (Loop != null) Loop.Stop();
 		Loop = XLCloudFeatures.gamer.StartEventLoop("private");
 		Loop.ReceivedEvent += Loop_ReceivedEvent; // Register to get notified when we receive an event.
 	}
@@ -239,6 +244,9 @@ public class XLManager : MonoBehaviour {
 	/// </summary>
 	public void ChangeNameToNotUse(){
 		Debug.Log ("ChangeNameToNotUse");
+		if(!XLCloudFeatures.IsGamerLoggedIn(true)){
+			return;
+		}
 		Cloud cloud = XLCloudFeatures.cloud;
 		Gamer gmaer = XLCloudFeatures.gamer;
 		string n = "NOT USE";
@@ -467,6 +475,7 @@ public class XLManager : MonoBehaviour {
 						},
 						(ex) =>
 						{
+						PlayerPrefs.SetInt ("WasOffline", 1);
 						CotcSdk.CotcException exception = ex as CotcSdk.CotcException;
 						Debug.Log("XL Failed post transaction: " + exception.ErrorCode + " (" + exception.ErrorInformation + ")");
 						}
@@ -474,6 +483,7 @@ public class XLManager : MonoBehaviour {
 				},
 				(ex) =>
 				{
+				PlayerPrefs.SetInt ("WasOffline", 1);
 				CotcSdk.CotcException exception = ex as CotcSdk.CotcException;
 				Debug.Log("XL Could not get balance: " + exception.ErrorCode + " (" + exception.ErrorInformation + ")");
 				}
@@ -494,6 +504,7 @@ public class XLManager : MonoBehaviour {
 				},
 				(ex) =>
 				{
+				PlayerPrefs.SetInt ("WasOffline", 1);
 				CotcSdk.CotcException exception = ex as CotcSdk.CotcException;
 				Debug.Log("XL Could not set user data due to error: " + exception.ErrorCode + " (" + exception.ErrorInformation + ")");
 				}
@@ -541,6 +552,7 @@ public class XLManager : MonoBehaviour {
 				},
 				(ex) =>
 				{
+				PlayerPrefs.SetInt ("WasOffline", 1);
 				CotcSdk.CotcException exception = ex as CotcSdk.CotcException;
 				Debug.Log("XL Could not set user data due to error: " + exception.ErrorCode + " (" + exception.ErrorInformation + ")");
 				}
@@ -602,6 +614,7 @@ public class XLManager : MonoBehaviour {
 				},
 				(ex) =>
 				{
+				PlayerPrefs.SetInt ("WasOffline", 1);
 				CotcSdk.CotcException exception = ex as CotcSdk.CotcException;
 				Debug.Log("XL current map noe exist " + exception.ErrorCode + " (" + exception.ErrorInformation + ")");
 
@@ -781,7 +794,7 @@ public class XLManager : MonoBehaviour {
 				// Read previous
 				CotcSdk.Bundle list = map["LevelsStars"];
 				var c = list.AsDictionary();
-				Debug.Log(c["Level_" + levelId]);
+				Debug.Log(c.GetValueOrDefault("Level_" + levelId));
 
 				// This overwrites the stars entry by level id as the key. For example, levelId 3
 				// writes "Level_3", whether or not that key existed.
@@ -1494,13 +1507,15 @@ public class XLManager : MonoBehaviour {
 				},
 				(ex) =>
 				{
-				// This branch also handles real network errors, which end the pull early as if no
-				// more maps existed.
+				// A real network error also ends the pull early, but then local data is not copied
+				// back over the maps that were not pulled.
 				Debug.Log (mapName + "does not exist");
 				PlayerInfoManager.ins.SaveLocalFile ();
 
 				XLController.ins.UpdateTheMainMap ();
-				GetSyncDataOptionToSaveItLocally ();
+				if(((CotcSdk.CotcException)ex).ServerData["name"].AsString() == "KeyNotFound"){
+					GetSyncDataOptionToSaveItLocally ();
+				}
 				}
 				);
 	}

@@ -132,6 +132,53 @@ public class MapServicesCloudTests
     }
 
     [Fact]
+    public void AConnectionBackTwiceWithTheFacebookLoginCancelledSetsTheCloudUpOnceEachTime()
+    {
+        string f = Folder();
+        Launch(f, "wait 1", online: "0");
+        UnityEngine.PlayerPrefs.SetInt("IsLinkedToFacebook", 1);
+        UnityEngine.PlayerPrefs.SetInt("IsFacebookLogged", 1);
+        Launch(f, "wait 1", online: "0");
+        var online = typeof(UnityEngine.Application).Assembly.GetType("UnityEngine.Engine").GetField("online", BindingFlags.Static | BindingFlags.NonPublic);
+        Environment.SetEnvironmentVariable("GAME_FB_CANCEL", "1");
+        try
+        {
+            string s = "";
+            foreach (bool on in new[] { true, false, true })
+            {
+                online.SetValue(null, on);
+                s = Host.Run("wait 1");
+            }
+            Assert.Single(Regex.Matches(s, "XLManager OnCloudInitialized"));
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_FB_CANCEL", null); }
+    }
+
+    [Fact]
+    public void AFinishedMapWithAWrongStarEntryIsRebuiltOnceAndStaysFinished()
+    {
+        string f = Folder();
+        Launch(f, "wait 1", online: "0");
+        WonBefore(13);
+        PlayerInfoManager.ins.playerInfo.info.maps[0].stars[4] = "9_3";
+        PlayerInfoManager.ins.SaveLocalFile();
+        Assert.Contains("FixLocalData", Launch(f, "wait 4", online: "0"));
+        Assert.Equal(12, PlayerInfoManager.ins.playerInfo.info.maps[0].completed.Count);
+        Assert.DoesNotContain("FixLocalData", Launch(f, "wait 4", online: "0"));
+    }
+
+    [Fact]
+    public void AMapAtItsLastVaseCheckedAgainAfterAPullSyncsTheCounterSoTheNextLaunchDoesNotPull()
+    {
+        string a = Folder(), b = Folder();
+        Launch(a, PastWelcome + FacebookLogin);
+        WonBefore(12);
+        Launch(b, PastWelcome + FacebookLogin, cloud: Path.Combine(a, "cloud.json"));
+        Assert.Matches("(?m)^Pull$", Launch(a, "wait 7"));
+        Assert.DoesNotMatch("(?m)^Pull$", Launch(a, "wait 7"));
+    }
+
+    [Fact]
     public void EveryAnalyticsEventGoesToGoogleAnalyticsAndFirebase()
     {
         string f = Folder();
@@ -150,6 +197,9 @@ public class MapServicesCloudTests
             Assert.Contains("[Firebase] " + e, log);
         Assert.Contains("[GA] screen Gameboard Scene, Map 1 Level 1", s);
         Assert.Equal(2, Regex.Matches(s, @"\[GA\] screen Logo Scene").Count); // once a launch
+        // The map's own copies of the kept cloud and save managers, met on each return, set up and load nothing.
+        Assert.Equal(2, Regex.Matches(s, "XLManager OnCloudInitialized").Count);
+        Assert.Equal(2, Regex.Matches(s, "PlayerInfoManager : AwakeFunction").Count);
     }
 
     [Fact]

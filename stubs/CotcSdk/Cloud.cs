@@ -289,5 +289,7 @@ namespace CotcSdk
 	public class DomainEventLoop
 	{
 		public event EventLoopHandler ReceivedEvent;
+		// A stopped loop delivers nothing more.
+		public void Stop() { ReceivedEvent = null; }
 	}
 }
