@@ -260,8 +260,10 @@ using UnityEngine;
                 Debug.Log("No file found");
                 Debug.Log("Create New File");
                 // On first run defaults are copied and the file is written, so the next launch
-                // takes the file branch.
+                // takes the file branch. Currency already kept in PlayerPrefs is read back over the
+                // defaults.
                 SetInitData();
+                PlayerPrefsManager();
 
                 SaveLocalFile();
             }
