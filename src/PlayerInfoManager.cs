@@ -67,8 +67,9 @@ using UnityEngine;
                 return;
             }
 
-            // Both assets are loaded from Resources on the kept instance's Awake. Edits made at runtime last for
-            // the session only; the file and PlayerPrefs are what persist between launches.
+            // Both assets are loaded from Resources on the kept instance's Awake. Edits made at
+            // runtime last for the session only; the file and PlayerPrefs are what persist between
+            // launches.
             playerInfo = Resources.Load("PlayerInfo/PlayerInfo") as PlayerInfo;
             defaultData = Resources.Load("PlayerInfo/DefaultData") as PlayerInfo;
             
