@@ -690,9 +690,9 @@ public partial class LevelController : MonoBehaviour
 												}
 												StateChosing();
 											});
-											_model._selectedZoonyPositionOnMap = Map.CellInArray(_model._nextPosition, _model.offset);
 											if (flag)
 											{
+												_model._selectedZoonyPositionOnMap = Map.CellInArray(_model._nextPosition, _model.offset);
 												_model._selectedTile.SetActive(true);
 												_model._selectedTile.transform.position = _model._nextPosition + Vector3.up * 0.2f;
 												_model._selectedZonnySkeletonAnimation.loop = true;

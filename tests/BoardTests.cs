@@ -101,6 +101,8 @@ public class BoardTests
         var (from, to) = (NoPath(Board(screen))[0], NoPath(Board(screen))[1]);
         string cant = Show(Tap(from) + Tap(to));
         Assert.Matches("track0=no_path.*lastOneShot=zoonyCanNotMoveSound", At(cant, from));
+        var kept = LevelController.ins._model._selectedZoonyPositionOnMap;
+        Assert.Equal(from, (kept.x, kept.y));   // the zoony that could not move keeps its cell
         int left = int.Parse(Text(cant, "zoonyCountPowerUiText"));
         for (int i = 0; i < 10 && Move(Board(screen), true) == null; i++) screen = Show("wait 1\n" + Move(Board(screen), false));
         screen = Show(Move(Board(screen), true));
