@@ -20,6 +20,6 @@ public class MoveToPosition : MonoBehaviour
         if (distanceThisFrame > distance)
             distanceThisFrame = distance;
 
-        transform.Translate(direction * distanceThisFrame);
+        transform.Translate(direction * distanceThisFrame, Space.World);
     }
 }
