@@ -58,6 +58,7 @@ public class TestCameraDrag : MonoBehaviour
         if(swipe)
         {
 			Swipe();
+			SmoothTimer();
         }
 	}
 
@@ -88,8 +89,8 @@ public class TestCameraDrag : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Nothing calls this, so smoothInertia stays at initSmooth and the swipe movement never stops
-	/// by itself.
+	/// Runs each swiping frame: smoothInertia falls from initSmooth to 0, slowing the swipe until it
+	/// stops.
 	/// </summary>
 	void SmoothTimer()
     {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -135,8 +136,16 @@ set CanvasInitSceneScalerController.matchWidthOrHeight 1
 set CanvasInitSceneScalerController.canvasScaler CanvasInitSceneScalerController
 set logoImage.position 0 1 0
 add TestCameraDrag
+set TestCameraDrag.initSmooth 0.2
+set TestCameraDrag.dragSpeed 1
 drag 500 1000 600 1000
-show");
+show
+set TestCameraDrag.current_position 500 1000 0
+set TestCameraDrag.swipe true
+wait 0.3
+show TestCameraDrag
+wait 0.3
+show TestCameraDrag");
         }
         finally { Environment.SetEnvironmentVariable("GAME_SCREEN", old); }
         bool iPhoneX = width == 1125 && height == 2436;
@@ -147,5 +156,9 @@ show");
         int centre = (int)Math.Round(width / 2.0);
         Assert.Matches($@"\nlogoImage \({centre}, {height / 2 + (iPhoneX ? 0 : height / 10)}\)", screen); // centred
         Assert.Matches($@"\nTestCameraDrag \({centre - 100}, {height / 2}\)", screen); // the world follows the finger
+        // A flick (released 100 px past the last dragged point) glides on, slows and stops.
+        var flick = Regex.Matches(screen, @"\nTestCameraDrag (\(.*?\))").Select(m => m.Groups[1].Value).ToArray();
+        Assert.NotEqual(flick[0], flick[1]);
+        Assert.Equal(flick[1], flick[2]);
     }
 }
