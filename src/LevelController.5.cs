@@ -31,9 +31,9 @@ public partial class LevelController : MonoBehaviour
         }
         yield return new WaitForSeconds(0.3f);
 
-        // The sound plays only when GetSound is false. currentZuperZoony is not null-checked here,
-        // unlike the release animation above.
-        if (!SoundManager.ins.GetSound)
+        // The sound plays only when GetSound is false and, as for the release animation above,
+        // only while the helper is still there: a second press may have closed it during the waits.
+        if (currentZuperZoony != null && !SoundManager.ins.GetSound)
         {
             currentZuperZoony.GetComponent<ZuperAudioSourceManager>().zuperAudio.PlayOneShot(SoundManager.ins.brownZuper);
         }
@@ -114,9 +114,11 @@ public partial class LevelController : MonoBehaviour
 
         // The meter and button must be reset before DestroyZuperZoony runs. That coroutine later
         // switches _actionState back to Matching, and TurnOffZuperzuperContainer picks its colour
-        // from _actionState.
+        // from _actionState. A helper closed during the waits is gone and its close sets the state
+        // back itself, so DestroyZuperZoony, which reads the helper's name, is left out.
         TurnOffZuperzuperContainer();
-        StartCoroutine(DestroyZuperZoony());
+        if (currentZuperZoony != null)
+            StartCoroutine(DestroyZuperZoony());
 
         //For matching
         StartCoroutine(DelayedAction(0.5f, delegate
