@@ -340,14 +340,13 @@ public class MapController : MonoBehaviour {
     public void CheckNewLevel () {
         Debug.Log("CheckNewLevel");
         // Levels unlock in order: when a map's open and completed counts match, every open level
-        // is cleared, so the next vase in the levels list is opened. For example, 4 open and 4
-        // completed opens levels[4], the fifth vase.
+        // is cleared, so the map's next vase in the levels list is opened. For example, 4 open and
+        // 4 completed opens the map's fifth vase.
         for ( int i = 0 ; i < playerInfo.info.maps.Count ; i++ ) {
             if ( playerInfo.info.maps[i].completed.Count != mapsAndLevelsId[i].levelsID.Count ) {
                 if ( playerInfo.info.maps[i].open.Count == playerInfo.info.maps[i].completed.Count ) {
-                    // The index into levels comes from this map's open count alone, so it only
-                    // points at this map's vases when those vases come first in the levels list.
-                    string s = levels[ playerInfo.info.maps[i].open.Count ].name;
+                    // This map's open count, counted from its first vase in the levels list.
+                    string s = levels[ levels.FindIndex(l => GetMapNumber(l.name) == i + 1) + playerInfo.info.maps[i].open.Count ].name;
                     Debug.Log("Checked,  added new open");
                     PlayerInfoManager.ins.AddNewOpenLevel(i+1, GetLevelNumberForVase(s));
                     // The video ad plays when the completed count is a whole multiple of
