@@ -30,9 +30,11 @@ public class EnableCoolGaussianBlur : MonoBehaviour
     {
         CancelInvoke("EnableScript");
         enable = false;
-        coolGaussianBlur.screenMat.SetFloat("_BlurFactor", 0);
         if (coolGaussianBlur != null)
+        {
+            coolGaussianBlur.screenMat.SetFloat("_BlurFactor", 0);
             coolGaussianBlur.enabled = false;
+        }
     }
 
     void Update()
