@@ -38,7 +38,7 @@ public partial class LevelController : MonoBehaviour
 
                 if (SoundManager.ins.GetSound == false)
                 {
-                    _model._selectedZoony.GetComponent<ZoonyAudioSourceManager>().zoonyAudioSource.PlayOneShot(SoundManager.ins.selectZoonySound);
+                    _model._selectedZoonyWhileMoving.GetComponent<ZoonyAudioSourceManager>().zoonyAudioSource.PlayOneShot(SoundManager.ins.selectZoonySound);
                 }
 
                 _model._selectedZoonyPositionOnMapWhileMoving = new MathTools.IntVector2(positionOnMap.x, positionOnMap.y);
