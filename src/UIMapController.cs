@@ -443,9 +443,9 @@ public class UIMapController : MonoBehaviour
             return;
         if (value)
         {
-            CancelInvoke("SetMenuIsActiveFase");
             if (playerInfo.info.hearts < 5)
             {
+                CancelInvoke("SetMenuIsActiveFase");
                 menuIsActive = value;
                 isThereUIenable = value;
             }
