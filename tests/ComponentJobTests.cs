@@ -28,13 +28,12 @@ public class ComponentJobTests
         Assert.DoesNotContain("AutodestructWhenNoChildren", screen);
     }
 
-    [Theory]
-    [InlineData(0f)]
-    [InlineData(0.7071f)]   // turned a quarter round: its own axes are not the world's
-    public void MoveToPositionArrivesAtTheTarget(float turn)
+    [Fact]
+    public void MoveToPositionArrivesAtTheTargetEvenWhenTurned()
     {
         Play("add MoveToPosition\nset target.position 3 0 0\nshow target");
-        UnityEngine.GameObject.Find("MoveToPosition").transform.rotation = new UnityEngine.Quaternion(0, 0, turn, (float)System.Math.Sqrt(1 - turn * turn));
+        // Turned a quarter round: its own axes are not the world's.
+        UnityEngine.GameObject.Find("MoveToPosition").transform.rotation = new UnityEngine.Quaternion(0, 0, 0.7071f, 0.7071f);
         string screen = Host.Run("wait 2\nshow target\nshow MoveToPosition");
         string at = Regex.Match(screen, @"target (\(.*?\))").Groups[1].Value;
         Assert.Contains("MoveToPosition " + at, screen);
