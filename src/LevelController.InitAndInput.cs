@@ -189,8 +189,8 @@ public partial class LevelController : MonoBehaviour
 		}
 		if (Input.GetMouseButtonDown(0))
 		{
-			IntVector2 intVector = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
-			CheckInputMouse(intVector);
+			IntVector2 cellPosition = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
+			CheckInputMouse(cellPosition);
 		}
 		if (Input.GetMouseButton(0) && isZoonySelected)
 		{
@@ -235,61 +235,61 @@ public partial class LevelController : MonoBehaviour
 			}
 			if (_actionState == ActionState.RemoveColumn)
 			{
-				IntVector2 cellPos2 = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
+				IntVector2 cellPos = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
 				if (allPositionsSelected.Count > 0)
 				{
-					if (cellPos2.x >= 0 && cellPos2.x < _model.level.levelWidth && cellPos2.y >= 0 && cellPos2.y < _model.level.levelHeight)
+					if (cellPos.x >= 0 && cellPos.x < _model.level.levelWidth && cellPos.y >= 0 && cellPos.y < _model.level.levelHeight)
 					{
 						// Same rule as the row, turned to a column: the same x and one step up or
 						// down from the last cell. The length is capped by the blue power level.
-						if (allPositionsSelected[allPositionsSelected.Count - 1].x == cellPos2.x)
+						if (allPositionsSelected[allPositionsSelected.Count - 1].x == cellPos.x)
 						{
-							if (allPositionsSelected[allPositionsSelected.Count - 1].y == cellPos2.y + 1 || allPositionsSelected[allPositionsSelected.Count - 1].y == cellPos2.y - 1)
+							if (allPositionsSelected[allPositionsSelected.Count - 1].y == cellPos.y + 1 || allPositionsSelected[allPositionsSelected.Count - 1].y == cellPos.y - 1)
 							{
 								if (allPositionsSelected.Count < playerInfo.info.zzLevelData.blueZuper)
 								{
-									ShowDraggingZoonyPartical(cellPos2);
+									ShowDraggingZoonyPartical(cellPos);
 								}
-								else if (allPositionsSelected.Contains(cellPos2))
+								else if (allPositionsSelected.Contains(cellPos))
 								{
-									ShowDraggingZoonyPartical(cellPos2);
+									ShowDraggingZoonyPartical(cellPos);
 								}
 							}
 						}
 					}
 				}
-				else if (cellPos2.x >= 0 && cellPos2.x < _model.level.levelWidth && cellPos2.y >= 0 && cellPos2.y < _model.level.levelHeight)
+				else if (cellPos.x >= 0 && cellPos.x < _model.level.levelWidth && cellPos.y >= 0 && cellPos.y < _model.level.levelHeight)
 				{
-					ShowDraggingZoonyPartical(cellPos2);
+					ShowDraggingZoonyPartical(cellPos);
 				}
 			}
 			if (_actionState == ActionState.RemoveDiagonal)
 			{
-				IntVector2 cellPos3 = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
+				IntVector2 cellPos = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
 				if (allPositionsSelected.Count > 0)
 				{
-					if (cellPos3.x >= 0 && cellPos3.x < _model.level.levelWidth && cellPos3.y >= 0 && cellPos3.y < _model.level.levelHeight)
+					if (cellPos.x >= 0 && cellPos.x < _model.level.levelWidth && cellPos.y >= 0 && cellPos.y < _model.level.levelHeight)
 					{
 						// The new cell must be Count steps from the first cell and one step from
 						// the last cell, in one of the four diagonal directions. This keeps the
 						// selection a straight diagonal. For example, with the first cell at (3,3)
 						// and Count 2, the last cell is (4,4) and only (5,5) is accepted going
 						// up-right.
-						if ((allPositionsSelected[0].x - allPositionsSelected.Count == cellPos3.x && allPositionsSelected[0].y - allPositionsSelected.Count == cellPos3.y && allPositionsSelected[allPositionsSelected.Count - 1].x - 1 == cellPos3.x && allPositionsSelected[allPositionsSelected.Count - 1].y - 1 == cellPos3.y) 
-							|| (allPositionsSelected[0].x + allPositionsSelected.Count == cellPos3.x && allPositionsSelected[0].y + allPositionsSelected.Count == cellPos3.y && allPositionsSelected[allPositionsSelected.Count - 1].x + 1 == cellPos3.x && allPositionsSelected[allPositionsSelected.Count - 1].y + 1 == cellPos3.y)
-							|| (allPositionsSelected[0].x - allPositionsSelected.Count == cellPos3.x && allPositionsSelected[0].y + allPositionsSelected.Count == cellPos3.y && allPositionsSelected[allPositionsSelected.Count - 1].x - 1 == cellPos3.x && allPositionsSelected[allPositionsSelected.Count - 1].y + 1 == cellPos3.y) 
-							|| (allPositionsSelected[0].x + allPositionsSelected.Count == cellPos3.x && allPositionsSelected[0].y - allPositionsSelected.Count == cellPos3.y && allPositionsSelected[allPositionsSelected.Count - 1].x + 1 == cellPos3.x && allPositionsSelected[allPositionsSelected.Count - 1].y - 1 == cellPos3.y))
+						if ((allPositionsSelected[0].x - allPositionsSelected.Count == cellPos.x && allPositionsSelected[0].y - allPositionsSelected.Count == cellPos.y && allPositionsSelected[allPositionsSelected.Count - 1].x - 1 == cellPos.x && allPositionsSelected[allPositionsSelected.Count - 1].y - 1 == cellPos.y) 
+							|| (allPositionsSelected[0].x + allPositionsSelected.Count == cellPos.x && allPositionsSelected[0].y + allPositionsSelected.Count == cellPos.y && allPositionsSelected[allPositionsSelected.Count - 1].x + 1 == cellPos.x && allPositionsSelected[allPositionsSelected.Count - 1].y + 1 == cellPos.y)
+							|| (allPositionsSelected[0].x - allPositionsSelected.Count == cellPos.x && allPositionsSelected[0].y + allPositionsSelected.Count == cellPos.y && allPositionsSelected[allPositionsSelected.Count - 1].x - 1 == cellPos.x && allPositionsSelected[allPositionsSelected.Count - 1].y + 1 == cellPos.y) 
+							|| (allPositionsSelected[0].x + allPositionsSelected.Count == cellPos.x && allPositionsSelected[0].y - allPositionsSelected.Count == cellPos.y && allPositionsSelected[allPositionsSelected.Count - 1].x + 1 == cellPos.x && allPositionsSelected[allPositionsSelected.Count - 1].y - 1 == cellPos.y))
 						{
 							if (allPositionsSelected.Count < playerInfo.info.zzLevelData.greenZuper)
 							{
-								ShowDraggingZoonyPartical(cellPos3);
+								ShowDraggingZoonyPartical(cellPos);
 							}
-							else if (allPositionsSelected.Contains(cellPos3))
+							else if (allPositionsSelected.Contains(cellPos))
 							{
-								ShowDraggingZoonyPartical(cellPos3);
+								ShowDraggingZoonyPartical(cellPos);
 							}
 						}
-						else if (allPositionsSelected.Contains(cellPos3) && allPositionsSelected.IndexOf(cellPos3) < allPositionsSelected.Count - 1)
+						else if (allPositionsSelected.Contains(cellPos) && allPositionsSelected.IndexOf(cellPos) < allPositionsSelected.Count - 1)
 						{
 							Destroy(allParticals[allParticals.Count - 1]);
 							allParticals.RemoveAt(allParticals.Count - 1);
@@ -297,20 +297,20 @@ public partial class LevelController : MonoBehaviour
 						}
 					}
 				}
-				else if (cellPos3.x >= 0 && cellPos3.x < _model.level.levelWidth && cellPos3.y >= 0 && cellPos3.y < _model.level.levelHeight)
+				else if (cellPos.x >= 0 && cellPos.x < _model.level.levelWidth && cellPos.y >= 0 && cellPos.y < _model.level.levelHeight)
 				{
-					ShowDraggingZoonyPartical(cellPos3);
+					ShowDraggingZoonyPartical(cellPos);
 				}
 			}
 		}
 		if (Input.GetMouseButtonUp(0) && _model._specialZoony)
 		{
 			GetAnimationCanvas_FX_White(-1);
-			IntVector2 cellPos4 = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
+			IntVector2 releasedCell = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
 			if (_actionState == ActionState.RemoveRow)
 			{
 				Debug.Log("allPositionsSelected.Count " + allPositionsSelected.Count);
-				endPosition = cellPos4;
+				endPosition = releasedCell;
 				// The power only fires when the start cell holds a piece, either directly or under
 				// a mushroom or slime overlay. Otherwise the power piece goes back to its idle
 				// animation.
@@ -327,7 +327,7 @@ public partial class LevelController : MonoBehaviour
 			}
 			if (_actionState == ActionState.RemoveColumn)
 			{
-				endPosition = cellPos4;
+				endPosition = releasedCell;
 				if (_model._map[startPosition.x, startPosition.y] != null && (_model._map[startPosition.x, startPosition.y].name.Contains("Zoony") || (_model._map[startPosition.x, startPosition.y].name.Contains("MushroomGrowing") && _model._mapOfGrowingObjects[startPosition.x, startPosition.y].name.Contains("Zoony")) || (_model._map[startPosition.x, startPosition.y].name.Contains("SlimeGrowing") && _model._mapOfSlime[startPosition.x, startPosition.y].name.Contains("Zoony"))))
 				{
 					RemoveColumn(startPosition.y, endPosition.y, startPosition.x, endPosition.x);
@@ -341,7 +341,7 @@ public partial class LevelController : MonoBehaviour
 			}
 			if (_actionState == ActionState.RemoveDiagonal)
 			{
-				endPosition = cellPos4;
+				endPosition = releasedCell;
 				if (_model._map[startPosition.x, startPosition.y] != null && (_model._map[startPosition.x, startPosition.y].name.Contains("Zoony") || (_model._map[startPosition.x, startPosition.y].name.Contains("MushroomGrowing") && _model._mapOfGrowingObjects[startPosition.x, startPosition.y].name.Contains("Zoony")) || (_model._map[startPosition.x, startPosition.y].name.Contains("SlimeGrowing") && _model._mapOfSlime[startPosition.x, startPosition.y].name.Contains("Zoony"))))
 				{
 					RemoveDiagonal(startPosition.x, startPosition.y, endPosition.x, endPosition.y);
@@ -358,18 +358,18 @@ public partial class LevelController : MonoBehaviour
 		}
 		if (Input.GetMouseButton(0) && testSelectByDrag && !_model._specialZoony)
 		{
-			IntVector2 intVector3 = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
+			IntVector2 cellPos = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
 			// The highlight follows the pointer only over empty cells inside the board. Any other
 			// cell clears it.
-			if (intVector3.x >= 0 && intVector3.x < _model.level.levelWidth && intVector3.y >= 0 && intVector3.y < _model.level.levelHeight && _model._map[intVector3.x, intVector3.y] == null)
+			if (cellPos.x >= 0 && cellPos.x < _model.level.levelWidth && cellPos.y >= 0 && cellPos.y < _model.level.levelHeight && _model._map[cellPos.x, cellPos.y] == null)
 			{
 				if (_model._pathDraggedPostions.Count > 0)
 				{
-					if (!_model._pathDraggedPostions.Contains(intVector3))
+					if (!_model._pathDraggedPostions.Contains(cellPos))
 					{
 						// Adding the new cell and then dropping the oldest keeps at most one
 						// highlighted cell under the pointer.
-						_model._pathDraggedPostions.Add(intVector3);
+						_model._pathDraggedPostions.Add(cellPos);
 						_model._highlightedPathDragged.Add(Instantiate(_model._highLightTile, _map.CellToWorld(_model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1], _model.offset) + Vector3.up * 0.2f, Quaternion.identity));
 						_model._highlightedPathDragged[_model._highlightedPathDragged.Count - 1].SetActive(true);
 						_model._pathDraggedPostions.RemoveAt(0);
@@ -379,7 +379,7 @@ public partial class LevelController : MonoBehaviour
 				}
 				else
 				{
-					_model._pathDraggedPostions.Add(intVector3);
+					_model._pathDraggedPostions.Add(cellPos);
 					_model._highlightedPathDragged.Add(Instantiate(_model._highLightTile, _map.CellToWorld(_model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1], _model.offset) + Vector3.up * 0.2f, Quaternion.identity));
 					_model._highlightedPathDragged[_model._highlightedPathDragged.Count - 1].SetActive(true);
 				}
@@ -408,39 +408,39 @@ public partial class LevelController : MonoBehaviour
 				}
 			}
 			_model._highlightedPathDragged.Clear();
-			IntVector2 intVector4 = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
+			IntVector2 releasedCell = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
 			// Releasing on a cell other than the selected piece's cell is handled as a tap there,
 			// which is used as the move target.
-			if (intVector4.x != _model._selectedZoonyPositionOnMap.x || intVector4.y != _model._selectedZoonyPositionOnMap.y)
+			if (releasedCell.x != _model._selectedZoonyPositionOnMap.x || releasedCell.y != _model._selectedZoonyPositionOnMap.y)
 			{
-				CheckInputMouse(intVector4);
+				CheckInputMouse(releasedCell);
 			}
 			testSelectByDrag = false;
 		}
 		if (Input.GetMouseButton(0) && isMoveByDragging)
 		{
-			IntVector2 intVector5 = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
+			IntVector2 cellPos = Map.CellInArray(Camera.main.ScreenToWorldPoint(Input.mousePosition), _model.offset);
 			if (_model._pathDraggedPostions.Count > 0)
 			{
-				if (intVector5.x >= 0 && intVector5.x < _model.level.levelWidth && intVector5.y >= 0 && intVector5.y < _model.level.levelHeight && (_model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].x != intVector5.x || _model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].y != intVector5.y))
+				if (cellPos.x >= 0 && cellPos.x < _model.level.levelWidth && cellPos.y >= 0 && cellPos.y < _model.level.levelHeight && (_model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].x != cellPos.x || _model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].y != cellPos.y))
 				{
 					// Only one-step horizontal or vertical moves from the last cell are recorded.
 					// Diagonal jumps or skipped cells are ignored, so the path stays connected.
 					// After one branch adds the cell, the other branch no longer matches, because
 					// the last cell is now the same cell.
-					if (_model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].x == intVector5.x && Mathf.Abs(intVector5.y - _model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].y) == 1)
+					if (_model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].x == cellPos.x && Mathf.Abs(cellPos.y - _model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].y) == 1)
 					{
-						_model._pathDraggedPostions.Add(intVector5);
+						_model._pathDraggedPostions.Add(cellPos);
 					}
-					if (_model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].y == intVector5.y && Mathf.Abs(intVector5.x - _model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].x) == 1)
+					if (_model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].y == cellPos.y && Mathf.Abs(cellPos.x - _model._pathDraggedPostions[_model._pathDraggedPostions.Count - 1].x) == 1)
 					{
-						_model._pathDraggedPostions.Add(intVector5);
+						_model._pathDraggedPostions.Add(cellPos);
 					}
 				}
 			}
-			else if (intVector5.x >= 0 && intVector5.x < _model.level.levelWidth && intVector5.y >= 0 && intVector5.y < _model.level.levelHeight)
+			else if (cellPos.x >= 0 && cellPos.x < _model.level.levelWidth && cellPos.y >= 0 && cellPos.y < _model.level.levelHeight)
 			{
-				_model._pathDraggedPostions.Add(intVector5);
+				_model._pathDraggedPostions.Add(cellPos);
 			}
 		}
 		if (Input.GetMouseButtonUp(0) && isMoveByDragging)
@@ -682,7 +682,7 @@ public partial class LevelController : MonoBehaviour
 											// The callback runs when CreatePath reports no route:
 											// the piece plays its no-path animation and sound, and
 											// the state returns to choosing.
-											bool flag = CreatePath(_model._selectedZoonyPositionOnMap, cellPosition, delegate
+											bool pathFound = CreatePath(_model._selectedZoonyPositionOnMap, cellPosition, delegate
 											{
 												_model._selectedZoony.GetComponent<ZoonyAnimation>().NoPathAnimation();
 												if (!SoundManager.ins.GetSound) {
@@ -690,7 +690,7 @@ public partial class LevelController : MonoBehaviour
 												}
 												StateChosing();
 											});
-											if (flag)
+											if (pathFound)
 											{
 												_model._selectedZoonyPositionOnMap = Map.CellInArray(_model._nextPosition, _model.offset);
 												_model._selectedTile.SetActive(true);
