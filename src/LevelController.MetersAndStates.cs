@@ -707,27 +707,27 @@ public partial class LevelController : MonoBehaviour
 		}
 		// Collects every empty cell. The zoony is placed only in one of these, and the
 		// zero-free-cell check above keeps the list from being empty when it is indexed.
-		List<MathTools.IntVector2> list = new List<MathTools.IntVector2>();
+		List<MathTools.IntVector2> freeCells = new List<MathTools.IntVector2>();
 		for (int i = 0; i < this._model.level.levelWidth; i++)
 		{
 			for (int j = 0; j < this._model.level.levelHeight; j++)
 			{
 				if (this._model._map[i, j] == null)
 				{
-					list.Add(new MathTools.IntVector2(i, j));
+					freeCells.Add(new MathTools.IntVector2(i, j));
 				}
 			}
 		}
-		int index = UnityEngine.Random.Range(0, list.Count);
+		int index = UnityEngine.Random.Range(0, freeCells.Count);
 		int attempts = 0;
 		// With nonAdjacentSpawn, up to 10 redraws look for a cell that passes CheckAdjacentZoony
 		// for the next colour. After 10 failures the last drawn cell is used anyway, so spawning
 		// never stalls.
 		if (this._model.level.nonAdjacentSpawn)
 		{
-			while (!this._map.CheckAdjacentZoony(list[index].x, list[index].y, this._model.nextColor))
+			while (!this._map.CheckAdjacentZoony(freeCells[index].x, freeCells[index].y, this._model.nextColor))
 			{
-				index = UnityEngine.Random.Range(0, list.Count);
+				index = UnityEngine.Random.Range(0, freeCells.Count);
 				attempts++;
 				if (attempts == 10)
 				{
@@ -736,10 +736,10 @@ public partial class LevelController : MonoBehaviour
 			}
 		}
 		// The cell is remembered so StateMatchingAfterPutting can test the new zoony for matches.
-		this.newZooniesPosition.Add(list[index]);
-		this._model._map[list[index].x, list[index].y] = this._map.CreateZoonyDuringGame(this._map.CellToWorld(list[index], this._model.offset), this._model.nextColor, list[index].y);
-		UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(Resources.Load("Particals/PFX_Prefab_Spawn_ALK", typeof(GameObject)), this._model._map[list[index].x, list[index].y].transform.position, this._model._map[list[index].x, list[index].y].transform.rotation), 2.5f);
-		this._model._map[list[index].x, list[index].y].GetComponent<SkeletonAnimation>().AnimationName = "Spawn";
+		this.newZooniesPosition.Add(freeCells[index]);
+		this._model._map[freeCells[index].x, freeCells[index].y] = this._map.CreateZoonyDuringGame(this._map.CellToWorld(freeCells[index], this._model.offset), this._model.nextColor, freeCells[index].y);
+		UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(Resources.Load("Particals/PFX_Prefab_Spawn_ALK", typeof(GameObject)), this._model._map[freeCells[index].x, freeCells[index].y].transform.position, this._model._map[freeCells[index].x, freeCells[index].y].transform.rotation), 2.5f);
+		this._model._map[freeCells[index].x, freeCells[index].y].GetComponent<SkeletonAnimation>().AnimationName = "Spawn";
 		// The next colour is chosen only after this spawn has used the current one.
 		this._model.nextColor = this._map.NextThreeColor();
 		UnityEngine.Vector3 localScale = this._model._thisClone.transform.localScale;
