@@ -59,8 +59,8 @@ public partial class LevelController : MonoBehaviour
         // Colours are collected from every "Zoony"-named object before any new zoony is spawned.
         // Spawning earlier would let new zoonies be counted and reshuffled a second time.
         int countOfCurrentZoonies = 0;
-        List<MathTools.IntVector2> _earthQuake = new List<MathTools.IntVector2>();
-        List<char> _earthQuakeColor = new List<char>();
+        List<MathTools.IntVector2> freeCells = new List<MathTools.IntVector2>();
+        List<char> colors = new List<char>();
         for (int x = 0; x < _model.level.levelWidth; x++)
         {
             for (int y = 0; y < _model.level.levelHeight; y++)
@@ -72,7 +72,7 @@ public partial class LevelController : MonoBehaviour
                     // Only the last character of the initial skin name is kept. That char is later
                     // handed to CreateZoonyDuringGame as the colour, so every skin name must end
                     // in its colour code.
-                    _earthQuakeColor.Add(_model._map[x, y].GetComponent<SkeletonAnimation>().initialSkinName[_model._map[x, y].GetComponent<SkeletonAnimation>().initialSkinName.Length - 1]);
+                    colors.Add(_model._map[x, y].GetComponent<SkeletonAnimation>().initialSkinName[_model._map[x, y].GetComponent<SkeletonAnimation>().initialSkinName.Length - 1]);
                     // Destroy is deferred to the end of the frame, so the cell is cleared at once
                     // to let the position scan below treat it as empty.
                     Destroy(_model._map[x, y].gameObject);
@@ -91,7 +91,7 @@ public partial class LevelController : MonoBehaviour
                 // countOfCurrentZoonies positions, and the spawn loop never runs out of cells.
                 if (_model._map[i, j] == null)
                 {
-                    _earthQuake.Add(new MathTools.IntVector2(i, j));
+                    freeCells.Add(new MathTools.IntVector2(i, j));
                 }
             }
         }
@@ -102,14 +102,14 @@ public partial class LevelController : MonoBehaviour
             // Choosing position and colour at random and then removing both means each freed cell
             // is filled once and each old colour is used exactly once. The board keeps the same
             // colour counts but gets a new layout.
-            int randomPositionIndex = UnityEngine.Random.Range(0, _earthQuake.Count);
-            int randomColorIndex = UnityEngine.Random.Range(0, _earthQuakeColor.Count);
+            int randomPositionIndex = UnityEngine.Random.Range(0, freeCells.Count);
+            int randomColorIndex = UnityEngine.Random.Range(0, colors.Count);
             // The row index y is passed separately from the world position. An empty cell that was
             // never a zoony can be chosen here, so the layout can shift and not only the colours.
-            _model._map[_earthQuake[randomPositionIndex].x, _earthQuake[randomPositionIndex].y] = _map.CreateZoonyDuringGame(_map.CellToWorld(_earthQuake[randomPositionIndex], _model.offset), _earthQuakeColor[randomColorIndex], _earthQuake[randomPositionIndex].y);
+            _model._map[freeCells[randomPositionIndex].x, freeCells[randomPositionIndex].y] = _map.CreateZoonyDuringGame(_map.CellToWorld(freeCells[randomPositionIndex], _model.offset), colors[randomColorIndex], freeCells[randomPositionIndex].y);
 
-            _earthQuake.RemoveAt(randomPositionIndex);
-            _earthQuakeColor.RemoveAt(randomColorIndex);
+            freeCells.RemoveAt(randomPositionIndex);
+            colors.RemoveAt(randomColorIndex);
         }
 
         // The meter and button must be reset before DestroyZuperZoony runs. That coroutine later
