@@ -8,7 +8,7 @@ using static MathTools;
 
 public partial class LevelController : MonoBehaviour
 {
-    #region GreenSpecial
+    #region BlueSpecial
 
     /// <summary>
     /// Removes the cells in allPositionsSelected; the index arguments only reject a single-cell
@@ -199,7 +199,7 @@ public partial class LevelController : MonoBehaviour
 
     #endregion
 
-    #region BlueSpecial
+    #region GreenSpecial
 
     /// <summary>
     /// Works like RemoveColumn. The two index pairs only set the direction; the cells come from
