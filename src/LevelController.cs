@@ -371,10 +371,9 @@ public partial class LevelController : MonoBehaviour {
         canvasUIGamePlay = GameObject.Find("Canvas");
         #region PlayerInfo
         //PlayerInfo
-        UnityEngine.Object temp = Resources.Load("PlayerInfo/PlayerInfo");
         // This is an explicit cast. A missing asset gives null, and an asset of another type
         // throws.
-        playerInfo = (PlayerInfo)temp;
+        playerInfo = (PlayerInfo)Resources.Load("PlayerInfo/PlayerInfo");
         #endregion
         #region LevelModel
         //LevelModel
