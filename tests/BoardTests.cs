@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static HostPlay;
 
-// The Gameboard jobs, played as a player does: boot, the map, a vase tap, then the board's buttons and taps.
+// The Gameboard, played as a player plays it: boot, the map, a vase tap, then the board's buttons and taps.
 public class BoardTests
 {
     string folder = Path.Combine(Path.GetTempPath(), "board-test-" + Guid.NewGuid().ToString("N"));
