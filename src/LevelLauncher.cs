@@ -708,7 +708,7 @@ public class LevelLauncher : MonoBehaviour
             case 3:
                 srGrid.constraintCount = 3;
                 srGrid.spacing = new Vector2(50, 110);
-                int[] num = new int[2];
+                int[] siblingIndices = new int[2];
 
                 int j = 0;
 
@@ -717,14 +717,14 @@ public class LevelLauncher : MonoBehaviour
                     Debug.Log(i);
                     if (rootOfSR.transform.GetChild(i).gameObject.activeInHierarchy)
                     {
-                        num[j] = i-1;
+                        siblingIndices[j] = i-1;
                         j++;
                         if (j == 2)
                             break;
                     }
                 }
-                rootOfSR.transform.GetChild(num[0]).gameObject.SetActive(true);
-                rootOfSR.transform.GetChild(num[1]).gameObject.SetActive(true);
+                rootOfSR.transform.GetChild(siblingIndices[0]).gameObject.SetActive(true);
+                rootOfSR.transform.GetChild(siblingIndices[1]).gameObject.SetActive(true);
                 break;   
             case 4:
                 break;
@@ -742,7 +742,7 @@ public class LevelLauncher : MonoBehaviour
             case 3:
                 srGrid.constraintCount = 3;
                 srGrid.spacing = new Vector2(50, 90);
-                int[] num = new int[2];
+                int[] siblingIndices = new int[2];
 
                 int j = 0;
 
@@ -751,14 +751,14 @@ public class LevelLauncher : MonoBehaviour
                     Debug.Log(i);
                     if (rootOfSR.transform.GetChild(i).gameObject.activeInHierarchy)
                     {
-                        num[j] = i - 1;
+                        siblingIndices[j] = i - 1;
                         j++;
                         if (j == 2)
                             break;
                     }
                 }
-                rootOfSR.transform.GetChild(num[0]).gameObject.SetActive(true);
-                rootOfSR.transform.GetChild(num[1]).gameObject.SetActive(true);
+                rootOfSR.transform.GetChild(siblingIndices[0]).gameObject.SetActive(true);
+                rootOfSR.transform.GetChild(siblingIndices[1]).gameObject.SetActive(true);
                 break;
             case 4:
                 break;
