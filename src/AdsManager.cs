@@ -40,8 +40,7 @@ public class AdsManager : MonoBehaviour, IRewardedVideoAdListener
         ins = this;
         // The asset must sit at Resources/AdsSettings/AdsSettingsAppodeal, or the cast gives null
         // and the next line throws.
-        Object obj = Resources.Load("AdsSettings/AdsSettingsAppodeal");
-        adsSettingsAppodeal = (AdsSettingsAppodeal)obj;
+        adsSettingsAppodeal = (AdsSettingsAppodeal)Resources.Load("AdsSettings/AdsSettingsAppodeal");
         key = adsSettingsAppodeal.currentAndroidId;
         Init();
 

@@ -62,8 +62,7 @@ public class MapController : MonoBehaviour {
         quests = questsResources;
         SoundManager.ins.PlayMapMusic();
         GAManager.ins.CurrentScreenLog("Map Scene");
-        var obj = Resources.Load("PlayerInfo/PlayerInfo");
-        playerInfo = (PlayerInfo)obj;
+        playerInfo = (PlayerInfo)Resources.Load("PlayerInfo/PlayerInfo");
         zoony = GameObject.Find("SkeletonZoonyORG");
         levelCursor = GameObject.Find("LevelCursor");
         levelCursor.SetActive(false);

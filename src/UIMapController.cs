@@ -62,8 +62,7 @@ public class UIMapController : MonoBehaviour
         canvasUpperUi.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
         canvasUpperUi.GetComponent<Canvas>().worldCamera = GameObject.Find("Main Camera").GetComponent<Camera>();
 
-        Object resource = Resources.Load("PlayerInfo/PlayerInfo");
-        playerInfo = (PlayerInfo)resource;
+        playerInfo = (PlayerInfo)Resources.Load("PlayerInfo/PlayerInfo");
 
         // The key is written straight away rather than when the popup opens. The welcome popup is
         // therefore scheduled only on the first launch, and if the app closes within the 3 second
