@@ -586,7 +586,7 @@ public class UIMapController : MonoBehaviour
         int tempIndex = 0;
         zupersUI = new string[6];
 
-        bool boool = true;
+        bool unlocked = true;
         for (int i = 0; i < 2; i++)
         {
             for (int j = 0; j < 6; j++)
@@ -594,9 +594,9 @@ public class UIMapController : MonoBehaviour
                 switch (j)
                 {
                     case 0:
-                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isGreenUnLocked == boool)
+                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isGreenUnLocked == unlocked)
                         {
-                            Debug.Log("green " + boool);
+                            Debug.Log("green " + unlocked);
                             zupersUI[tempIndex] = "green";
                             tempIndex++;
                         }
@@ -604,52 +604,52 @@ public class UIMapController : MonoBehaviour
                         break;
 
                     case 1:
-                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isRedUnLocked == boool)
+                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isRedUnLocked == unlocked)
                         {
-                            Debug.Log("red " + boool);
+                            Debug.Log("red " + unlocked);
                             zupersUI[tempIndex] = "red";
                             tempIndex++;
                         }
                         break;
 
                     case 2:
-                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isPurpleUnLocked == boool)
+                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isPurpleUnLocked == unlocked)
                         {
-                            Debug.Log("purple " + boool);
+                            Debug.Log("purple " + unlocked);
                             zupersUI[tempIndex] = "purple";
                             tempIndex++;
                         }
                         break;
 
                     case 3:
-                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isBlueUnLocked == boool)
+                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isBlueUnLocked == unlocked)
                         {
-                            Debug.Log("blue " + boool);
+                            Debug.Log("blue " + unlocked);
                             zupersUI[tempIndex] = "blue";
                             tempIndex++;
                         }
                         break;
 
                     case 4:
-                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isWhiteUnLocked == boool)
+                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isWhiteUnLocked == unlocked)
                         {
-                            Debug.Log("white " + boool);
+                            Debug.Log("white " + unlocked);
                             zupersUI[tempIndex] = "white";
                             tempIndex++;
                         }
                         break;
 
                     case 5:
-                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isBrownUnLocked == boool)
+                        if (PlayerInfoManager.ins.playerInfo.info.zzLevelData.isBrownUnLocked == unlocked)
                         {
-                            Debug.Log("brown " + boool);
+                            Debug.Log("brown " + unlocked);
                             zupersUI[tempIndex] = "brown";
                             tempIndex++;
                         }
                         break;
                 }
             }
-            boool = false;
+            unlocked = false;
         }
 
         Debug.Log("zupersUI Array");
