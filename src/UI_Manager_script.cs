@@ -439,7 +439,7 @@ public class UI_Manager_script : MonoBehaviour
             {
                 specialRulePL.transform.GetChild(1).gameObject.SetActive(true);
 
-                // This shows moves used over the limit, for example "12/20".
+                // This shows moves remaining over the limit, for example "8/20".
                 specialRulePL.transform.GetChild(1).transform.GetChild(1).GetComponent<Text>().text = (moveCount - _levelController.countOfMoves).ToString() + "/" + moveCount.ToString();
             }
 
@@ -450,7 +450,7 @@ public class UI_Manager_script : MonoBehaviour
             else if(zuperCount > 0)//You have to use X amount of zupers to complete the special rule
             {
                 specialRulePL.transform.GetChild(2).gameObject.SetActive(true);
-                // This shows zupers used over the required count, for example "1/3".
+                // This shows zupers remaining over the required count, for example "2/3".
                 specialRulePL.transform.GetChild(2).transform.GetChild(0).GetComponent<Text>().text = (zuperCount - _levelController.countOfUseSM).ToString() + "/" + zuperCount.ToString();
 
             }
@@ -639,7 +639,7 @@ public class UI_Manager_script : MonoBehaviour
             if (moveCount > 0)
             {
                 specialRuleRL.transform.GetChild(1).gameObject.SetActive(true);
-                // Unlike the results screen, this shows moves remaining over the limit, for
+                // As on the results screen, this shows moves remaining over the limit, for
                 // example 20 - 12 gives "8/20". Going over the limit gives a negative number.
                 specialRuleRL.transform.GetChild(1).transform.GetChild(1).GetComponent<Text>().text = (moveCount - _levelController.countOfMoves).ToString() + "/" + moveCount.ToString(); 
 
