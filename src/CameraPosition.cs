@@ -28,17 +28,17 @@ public class CameraPosition : MonoBehaviour{
 		Invoke ("SetCanTapScreenTrue", 2);
 		// The last entry of the first map's open list picks the level. An empty list gives -1 and
 		// the level lookup throws.
-		int mapIndex = PlayerInfoManager.ins.playerInfo.info.maps [0].open.Count - 1;
-		levelTransform =  MapController.ins.levels [mapIndex].transform;
-		MapController.ins.ShowCurrentLevel (levelTransform,mapIndex,GetVeseNumber(MapController.ins.levels [mapIndex].transform.name));
+		int levelIndex = PlayerInfoManager.ins.playerInfo.info.maps [0].open.Count - 1;
+		levelTransform =  MapController.ins.levels [levelIndex].transform;
+		MapController.ins.ShowCurrentLevel (levelTransform,levelIndex,GetVeseNumber(MapController.ins.levels [levelIndex].transform.name));
 
 		stop = false;
 		funCalled = true;
 	}
 	public void ResetMapAfterFinalSceneClip(){
-		int mapIndex = 0;
-		levelTransform =  MapController.ins.levels [mapIndex].transform;
-		MapController.ins.ShowCurrentLevel (levelTransform,mapIndex,GetVeseNumber(MapController.ins.levels [mapIndex].transform.name));
+		int levelIndex = 0;
+		levelTransform =  MapController.ins.levels [levelIndex].transform;
+		MapController.ins.ShowCurrentLevel (levelTransform,levelIndex,GetVeseNumber(MapController.ins.levels [levelIndex].transform.name));
 	}
 	IEnumerator GetPosition () {
 		for (int i = 0; i < MapController.ins.levels.Count; i++) {
