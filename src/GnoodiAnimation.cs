@@ -20,9 +20,9 @@ public class GnoodiAnimation : MonoBehaviour
 	/// </summary>
 	public void StartAnimation(){
 		skeletonGraphic = GetComponent<SkeletonGraphic> ();
-		int index = Random.Range (0, gnoodiAnimationList.Count);
-		int index2 = Random.Range (0, gnoodiAnimationList[index].animation.Count);
-		skeletonGraphic.AnimationState.SetAnimation (0, gnoodiAnimationList [index].animation[index2].animationGnoodi, gnoodiAnimationList [index].animation [index2].loop);
+		int groupIndex = Random.Range (0, gnoodiAnimationList.Count);
+		int animationIndex = Random.Range (0, gnoodiAnimationList[groupIndex].animation.Count);
+		skeletonGraphic.AnimationState.SetAnimation (0, gnoodiAnimationList [groupIndex].animation[animationIndex].animationGnoodi, gnoodiAnimationList [groupIndex].animation [animationIndex].loop);
 	}
 }
 
