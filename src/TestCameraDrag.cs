@@ -71,9 +71,9 @@ public class TestCameraDrag : MonoBehaviour
 		// The offset is negated so the world follows the finger.
 		distance_in_screen *= -1f;
 
-		Vector3 direction = camera_position + distance_in_screen;
+		Vector3 position = camera_position + distance_in_screen;
 
-		transform.position = direction;
+		transform.position = position;
 	}
 
 	void Swipe()
