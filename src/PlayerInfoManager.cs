@@ -461,13 +461,13 @@ using UnityEngine;
         }
 
         /// <summary>
-        /// levelIDWithStar is stored after the "_" and compared as the star count.
+        /// starCount is stored after the "_" and compared as the star count.
         /// </summary>
-        public void AddCompletedAndUpdateStarLevel(int mapID, int levelID, int levelIDWithStar)
+        public void AddCompletedAndUpdateStarLevel(int mapID, int levelID, int starCount)
         {
             Debug.Log("AddCompleteAndUpdateStarLevel");
 
-            var starLevelID_CurrentCount = levelIDWithStar;
+            var starLevelID_CurrentCount = starCount;
             var starLevelID_LocalCount = 0;
 
             var exist = false;
@@ -489,8 +489,8 @@ using UnityEngine;
                 // "12_3" pushed with 1 becomes "12_1".
                 if (starLevelID_LocalCount != starLevelID_CurrentCount)
                 {
-                    playerInfo.info.maps[mapID - 1].stars[index] = levelID + "_" + levelIDWithStar;
-                    XLManager.ins.PushNewRankLevel(mapID, levelID, levelID + "_" + levelIDWithStar);
+                    playerInfo.info.maps[mapID - 1].stars[index] = levelID + "_" + starCount;
+                    XLManager.ins.PushNewRankLevel(mapID, levelID, levelID + "_" + starCount);
                 }
             }
             else
@@ -500,11 +500,11 @@ using UnityEngine;
                 {
                     Debug.Log("Data correct to push");
 
-                    if (!playerInfo.info.maps[mapID - 1].completed.Contains(levelID) && !playerInfo.info.maps[mapID - 1].stars.Contains(levelID + "_" + levelIDWithStar))
+                    if (!playerInfo.info.maps[mapID - 1].completed.Contains(levelID) && !playerInfo.info.maps[mapID - 1].stars.Contains(levelID + "_" + starCount))
                     {
                         playerInfo.info.maps[mapID - 1].completed.Add(levelID);
-                        playerInfo.info.maps[mapID - 1].stars.Add(levelID + "_" + levelIDWithStar);
-                        XLManager.ins.PushNewCompletedAndRankLevel(mapID, levelID, levelID + "_" + levelIDWithStar);
+                        playerInfo.info.maps[mapID - 1].stars.Add(levelID + "_" + starCount);
+                        XLManager.ins.PushNewCompletedAndRankLevel(mapID, levelID, levelID + "_" + starCount);
                     }
                 }
                 else
@@ -517,11 +517,11 @@ using UnityEngine;
 
                     Debug.Log("Data fixed, pushing");
 
-                    if (!playerInfo.info.maps[mapID - 1].completed.Contains(levelID) && !playerInfo.info.maps[mapID - 1].stars.Contains(levelID + "_" + levelIDWithStar))
+                    if (!playerInfo.info.maps[mapID - 1].completed.Contains(levelID) && !playerInfo.info.maps[mapID - 1].stars.Contains(levelID + "_" + starCount))
                     {
                         playerInfo.info.maps[mapID - 1].completed.Add(levelID);
-                        playerInfo.info.maps[mapID - 1].stars.Add(levelID + "_" + levelIDWithStar);
-                        XLManager.ins.PushNewCompletedAndRankLevel(mapID, levelID, levelID + "_" + levelIDWithStar);
+                        playerInfo.info.maps[mapID - 1].stars.Add(levelID + "_" + starCount);
+                        XLManager.ins.PushNewCompletedAndRankLevel(mapID, levelID, levelID + "_" + starCount);
                     }
                 }
             }
@@ -602,21 +602,21 @@ using UnityEngine;
         {
             Debug.Log("FixLocalData");
 
-            var _local = playerInfo.info.maps[mapNumber].open.Count;
+            var openCount = playerInfo.info.maps[mapNumber].open.Count;
 
             playerInfo.info.maps[mapNumber].open.Clear();
             playerInfo.info.maps[mapNumber].completed.Clear();
             playerInfo.info.maps[mapNumber].stars.Clear();
 
-            if (_local == 0)
+            if (openCount == 0)
             {
-                _local = 1;
+                openCount = 1;
             }
 
-            for (var i = 0; i < _local; i++)
+            for (var i = 0; i < openCount; i++)
             {
                 playerInfo.info.maps[mapNumber].open.Add(MapController.ins.mapsAndLevelsId[mapNumber].levelsID[i]);
-                if (i < _local - 1)
+                if (i < openCount - 1)
                 {
                     playerInfo.info.maps[mapNumber].completed.Add(MapController.ins.mapsAndLevelsId[mapNumber].levelsID[i]);
                     playerInfo.info.maps[mapNumber].stars.Add(MapController.ins.mapsAndLevelsId[mapNumber].levelsID[i] + "_3");
