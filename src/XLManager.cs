@@ -1247,17 +1247,16 @@ public class XLManager : MonoBehaviour {
 				{
 				Debug.Log("SyncOption data get: " + getUserValueRes);
 				Bundle data = getUserValueRes["result"];
-				var v = data["SyncOption"];
-				int a = v.AsInt();
-				int b = PlayerPrefs.GetInt ("SyncOption");
-				Debug.Log(b + " < " + a);
+				int serverSyncOption = data["SyncOption"].AsInt();
+				int localSyncOption = PlayerPrefs.GetInt ("SyncOption");
+				Debug.Log(localSyncOption + " < " + serverSyncOption);
 
 				if(wasOffline){
 					wasOffline = false;
 					Debug.Log("wasOffline");
 					// If the server counter is ahead, another device uploaded later, so the server
 					// data is pulled. Equal or behind means local data wins and is uploaded.
-					if(b < a){
+					if(localSyncOption < serverSyncOption){
 						Debug.Log("Pull");
 						PullDataFunction ();
 					}else{
@@ -1273,7 +1272,7 @@ public class XLManager : MonoBehaviour {
 				}else if(wasOnline){
 					wasOnline = false;
 					Debug.Log("wasOnline");
-					if(b < a){
+					if(localSyncOption < serverSyncOption){
 						Debug.Log("Pull");
 						PullDataFunction ();
 					}else{
@@ -1301,9 +1300,8 @@ public class XLManager : MonoBehaviour {
 				{
 				Debug.Log("SyncOption data get: " + getUserValueRes);
 				Bundle data = getUserValueRes["result"];
-				var v = data["SyncOption"];
-				int a = v.AsInt();
-				PlayerPrefs.SetInt ("SyncOption", a);
+				int serverSyncOption = data["SyncOption"].AsInt();
+				PlayerPrefs.SetInt ("SyncOption", serverSyncOption);
 				// After a pull, the server counter is copied locally so the two agree. Then local
 				// data is pushed back, which ends with the counter being raised again.
 				CopyDataFunction ();
