@@ -249,10 +249,9 @@ public class XLManager : MonoBehaviour {
 		}
 		Cloud cloud = XLCloudFeatures.cloud;
 		Gamer gmaer = XLCloudFeatures.gamer;
-		string n = "NOT USE";
 
 		Bundle fieldsValues = Bundle.CreateObject();
-		fieldsValues["displayName"] = new Bundle(n);
+		fieldsValues["displayName"] = new Bundle("NOT USE");
 
 		gmaer.Profile.Set(fieldsValues)
 			.Done(
