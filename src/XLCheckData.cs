@@ -46,13 +46,13 @@ public class XLCheckData : MonoBehaviour
     /// </summary>
     public int GetIdFromStars(string str)
     {
-        string _value = string.Empty;
+        string level = string.Empty;
 
         for (int i = 0; i < str.Length; i++)
         {
             if (str.Substring(i, 1) != "_")
             {
-                _value += str.Substring(i, 1);
+                level += str.Substring(i, 1);
                 continue;
             }
             else
@@ -61,7 +61,7 @@ public class XLCheckData : MonoBehaviour
             }
         }
 
-        return int.Parse(_value);
+        return int.Parse(level);
     }
 
     /// <summary>
