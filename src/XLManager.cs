@@ -760,8 +760,8 @@ public class XLManager : MonoBehaviour {
 				CotcSdk.Bundle map = data[mapName];
 				// Read previous
 				CotcSdk.Bundle list = map["LevelsCompleted"];
-				var c = list.AsDictionary();
-				c.Add("Level_" + (c.Count + 1).ToString(), levelId);
+				var cCompleted = list.AsDictionary();
+				cCompleted.Add("Level_" + (cCompleted.Count + 1).ToString(), levelId);
 
 				PushEditTheMap (map, mapName);
 				},
@@ -792,13 +792,13 @@ public class XLManager : MonoBehaviour {
 				CotcSdk.Bundle map = data[mapName];
 				// Read previous
 				CotcSdk.Bundle list = map["LevelsStars"];
-				var c = list.AsDictionary();
-				Debug.Log(c.GetValueOrDefault("Level_" + levelId));
+				var cStars = list.AsDictionary();
+				Debug.Log(cStars.GetValueOrDefault("Level_" + levelId));
 
 				// This overwrites the stars entry by level id as the key. For example, levelId 3
 				// writes "Level_3", whether or not that key existed.
-				c["Level_" + levelId] = levelRank;
-				Debug.Log(c["Level_" + levelId]);
+				cStars["Level_" + levelId] = levelRank;
+				Debug.Log(cStars["Level_" + levelId]);
 
 
 				PushEditTheMap (map, mapName);
@@ -1442,15 +1442,15 @@ public class XLManager : MonoBehaviour {
 				if(map.Has("LevelsOpened")){
 					Debug.Log ("Has LevelsOpened");
 					CotcSdk.Bundle list = map["LevelsOpened"];
-					var c = list.AsDictionary();
+					var cOpen = list.AsDictionary();
 
-					for(int i = 0; i < c.Count; i++){
+					for(int i = 0; i < cOpen.Count; i++){
 						// A server entry is accepted only if it matches the known level id at the
 						// same position. Entries beyond the known list make the index throw.
-						if (c["Level_" + (i + 1).ToString ()] == MapController.ins.mapsAndLevelsId [mapNumber].levelsID [i]) {	
-							if(!playerInfo.info.maps[mapNumber].open.Contains (c["Level_" + (i + 1).ToString ()])){
-								Debug.Log (c["Level_" + (i + 1).ToString ()]);		
-									playerInfo.info.maps[mapNumber].open.Add (c["Level_" + (i + 1).ToString ()]);
+						if (cOpen["Level_" + (i + 1).ToString ()] == MapController.ins.mapsAndLevelsId [mapNumber].levelsID [i]) {	
+							if(!playerInfo.info.maps[mapNumber].open.Contains (cOpen["Level_" + (i + 1).ToString ()])){
+								Debug.Log (cOpen["Level_" + (i + 1).ToString ()]);		
+									playerInfo.info.maps[mapNumber].open.Add (cOpen["Level_" + (i + 1).ToString ()]);
 								}
 							}
 					}
@@ -1459,13 +1459,13 @@ public class XLManager : MonoBehaviour {
 				if(map.Has("LevelsCompleted")){
 					Debug.Log ("Has LevelsCompleted");
 					CotcSdk.Bundle list = map["LevelsCompleted"];
-					var c = list.AsDictionary();
+					var cCompleted = list.AsDictionary();
 
-					for(int i = 0; i < c.Count; i++){
-						if (c["Level_" + (i + 1).ToString ()] == MapController.ins.mapsAndLevelsId [mapNumber].levelsID [i]){
-								if(!playerInfo.info.maps[mapNumber].completed.Contains (c["Level_" + (i + 1).ToString ()])){
-									Debug.Log (c["Level_" + (i + 1).ToString ()]);		
-									playerInfo.info.maps[mapNumber].completed.Add (c["Level_" + (i + 1).ToString ()]);
+					for(int i = 0; i < cCompleted.Count; i++){
+						if (cCompleted["Level_" + (i + 1).ToString ()] == MapController.ins.mapsAndLevelsId [mapNumber].levelsID [i]){
+								if(!playerInfo.info.maps[mapNumber].completed.Contains (cCompleted["Level_" + (i + 1).ToString ()])){
+									Debug.Log (cCompleted["Level_" + (i + 1).ToString ()]);		
+									playerInfo.info.maps[mapNumber].completed.Add (cCompleted["Level_" + (i + 1).ToString ()]);
 							}
 						}
 					}
@@ -1480,16 +1480,16 @@ public class XLManager : MonoBehaviour {
 				if(map.Has("LevelsStars")){
 					Debug.Log ("Has LevelsStars");
 					CotcSdk.Bundle list = map["LevelsStars"];
-					var c = list.AsDictionary();
+					var cStars = list.AsDictionary();
 
-					for(int i = 0; i < c.Count; i++){
-						if(GetIdFromStars((string)c["Level_" + (i + 1).ToString ()]) == MapController.ins.mapsAndLevelsId[mapNumber].levelsID[i])
+					for(int i = 0; i < cStars.Count; i++){
+						if(GetIdFromStars((string)cStars["Level_" + (i + 1).ToString ()]) == MapController.ins.mapsAndLevelsId[mapNumber].levelsID[i])
 						{
-							Debug.Log (c["Level_" + (i + 1).ToString ()]);
+							Debug.Log (cStars["Level_" + (i + 1).ToString ()]);
 							// This removes the first and last character of the value's text form,
 							// as it is stored on the server, before comparing with the local
 							// strings.
-							string cString = c["Level_" + (i + 1).ToString ()].ToString().Remove (0, 1);
+							string cString = cStars["Level_" + (i + 1).ToString ()].ToString().Remove (0, 1);
 							cString = cString.Remove (cString.Length - 1, 1);
 							if(!playerInfo.info.maps[mapNumber].stars.Contains (cString)){
 								Debug.Log (cString);		
