@@ -20,8 +20,8 @@ public class XLManager : MonoBehaviour {
 
 	public Text idText;
 
-	private bool online;
-	private bool offline;
+	private bool waitingForOnline;
+	private bool waitingForOffline;
 
 	public bool loginAsFacebook;
 	public bool loginAsAnonymous;
@@ -76,9 +76,9 @@ public class XLManager : MonoBehaviour {
 	void Update(){
 		// Check if there is internet
 		if(CheckConnection ()){
-			// "online" is true only after SetOffline has run. So this block runs once per
+			// "waitingForOnline" is true only after SetOffline has run. So this block runs once per
 			// offline-to-online transition, not on every connected frame.
-			if(online){
+			if(waitingForOnline){
 				Debug.Log ("online");
 				SetOnline ();
 
@@ -122,7 +122,7 @@ public class XLManager : MonoBehaviour {
 		}else{
 			// This branch runs only once after going online. SetOnline arms it, and SetOffline
 			// disarms it until the connection comes back.
-			if(offline){
+			if(waitingForOffline){
 				Debug.Log ("offline");
 				SetOffline ();
 				SetLastStatusOfConnection (0);
@@ -1559,17 +1559,17 @@ public class XLManager : MonoBehaviour {
 
 	public void SetOnline(){
 		Debug.Log ("Connected.");		
-		// SetOnline clears "online" and sets "offline", so Update stops running its online branch
+		// SetOnline clears "waitingForOnline" and sets "waitingForOffline", so Update stops running its online branch
 		// every frame and instead waits for the connection to drop. SetOffline does the reverse.
 		// Each flag means "a transition to this state is still pending", not the current state.
-		online = false;
-		offline = true;
+		waitingForOnline = false;
+		waitingForOffline = true;
 	}
 
 	public void SetOffline(){
 		Debug.Log ("No connection.");		
-		online = true;
-		offline = false;
+		waitingForOnline = true;
+		waitingForOffline = false;
 	}
 
 	public bool LastStatusOfConnection(){
