@@ -3,7 +3,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The helper components' jobs, driven through the host's own commands on a fresh game and data folder.
+// What the helper components do, driven through the host's own commands on a fresh game and data folder.
 public class ComponentJobTests
 {
     static string Play(string commands)

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static HostPlay;
 
-// The logo and map jobs, played through the host's commands from the game's start, on a fresh data folder.
+// The logo and the map, played through the host's commands from the game's start, on a fresh data folder.
 public class MapTests
 {
     static string NewFolder() => Path.Combine(Path.GetTempPath(), "map-test-" + Guid.NewGuid().ToString("N"));
